@@ -1,0 +1,6 @@
+namespace RENRABEX.BLL
+{
+    public partial class ShouFeiBll
+    {
+    }
+}

@@ -1,0 +1,390 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EAS;
+using EAS.Data.ORM;
+using EAS.Data;
+using EAS.Data.Linq;
+using EAS.Services;
+using RENRABEX.Data;
+using RENRABEX.Entities;
+namespace RENRABEX.BLL
+{
+    [ServiceObject("体检部位维护"), ServiceBind(typeof(Its_dd))]
+    public class ts_ddBll :Its_dd
+    {
+      public List<ts_dd>  Getwshdd(string p)
+      { 
+          using (var dd=new DbEntities())
+          {
+              var wsh1=from t in dd.ts_dds where t.ddzt == 1 && t.khbianma.khmc.Contains(p) select t;
+              return wsh1.ToList();
+          
+          }
+      }
+      public List<ts_dd> Getwshdd2(string p)
+      {
+          using (var dd = new DbEntities())
+          {
+              var wsh1 = from t in dd.ts_dds where t.ddzt == 1  select t;
+              return wsh1.ToList();
+              
+          }
+      }
+      public List<ts_dd> Getcwsh()
+      {
+          using (var dd = new DbEntities())
+          {
+              var cwsh1 = from t in dd.ts_dds where t.ddzt == 2 && t.xsshtg == 1 select t;
+              return cwsh1.ToList();
+
+          }
+      }
+      public OperationResult xssh(int ddbm, string xsshczy)
+      {
+          var result = new OperationResult();
+     
+          using (var _context = new DbEntities())
+          {
+
+              var wsh = from a in _context.ts_dds where a.ddbm == ddbm select a;
+              if (wsh.Any())
+              {
+                  var model = wsh.ToList()[0];
+                  model.ddzt = 2;
+                  model.xsshczy = xsshczy;
+                  model.xsshtg = 1;
+                  model.xsshyj = "通过";
+                  _context.ts_dds.OrmAccessor.Update(model);
+                  result.State = 1;
+                  result.Message = "该订单审核结果：通过!";
+              }
+              else
+              {
+                  result.Message = "合同不存在！";
+              }
+              return result;
+          }
+      } 
+      public OperationResult notxssh(int ddbm, string xsshczy)
+      {  
+          var result=new OperationResult();
+          using (var _context=new DbEntities())
+          {
+              var wsh=from a in _context.ts_dds where a.ddbm==ddbm select a;
+              if(wsh.Any())
+              {
+                 var model=wsh.ToList()[0];
+                 model.ddzt=2;
+                 model.xsshczy=xsshczy;
+                 model.xsshtg=0;
+                 model.cwshtg=0;
+                 model.xsshyj="补通过";
+                 _context.ts_dds.OrmAccessor.Update(model);
+                 result.State=1;
+                result.Message="该订单审核结果：不通过!";
+              }
+              else
+              {
+                  result.Message="合同不存在！";
+              }
+              return result;
+          }
+      }
+
+      public List<ts_dd> GetList(string param, string tj)
+      {
+          using (var dd = new DbEntities())
+          {
+              var ct = from t in dd.ts_dds where t.khbianma.khmc.Contains(param) select t;
+              var ht = ct.ToList();
+              return ht.ToList();
+          }
+      }
+
+
+
+
+      public OperationResult cwsh(int ddbm, string cwshczy)
+      {
+          var result = new OperationResult();
+
+          using (var _context = new DbEntities())
+          {
+
+              var wsh = from a in _context.ts_dds where a.ddbm == ddbm select a;
+              if (wsh.Any())
+              {
+                  var model = wsh.ToList()[0];
+                  model.ddzt = 3;
+                  model.cwshczy = cwshczy;
+                  model.cwshtg = 1;
+                  model.cwshyj = "通过";
+                  _context.ts_dds.OrmAccessor.Update(model);
+                  result.State = 1;
+                  result.Message = "该订单审核结果：通过!";
+              }
+              else
+              {
+                  result.Message = "合同不存在！";
+              }
+              return result;
+          }
+      }
+      public OperationResult notcwsh(int ddbm, string cwshczy)
+      {
+          var result=new OperationResult();
+          using (var _context=new DbEntities())
+          {
+              var wsh=from a in _context.ts_dds where a.ddbm==ddbm select a;
+              if(wsh.Any())
+              {
+                 var model=wsh.ToList()[0];
+                 model.ddzt=3;
+                 model.cwshczy=cwshczy;
+                 model.cwshtg=0;
+                 model.cwshyj="不通过";
+                 _context.ts_dds.OrmAccessor.Update(model);
+                 result.State=1;
+                result.Message="该订单审核结果：不通过!";
+              }
+              else
+              {
+                  result.Message="合同不存在！";
+              }
+              return result;
+          }
+      }
+      public OperationResult scht(int ddbm,int khbm)
+      {
+       var result=new OperationResult();
+        using (var _context=new DbEntities())
+        {
+            try
+            {
+                var tyhdx=from t in _context.t_khs where t.khbm==khbm select t;
+                var modeltyh=new t_kh();
+                var modelyhd=_context.ts_khs.Where(t=>t.khbm==khbm).First();
+                if(!tyhdx.Any())
+                {
+                  
+                  modeltyh.khbm=modelyhd.khbm;
+                  modeltyh.khdz=modelyhd.khdz;
+                  modeltyh.khgddh=modelyhd.khdh;
+                  var model= _context.ts_khlxrs.Where(t=>t.khbm==modeltyh.khbm).First();
+                  modeltyh.khlxr=model.xm;
+                  modeltyh.khmc=modelyhd.khmc;
+                  modeltyh.fddm=modelyhd.fddm;
+                  modeltyh.zjm=modelyhd.zjm;
+                  _context.t_khs.Insert(modeltyh);
+                }
+                else
+                {
+                  modeltyh.khbm=modelyhd.khbm;
+                  modeltyh.khdz=modelyhd.khdz;
+                  modeltyh.khgddh=modelyhd.khdh;
+                  modeltyh.khyb=modelyhd.khzy;
+                  var model= _context.ts_khlxrs.Where(t=>t.khbm==modeltyh.khbm).First();
+                  modeltyh.khlxr=model.xm;
+                  modeltyh.khmc=modelyhd.khmc;
+                  modeltyh.fddm=modelyhd.fddm;
+                  modeltyh.zjm=modelyhd.zjm;
+                  _context.t_khs.Update(modeltyh);
+                }
+                var equery1=from t in _context.ts_dds where t.ddbm==ddbm&&t.ddzt==3&&t.cwshtg==1 select t;
+                if(equery1.Any())
+                {
+                   var model=equery1.First();
+                   using(var dbtransaction=_context.CreateTransaction())
+                    {
+                        var th1=new t_ht();
+                        th1.htbm=model.ddbm;
+                        th1.khbm=model.khbm;
+                        th1.nd=model.nd;
+                        th1.htbj=model.ddbj;
+                        th1.yjtjrs=(int)model.yjtjrs;
+                        th1.htqsrq=model.qsrq;
+                        th1.htjzrq=model.jzrq;
+                        th1.khhtlxr="未通过";
+                        th1.khlxrdh=model.khbianma.khdh;
+                        th1.ywdbdm=model.xsczymc.yonggong.xm;
+                        th1.htzt=1;
+                        th1.fddm=model.fddm;
+                        model.ddzt=4;
+                        _context.ts_dds.Update(model);
+                        var hw=from t in _context.t_hts where t.htbm==ddbm select t;
+                        if(hw.Any())
+                        {
+                           _context.t_hts.Update(th1);
+                        }
+                        else
+                        {
+                           _context.t_hts.Insert(th1);  
+                        }
+                        
+                        var mfz=from t in _context.ts_ddfzbs where t.ddbm==ddbm select t;
+                        if(mfz.Any())
+                        {
+                           var mfz1=mfz.ToList();
+                           foreach (var t in mfz1)
+                            {
+                              var dd1=new t_htfzb();
+                              dd1.htfzbm=t.ddfzbm;
+                              dd1.htbm=t.ddbm;
+                              dd1.htfzmc=t.ddfzmc;
+                              dd1.xb=t.xb;
+                              dd1.nlsx=t.nlsx;
+                              dd1.nlxx=t.nlxx;
+                              dd1.hyzk=t.hyzk;
+                              dd1.sfzj=t.sfzj;
+                              dd1.gzfbj=t.gzfbj;
+                              dd1.jxgzfbj=t.jxgzfbj;
+                              dd1.tcbm=t.tcbm;
+                              dd1.jjx=t.jjx;
+                              dd1.fzjg=t.fzjg;
+                              dd1.ssjg=t.ssjg;
+                              dd1.fzzl=t.fzzl;
+                              dd1.jxzl=t.jxzl;
+                              dd1.tjlb=t.tjlb;
+                              dd1.mm=t.mm;
+                              dd1.qbfs=t.qbfs;
+                              t.fzzl=1;
+                              var gf=from r in _context.t_htfzbs where r.htfzbm==t.ddfzbm select r;
+                              if(gf.Any())
+                               {
+                                   _context.t_htfzbs.Update(dd1);
+                               }
+                               else
+                               {
+                                   _context.t_htfzbs.Insert(dd1);
+                               }
+                               _context.ts_ddfzbs.Update(t);
+                               var mxz=from r in _context.ts_ddxmbs where r.ddfzbm==t.ddfzbm select r;
+                               _context.t_htxmbs.Delete(r=>r.htfzbm==t.ddfzbm);
+                               if(mxz.Any())
+                               {
+                                   var mxzm=mxz.ToList();
+                                   foreach(var r in mxzm)
+                                   {
+                                    var mui=new t_htxmb();
+                                    mui.htfzbm=r.ddfzbm;
+                                    mui.zhbm=r.zhbm;
+                                    mui.upflag=1;
+                                    var mxr=from fd in _context.t_htxmbs where fd.htfzbm==r.ddfzbm&&fd.zhbm==r.zhbm select fd;
+                                    if(mxr.Any())
+                                    {
+                                        _context.t_htxmbs.Delete(mui);
+                                        _context.t_htxmbs.Insert(mui);
+                                    }
+                                    else
+                                    {
+                                        _context.t_htxmbs.Insert(mui);
+                                    }
+                                   }
+                               }  
+                            }
+                        }
+                  dbtransaction.Commit();       
+                  
+                    }     
+                 
+                }
+                
+            }
+            catch(Exception ex)
+            {
+                result.State=2;
+                result.Message=ex.Message+" 生成合同出错！请联系管理员。";
+                return result;
+            } 
+        }
+        result.State=1;
+        result.Message="合同生成成功！";
+        return result;
+      }
+      
+      public List<ts_dd> GetListBykhbm(int khbm)
+        { 
+            using (var dd=new DbEntities())
+            {
+                var wsh1=from t in dd.ts_dds where t.khbm==khbm  select t;
+                return wsh1.ToList();
+          
+            }
+      }
+
+      public List<ts_dd> GetListByddbm(int ddbm)
+        {
+            using (var dd = new DbEntities())
+            {
+                var wsh1 = from t in dd.ts_dds where t.ddbm == ddbm select t;
+                return wsh1.ToList();
+
+            }
+        }
+        
+        public OperationResult Updatedd(ts_dd o)
+        {
+            
+            using (var _context = new DbEntities())
+            {
+                _context.ts_dds.OrmAccessor.Update(o);
+                var query1=from t in _context.t_hts where t.htbm==o.ddbm select t;
+                if(query1.Any())
+                {
+                    foreach (var ht in query1.ToList())
+                    {
+                        ht.htzt = (short)o.ddzt;
+                        _context.t_hts.Update(ht);
+                    }
+                }
+            }
+            var result = new OperationResult();
+            result.State = 1;
+            result.Message = "修改成功";
+            result.Tag = Newtonsoft.Json.JsonConvert.SerializeObject(o);//把传进来的修改后的对象，传回给客户端
+            return result;
+        }
+        public OperationResult Insertdd(ts_dd o)
+        {
+            using (var _context = new DbEntities())
+            {
+                _context.ts_dds.OrmAccessor.Insert(o);
+            }
+            var result = new OperationResult();
+            result.State = 1;
+            result.Message = "添加成功";
+            result.Tag = Newtonsoft.Json.JsonConvert.SerializeObject(o);
+            return result;
+        }
+        public OperationResult Deldd(ts_dd o)
+        {
+            using (var _context = new DbEntities())
+            {
+                var query1 = from yhh1 in _context.ts_ddfzbs where o.ddbm==yhh1.ddbm select yhh1;
+                
+                var listyh1 = query1.ToList();
+                foreach(var t in listyh1)
+                {
+                       var query2 = from yhh2 in _context.ts_ddxmbs where t.ddfzbm==yhh2.ddfzbm select yhh2;
+                       var listyh2 = query2.ToList();
+                       #region 删除操作...
+                       foreach (ts_ddxmb p in listyh2)
+                        {
+                           _context.ts_ddxmbs.OrmAccessor.Delete(p);
+                        }
+                         _context.ts_ddfzbs.OrmAccessor.Delete(t);
+                 }
+                _context.ts_dds.OrmAccessor.Delete(o);
+     
+                
+                #endregion
+            }
+            var result = new OperationResult();
+            result.State = 1;
+            result.Message = "删除成功";
+            result.Tag = Newtonsoft.Json.JsonConvert.SerializeObject(o);
+            return result;
+        }
+    }
+}
