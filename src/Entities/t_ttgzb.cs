@@ -1,0 +1,18 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_ttgzb")]
+    public class t_ttgzb : DataEntity
+    {
+        [PrimaryKey] public int tm { get; set; }
+        public string xm { get; set; }
+        public short xb { get; set; }
+        public short nl { get; set; }
+        public DateTime csrq { get; set; }
+        public int hyh { get; set; }
+        public string tel { get; set; }
+    }
+}
