@@ -21,64 +21,7 @@ BEGIN
 END//
 DELIMITER ;
 
-DROP TABLE IF EXISTS t_ttgzb;
-CREATE TABLE t_ttgzb (
-  tm INT NOT NULL,
-  xm VARCHAR(255) NULL,
-  xb SMALLINT NULL DEFAULT 0,
-  nl SMALLINT NULL DEFAULT 0,
-  csrq DATETIME NULL,
-  hyh INT NULL DEFAULT 0,
-  tel VARCHAR(255) NULL,
-  PRIMARY KEY (tm)
-);
-
-DROP TABLE IF EXISTS t_grgzb;
-CREATE TABLE t_grgzb (
-  tm INT NOT NULL,
-  xm VARCHAR(255) NULL,
-  xb SMALLINT NULL DEFAULT 0,
-  nl SMALLINT NULL DEFAULT 0,
-  csrq DATETIME NULL,
-  hyh INT NULL DEFAULT 0,
-  dh VARCHAR(255) NULL,
-  PRIMARY KEY (tm)
-);
-
-DROP TABLE IF EXISTS t_tempdjxm;
-CREATE TABLE t_tempdjxm (
-  tm INT NOT NULL,
-  zhbm INT NOT NULL,
-  ztz SMALLINT NULL DEFAULT 0,
-  dytmsl SMALLINT NULL DEFAULT 0,
-  lissuccess SMALLINT NULL DEFAULT 0,
-  djrq DATETIME NULL,
-  djsj VARCHAR(255) NULL,
-  PRIMARY KEY (tm, zhbm)
-);
-
-DROP TABLE IF EXISTS t_tjjg;
-CREATE TABLE t_tjjg (
-  tm INT NOT NULL,
-  xmbm INT NOT NULL,
-  jg VARCHAR(1000) NULL,
-  cksx VARCHAR(255) NULL,
-  ckxx VARCHAR(255) NULL,
-  czy VARCHAR(255) NULL,
-  PRIMARY KEY (tm, xmbm)
-);
-
-DROP TABLE IF EXISTS t_tjjd;
-CREATE TABLE t_tjjd (
-  tm INT NOT NULL,
-  ksbm INT NOT NULL,
-  zdjg TEXT NULL,
-  zdys VARCHAR(255) NULL,
-  czy VARCHAR(255) NULL,
-  djsj VARCHAR(255) NULL,
-  PRIMARY KEY (tm, ksbm)
-);
-
+-- BEGIN entity tables (db/gen writes this part from src/Entities)
 DROP TABLE IF EXISTS FenDian;
 CREATE TABLE FenDian (
   fddm INT NOT NULL,
@@ -90,3 +33,62 @@ CREATE TABLE lis_jydl (
   lisdl INT NOT NULL,
   PRIMARY KEY (lisdl)
 );
+
+DROP TABLE IF EXISTS t_grgzb;
+CREATE TABLE t_grgzb (
+  tm INT NOT NULL,
+  xm TEXT NULL,
+  xb SMALLINT NULL DEFAULT 0,
+  nl SMALLINT NULL DEFAULT 0,
+  csrq DATETIME NULL,
+  hyh INT NULL DEFAULT 0,
+  dh TEXT NULL,
+  PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_tempdjxm;
+CREATE TABLE t_tempdjxm (
+  tm INT NOT NULL,
+  zhbm INT NOT NULL,
+  ztz SMALLINT NULL DEFAULT 0,
+  dytmsl SMALLINT NULL DEFAULT 0,
+  lissuccess SMALLINT NULL DEFAULT 0,
+  djrq DATETIME NULL,
+  djsj TEXT NULL,
+  PRIMARY KEY (tm, zhbm)
+);
+
+DROP TABLE IF EXISTS t_tjjd;
+CREATE TABLE t_tjjd (
+  tm INT NOT NULL,
+  ksbm INT NOT NULL,
+  zdjg TEXT NULL,
+  zdys TEXT NULL,
+  czy TEXT NULL,
+  djsj TEXT NULL,
+  PRIMARY KEY (tm, ksbm)
+);
+
+DROP TABLE IF EXISTS t_tjjg;
+CREATE TABLE t_tjjg (
+  tm INT NOT NULL,
+  xmbm INT NOT NULL,
+  jg TEXT NULL,
+  cksx TEXT NULL,
+  ckxx TEXT NULL,
+  czy TEXT NULL,
+  PRIMARY KEY (tm, xmbm)
+);
+
+DROP TABLE IF EXISTS t_ttgzb;
+CREATE TABLE t_ttgzb (
+  tm INT NOT NULL,
+  xm TEXT NULL,
+  xb SMALLINT NULL DEFAULT 0,
+  nl SMALLINT NULL DEFAULT 0,
+  csrq DATETIME NULL,
+  hyh INT NULL DEFAULT 0,
+  tel TEXT NULL,
+  PRIMARY KEY (tm)
+);
+-- END entity tables

@@ -18,12 +18,15 @@ namespace EAS.Data.Linq
     {
         public DataContext() : base(o => o.UseConnectionString(ProviderName.MariaDB10MySqlConnector, ConnectionString())) { }
 
-        /// <summary>The connection string named "DbEntities" in the program's config file.</summary>
+        /// <summary>The connection string named "DbEntities" in the program's config file; the
+        /// environment variable RENRABEX_DBNAME, where set, names another database (as db/up does).</summary>
         public static string ConnectionString()
         {
             var cs = ConfigurationManager.ConnectionStrings["DbEntities"];
             if (cs == null) throw new ConfigurationErrorsException("connection string DbEntities is missing");
-            return cs.ConnectionString;
+            var name = Environment.GetEnvironmentVariable("RENRABEX_DBNAME");
+            if (string.IsNullOrEmpty(name)) return cs.ConnectionString;
+            return new MySqlConnector.MySqlConnectionStringBuilder(cs.ConnectionString) { Database = name }.ConnectionString;
         }
 
         DataAccessor accessor;
