@@ -6,8 +6,6 @@ using Newtonsoft.Json;
 using EAS.Services;
 using RENRABEX.Entities;
 using EAS.Data.Linq;
-using Apache.NMS;
-using Apache.NMS.ActiveMQ;
 
 namespace RENRABEX.BLL
 {   

@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using EAS.Data.Access;
 using EAS.Services;
-using RENRABEX.BLL.Enums;
-using RENRABEX.BLL.DTO;
-using RENRABEX.BLL.WS;
 using EAS.Data.ORM;
 using System.Data;
-using EAS.Data.ORM.Linq;
 using RENRABEX.Entities;
 using Newtonsoft.Json;
-using RENRABEX.BLL.ReturnModel;
 
 namespace RENRABEX.BLL
 {

@@ -6,16 +6,11 @@ using EAS.Data.Access;
 using RENRABEX.Entities;
 using Newtonsoft.Json;
 using RENRABEX.Data;
-using FastReport;
 using System.Threading;
 using System.Configuration;
-using EAS.IO;
 using System.Data;
-using RENRABEX.IO;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using RENRABEX.BLL.Contract;
-using RENRABEX.Tools;
 using EAS.Data.Linq;
 
 namespace RENRABEX.BLL

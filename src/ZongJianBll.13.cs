@@ -10,10 +10,6 @@ using EAS.Data.Access;
 using Newtonsoft.Json;
 using RENRABEX.Data;
 using EAS.Data.Linq;
-using EAS.Net.PTP;
-using EAS.Net.Association;
-using EAS.Net.CircleDispatcher;
-using EAS.Services.Scheduler;
 using System.Data;
 
 

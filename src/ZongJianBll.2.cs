@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.Sockets;
 using EAS.Data;
 using EAS.Data.Access;
-using EAS.Globalization;
 using EAS.Services;
 using EAS.Data.Linq;
 using RENRABEX.BLL;
@@ -13,11 +12,7 @@ using RENRABEX.Entities;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
 using RENRABEX.Entities.DTO;
-using FastReport;
-using FastReport.Export.Pdf;
 using EAS.Data.ORM;
-using Apache.NMS;
-using Apache.NMS.ActiveMQ;
 
 namespace RENRABEX.BLL
 {

@@ -14,11 +14,10 @@ using System.Web;
 using EAS.Services;
 using EAS.Data.Access;
 using EAS.Data.Linq;
-using RENRABEX.BLL.Contract;
 
 namespace RENRABEX.BLL
 {
-    public partial class ZongJianBll : RENRABEX.BLL.Contract.IZongJian
+    public partial class ZongJianBll : IZongJian
     {
          #region 查询检验因素
         /// <summary>

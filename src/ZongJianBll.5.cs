@@ -5,9 +5,6 @@ namespace RENRABEX.BLL
     using Newtonsoft.Json;
     using RENRABEX.BLL.ZalteLor;
     using RENRABEX.Entities;
-    using RENRABEX.PACS.Model;
-    using RENRABEX.PACS.PAX;
-    using RENRABEX.TJX.Model;
     using System;
     using System.Collections.Generic;
     using System.Data;

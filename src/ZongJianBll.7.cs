@@ -1,17 +1,12 @@
 using System;
 using System.Linq;
 using EAS.Services;
-using RENRABEX.BLL.Contract;
-using RENRABEX.DTO;
 using RENRABEX.Entities;
 using System.Data;
 using Newtonsoft.Json;
 using System.Runtime.Serialization.Json;
 using System.Web.Script.Serialization;
-using FastReport;
 using System.Drawing.Printing;
-using Apache.NMS;
-using Apache.NMS.ActiveMQ;
 using System.Data.SqlClient;
 
 

@@ -7,8 +7,6 @@ using System.Linq;
 using RENRABEX.Entities;
 using EAS.Data.Linq;
 using Newtonsoft.Json;
-using FastReport;
-using FastReport.Export.Pdf;
 
 namespace RENRABEX.BLL
 {

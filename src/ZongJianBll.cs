@@ -2,7 +2,6 @@ using EAS.Services;
 using Newtonsoft.Json;
 using RENRABEX.Entities;
 using RENRABEX.Entities.DTO;
-using RENRABEX.Kernel;
 using System;
 using System.Data;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using System.Linq;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities;
 using RENRABEX.Data;
 using System.ServiceModel;

@@ -14,5 +14,30 @@ namespace RENRABEX.Entities
         public DataEntityQuery<t_tjjd> t_tjjds { get { return Table<t_tjjd>(); } }
         public DataEntityQuery<FenDian> FenDians { get { return Table<FenDian>(); } }
         public DataEntityQuery<lis_jydl> list_jydls { get { return Table<lis_jydl>(); } }
+        public DataEntityQuery<t_jbtj> t_jbtjs { get { return Table<t_jbtj>(); } }
+        public DataEntityQuery<t_jbtj1> t_jbtj1s { get { return Table<t_jbtj1>(); } }
+        public DataEntityQuery<t_hzfx> t_hzfxs { get { return Table<t_hzfx>(); } }
+        public DataEntityQuery<t_jbk> t_jbks { get { return Table<t_jbk>(); } }
+        public DataEntityQuery<t_kszdjg> t_kszdjgs { get { return Table<t_kszdjg>(); } }
+        public DataEntityQuery<t_jyms> t_jymss { get { return Table<t_jyms>(); } }
+        public DataEntityQuery<FamiliarDiagnose> FamiliarDiagnoses { get { return Table<FamiliarDiagnose>(); } }
+        public DataEntityQuery<Advice> Advices { get { return Table<Advice>(); } }
+        public DataEntityQuery<ItemIndexResultTemplet> ItemIndexResultTemplets { get { return Table<ItemIndexResultTemplet>(); } }
+        public DataEntityQuery<t_ccbg> CCBG { get { return Table<t_ccbg>(); } }
+        public DataEntityQuery<t_czylrqx> t_czylrqxs { get { return Table<t_czylrqx>(); } }
+        public DataEntityQuery<ts_dd> ts_dds { get { return Table<ts_dd>(); } }
+        public DataEntityQuery<t_ht> t_hts { get { return Table<t_ht>(); } }
+        public DataEntityQuery<t_kh> t_khs { get { return Table<t_kh>(); } }
+        public DataEntityQuery<t_htfzb> t_htfzbs { get { return Table<t_htfzb>(); } }
+        public DataEntityQuery<t_tc> t_tcs { get { return Table<t_tc>(); } }
+        public DataEntityQuery<t_zhxm> t_zhxms { get { return Table<t_zhxm>(); } }
+        public DataEntityQuery<t_jcxm> t_jcxms { get { return Table<t_jcxm>(); } }
+        public DataEntityQuery<t_zhxmmx> t_zhxmmxs { get { return Table<t_zhxmmx>(); } }
+        public DataEntityQuery<T_drxpjl> T_drxpjls { get { return Table<T_drxpjl>(); } }
+        public DataEntityQuery<jy_sqd> jy_sqds { get { return Table<jy_sqd>(); } }
+        public DataEntityQuery<t_fq> t_fqs { get { return Table<t_fq>(); } }
+        public DataEntityQuery<t_ks> t_kss { get { return Table<t_ks>(); } }
+        public DataEntityQuery<t_czygl> t_czygls { get { return Table<t_czygl>(); } }
+        public DataEntityQuery<t_ygzd> t_ygzds { get { return Table<t_ygzd>(); } }
     }
 }

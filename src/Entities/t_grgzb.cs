@@ -14,5 +14,21 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string dh { get; set; }
+        public short tmztz { get; set; }
+        public string sfzh { get; set; }
+        public string image { get; set; }
+        public DateTime tjrq { get; set; }
+        public short hfbz { get; set; }
+        public short fddm { get; set; }
+        public DateTime? dyrq { get; set; }
+        public string printczy { get; set; }
+        public short dxtj { get; set; }
+        public int tcbm { get; set; }
+        public string bz { get; set; }
+        public string dz { get; set; }
+        public string zjm { get; set; }
+        public string dysj { get; set; }
+        [NotColumn] public string sex1 { get { return xb == 0 ? "男" : "女"; } }
+        [NotColumn] public string sex2 { get { return xb == 0 ? "男" : "女"; } }
     }
 }

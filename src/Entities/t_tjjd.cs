@@ -13,5 +13,6 @@ namespace RENRABEX.Entities
         public string zdys { get; set; }
         public string czy { get; set; }
         public string djsj { get; set; }
+        public string czys { get; set; }
     }
 }

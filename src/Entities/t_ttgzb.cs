@@ -14,5 +14,24 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string tel { get; set; }
+        public int htbm { get; set; }
+        public short tmztz { get; set; }
+        public string sfzh { get; set; }
+        public string image { get; set; }
+        public DateTime tjrq { get; set; }
+        public int htfzbm { get; set; }
+        public short hyzk { get; set; }
+        public int tjzje { get; set; }
+        public DateTime? dyrq { get; set; }
+        public short fddm { get; set; }
+        public string printczy { get; set; }
+        public string ygh { get; set; }
+        public string ssbm { get; set; }
+        public string bz { get; set; }
+        public string zjm { get; set; }
+        public string dysj { get; set; }
+        [NotColumn] public string sex1 { get { return xb == 0 ? "男" : "女"; } }
+        [NotColumn] public string sex2 { get { return xb == 0 ? "男" : "女"; } }
+        [NotColumn] public string tmztz2 { get { return EAS.Data.EnumItem.GetEnumDescription((tjryzt)tmztz); } }
     }
 }

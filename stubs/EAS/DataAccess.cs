@@ -171,7 +171,9 @@ namespace EAS.Data.Access
         {
             s = Regex.Replace(s, @"\bisnull\s*\(", "ifnull(", RegexOptions.IgnoreCase);
             s = Regex.Replace(s, @"\bgetdate\s*\(\s*\)", "now()", RegexOptions.IgnoreCase);
-            s = Regex.Replace(s, @"\[(\w+)\]", "$1");
+            s = Regex.Replace(s, @"\[(\w+)\]", "`$1`");
+            // a table named by a MariaDB keyword (Explain) is quoted
+            s = Regex.Replace(s, @"\b(from|join)(\s+)(explain)\b", "$1$2`$3`", RegexOptions.IgnoreCase);
             return Regex.Replace(s, @"\b(\d+)(group|order|and|or|where|union)\b", "$1 $2", RegexOptions.IgnoreCase);
         }
 

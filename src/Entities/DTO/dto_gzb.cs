@@ -13,5 +13,10 @@ namespace RENRABEX.Entities.DTO
         public int hyh { get; set; }
         public string tcmc { get; set; }
         public int tczl { get; set; }
+        public string dwmc { get; set; }
+        public string image { get; set; }
+        public DateTime tjrq { get; set; }
+        public string sfzh { get; set; }
+        public short hfbz { get; set; }
     }
 }

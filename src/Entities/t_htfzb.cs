@@ -1,0 +1,15 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_htfzb")]
+    public class t_htfzb : DataEntity
+    {
+        [PrimaryKey] public int htfzbm { get; set; }
+        public string htfzmc { get; set; }
+        public int ssjg { get; set; }
+        public int tcbm { get; set; }
+    }
+}
