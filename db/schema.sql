@@ -174,6 +174,7 @@ CREATE TABLE t_ht (
   khbm INT NULL DEFAULT 0,
   htbj TEXT NULL,
   fddm SMALLINT NULL DEFAULT 0,
+  ywdbdm TEXT NULL,
   PRIMARY KEY (htbm)
 );
 
@@ -266,6 +267,7 @@ CREATE TABLE t_kh (
   khbm INT NOT NULL,
   khmc TEXT NULL,
   khdz TEXT NULL,
+  khlxr TEXT NULL,
   PRIMARY KEY (khbm)
 );
 

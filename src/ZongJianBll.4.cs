@@ -325,6 +325,7 @@ namespace RENRABEX.BLL
                             trans.Rollback();
                             opResult.State = 0;
                             opResult.Message = "在团检记录和个检记录里都找不到当前条码";
+                            return opResult;
                         }
                         trans.Commit();
                         opResult.State = 1;

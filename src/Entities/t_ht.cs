@@ -11,5 +11,6 @@ namespace RENRABEX.Entities
         public int khbm { get; set; }
         public string htbj { get; set; }
         public short fddm { get; set; }
+        public string ywdbdm { get; set; }
     }
 }

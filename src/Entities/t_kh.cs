@@ -10,5 +10,6 @@ namespace RENRABEX.Entities
         [PrimaryKey] public int khbm { get; set; }
         public string khmc { get; set; }
         public string khdz { get; set; }
+        public string khlxr { get; set; }
     }
 }

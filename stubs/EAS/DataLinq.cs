@@ -16,6 +16,13 @@ namespace EAS.Data.Linq
 {
     public class DataContext : DataConnection
     {
+        static DataContext()
+        {
+            // the given LINQ compares a date column with a boxed date: djrq.CompareTo(object)
+            LinqToDB.Linq.Expressions.MapMember<DateTime, object, int>((d, o) => d.CompareTo(o),
+                (d, o) => d > (DateTime)o ? 1 : d < (DateTime)o ? -1 : 0);
+        }
+
         public DataContext() : base(o => o.UseConnectionString(ProviderName.MariaDB10MySqlConnector, ConnectionString())) { }
 
         /// <summary>The connection string named "DbEntities" in the program's config file; the
