@@ -28,10 +28,79 @@ CREATE TABLE FenDian (
   PRIMARY KEY (fddm)
 );
 
+DROP TABLE IF EXISTS jy_sqd;
+CREATE TABLE jy_sqd (
+  tm INT NULL DEFAULT 0,
+  jytm VARCHAR(100) NOT NULL,
+  lrrq DATETIME NULL,
+  bc SMALLINT NULL DEFAULT 0,
+  color TEXT NULL,
+  type SMALLINT NULL DEFAULT 0,
+  zf SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (jytm)
+);
+
+DROP TABLE IF EXISTS jy_sqd_mx;
+CREATE TABLE jy_sqd_mx (
+  jytm VARCHAR(100) NOT NULL,
+  zhxmbm INT NOT NULL,
+  zhxmmc TEXT NULL,
+  tm INT NULL DEFAULT 0,
+  PRIMARY KEY (jytm, zhxmbm)
+);
+
 DROP TABLE IF EXISTS lis_jydl;
 CREATE TABLE lis_jydl (
   lisdl INT NOT NULL,
   PRIMARY KEY (lisdl)
+);
+
+DROP TABLE IF EXISTS Lis_SampleConfig;
+CREATE TABLE Lis_SampleConfig (
+  color VARCHAR(100) NOT NULL,
+  SampleName TEXT NULL,
+  PRIMARY KEY (color)
+);
+
+DROP TABLE IF EXISTS t_bqbd;
+CREATE TABLE t_bqbd (
+  tm INT NOT NULL,
+  bqrq DATETIME NULL,
+  czzbm INT NULL DEFAULT 0,
+  dyyb INT NULL DEFAULT 0,
+  hth TEXT NULL,
+  jl INT NULL DEFAULT 0,
+  wc INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  zt INT NULL DEFAULT 0,
+  PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS T_drxpjl;
+CREATE TABLE T_drxpjl (
+  xh INT NOT NULL,
+  tm INT NULL DEFAULT 0,
+  hyh TEXT NULL,
+  xm TEXT NULL,
+  sfczy TEXT NULL,
+  dw TEXT NULL,
+  age TEXT NULL,
+  tcorfzname TEXT NULL,
+  jzmoney TEXT NULL,
+  shouldpay TEXT NULL,
+  pay TEXT NULL,
+  nomoney TEXT NULL,
+  jzcard TEXT NULL,
+  bank TEXT NULL,
+  checkpaper TEXT NULL,
+  tccard TEXT NULL,
+  shouka TEXT NULL,
+  cash TEXT NULL,
+  sex TEXT NULL,
+  sftf SMALLINT NULL DEFAULT 0,
+  sfjx SMALLINT NULL DEFAULT 0,
+  rq DATETIME NULL,
+  PRIMARY KEY (xh)
 );
 
 DROP TABLE IF EXISTS t_grgzb;
@@ -43,7 +112,107 @@ CREATE TABLE t_grgzb (
   csrq DATETIME NULL,
   hyh INT NULL DEFAULT 0,
   dh TEXT NULL,
+  tmztz SMALLINT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0,
+  tjrq DATETIME NULL,
+  tjzje INT NULL DEFAULT 0,
+  xiaoshou TEXT NULL,
+  doctor TEXT NULL,
+  bz TEXT NULL,
+  tcbm SMALLINT NULL DEFAULT 0,
+  tczl SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  sfzh TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  jxqrzt SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_gzb;
+CREATE TABLE t_gzb (
+  tm INT NOT NULL,
+  wc INT NULL DEFAULT 0,
+  PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_ht;
+CREATE TABLE t_ht (
+  htbm INT NOT NULL,
+  khbm INT NULL DEFAULT 0,
+  ywdbdm TEXT NULL,
+  PRIMARY KEY (htbm)
+);
+
+DROP TABLE IF EXISTS t_htfzb;
+CREATE TABLE t_htfzb (
+  htfzbm INT NOT NULL,
+  htfzmc TEXT NULL,
+  fzzl INT NULL DEFAULT 0,
+  PRIMARY KEY (htfzbm)
+);
+
+DROP TABLE IF EXISTS t_htxmb;
+CREATE TABLE t_htxmb (
+  htfzbm INT NOT NULL,
+  zhbm INT NOT NULL,
+  PRIMARY KEY (htfzbm, zhbm)
+);
+
+DROP TABLE IF EXISTS t_jjxb;
+CREATE TABLE t_jjxb (
+  tm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  ysfbz SMALLINT NULL DEFAULT 0,
+  zl INT NULL DEFAULT 0,
+  jjx SMALLINT NULL DEFAULT 0,
+  jjxlx SMALLINT NULL DEFAULT 0,
+  jjxje INT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0
+);
+
+DROP TABLE IF EXISTS t_jxysjl;
+CREATE TABLE t_jxysjl (
+  tm INT NOT NULL,
+  zhbm INT NOT NULL,
+  ysbm SMALLINT NULL DEFAULT 0,
+  ywdb TEXT NULL,
+  PRIMARY KEY (tm, zhbm)
+);
+
+DROP TABLE IF EXISTS t_kh;
+CREATE TABLE t_kh (
+  khbm INT NOT NULL,
+  khmc TEXT NULL,
+  PRIMARY KEY (khbm)
+);
+
+DROP TABLE IF EXISTS t_sfmxb;
+CREATE TABLE t_sfmxb (
+  xh INT NOT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  je DECIMAL(18,4) NULL DEFAULT 0,
+  sffs SMALLINT NULL DEFAULT 0,
+  czy TEXT NULL,
+  tjrq DATETIME NULL,
+  hslx SMALLINT NULL DEFAULT 0,
+  hsname TEXT NULL,
+  sffx SMALLINT NULL DEFAULT 0,
+  tm INT NULL DEFAULT 0,
+  PRIMARY KEY (xh)
+);
+
+DROP TABLE IF EXISTS t_tc;
+CREATE TABLE t_tc (
+  tcbm SMALLINT NOT NULL,
+  tcmc TEXT NULL,
+  PRIMARY KEY (tcbm)
+);
+
+DROP TABLE IF EXISTS t_tcxmmx;
+CREATE TABLE t_tcxmmx (
+  tcbm SMALLINT NOT NULL,
+  zhbm INT NOT NULL,
+  PRIMARY KEY (tcbm, zhbm)
 );
 
 DROP TABLE IF EXISTS t_tempdjxm;
@@ -55,7 +224,24 @@ CREATE TABLE t_tempdjxm (
   lissuccess SMALLINT NULL DEFAULT 0,
   djrq DATETIME NULL,
   djsj TEXT NULL,
+  ksbm INT NULL DEFAULT 0,
+  czy TEXT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
+  fddm SMALLINT NULL DEFAULT 0,
+  jg INT NULL DEFAULT 0,
+  zhjg INT NULL DEFAULT 0,
   PRIMARY KEY (tm, zhbm)
+);
+
+DROP TABLE IF EXISTS t_tfb;
+CREATE TABLE t_tfb (
+  xh INT NOT NULL,
+  tm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  tfje INT NULL DEFAULT 0,
+  czy TEXT NULL,
+  tjrq DATETIME NULL,
+  PRIMARY KEY (xh)
 );
 
 DROP TABLE IF EXISTS t_tjjd;
@@ -89,6 +275,67 @@ CREATE TABLE t_ttgzb (
   csrq DATETIME NULL,
   hyh INT NULL DEFAULT 0,
   tel TEXT NULL,
+  tmztz SMALLINT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0,
+  tjzje INT NULL DEFAULT 0,
+  bz TEXT NULL,
+  htfzbm INT NULL DEFAULT 0,
+  htbm INT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  tjrq DATETIME NULL,
+  sfzh TEXT NULL,
   PRIMARY KEY (tm)
 );
+
+DROP TABLE IF EXISTS t_ttsfjl;
+CREATE TABLE t_ttsfjl (
+  xh INT NOT NULL AUTO_INCREMENT,
+  htbm INT NULL DEFAULT 0,
+  PRIMARY KEY (xh)
+);
+
+DROP TABLE IF EXISTS t_ygzd;
+CREATE TABLE t_ygzd (
+  bm SMALLINT NOT NULL,
+  xm TEXT NULL,
+  PRIMARY KEY (bm)
+);
+
+DROP TABLE IF EXISTS t_zdyxsf;
+CREATE TABLE t_zdyxsf (
+  tm INT NOT NULL,
+  ksmc VARCHAR(100) NOT NULL,
+  jcxm VARCHAR(100) NOT NULL,
+  tel TEXT NULL,
+  sbys TEXT NULL,
+  sbrq DATETIME NULL,
+  PRIMARY KEY (tm, ksmc, jcxm)
+);
+
+DROP TABLE IF EXISTS t_zhxm;
+CREATE TABLE t_zhxm (
+  zhbm INT NOT NULL,
+  zhmc TEXT NULL,
+  jg INT NULL DEFAULT 0,
+  ksbm INT NULL DEFAULT 0,
+  jclb SMALLINT NULL DEFAULT 0,
+  cqxm SMALLINT NULL DEFAULT 0,
+  quyu TEXT NULL,
+  wlks TEXT NULL,
+  jydl SMALLINT NULL DEFAULT 0,
+  dytmsl SMALLINT NULL DEFAULT 0,
+  color TEXT NULL,
+  wsbj SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (zhbm)
+);
 -- END entity tables
+
+-- ris_yyysq: the imaging system's request queue, written by RisAdapter.RisYyysqSave
+DROP TABLE IF EXISTS ris_yyysq;
+CREATE TABLE ris_yyysq (
+  jytm VARCHAR(100) NOT NULL,
+  sqlx INT NULL DEFAULT 0,
+  zt INT NULL DEFAULT 0,
+  info TEXT NULL,
+  rq DATETIME NULL
+);

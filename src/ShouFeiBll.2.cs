@@ -1,6 +1,5 @@
 using System.Linq;
 using Newtonsoft.Json;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities;
 
 namespace RENRABEX.BLL

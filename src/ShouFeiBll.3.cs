@@ -1,11 +1,8 @@
 using System.Linq;
-using RENRABEX.Kernel;
 using EAS.Data;
 using EAS.Services;
-using EAS.Data.Query;
 using System.Web.Configuration;
 using System.Transactions;
-using RENRABEX.Common;
 using RENRABEX.Entities;
 using EAS.Data.Linq;
 using RENRABEX.BLL;

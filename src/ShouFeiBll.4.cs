@@ -5,7 +5,6 @@ using RENRABEX.Entities;
 using EAS.Data.Linq;
 using EAS.Data;
 
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities.DTO;
 
 namespace RENRABEX.BLL

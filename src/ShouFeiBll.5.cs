@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENRABEX.BLL.Contract;
 using EAS.Services;
-using RENRABEX.Data.Coder;
 using RENRABEX.Entities;
 using RENRABEX.Entities.DTO;
 using Newtonsoft.Json;

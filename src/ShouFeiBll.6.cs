@@ -5,7 +5,6 @@ using RENRABEX.Data;
 using RENRABEX.Entities;
 using System.ServiceModel;
 using EAS.Services;
-using RENRABEX.BLL.Contract;
 using EAS.Data;
 using EAS.Data.Linq;
 using EAS.Data.Access;
@@ -202,7 +201,7 @@ namespace RENRABEX.BLL
                                     // If the color has no sample config, the name is empty and the
                                     // text is just "[1]", "[2]" and so on.
                                     tmdy.sj = (Lis_SampleConfigBLL.getInstance().GetConfig(t.color) == null ? "" : Lis_SampleConfigBLL.getInstance().GetConfig(t.color).SampleName) + "[" + i + "]";
-                                    tmdy.tm = t.tm;
+                                    tmdy.tm = t.tm.ToString();
                                     tmdy.typeid = 2;
                                     tms.Add(tmdy);
                                 }
@@ -292,7 +291,7 @@ namespace RENRABEX.BLL
                             tmdy.batch = i;
                             tmdy.jllx = 3;
                             tmdy.sj = (Lis_SampleConfigBLL.getInstance().GetConfig(t.color) == null ? "" : Lis_SampleConfigBLL.getInstance().GetConfig(t.color).SampleName) + "[" + i + "]";
-                            tmdy.tm = t.tm;
+                            tmdy.tm = t.tm.ToString();
                             tmdy.typeid = 2;
                             tms1.Add(tmdy);
                         }

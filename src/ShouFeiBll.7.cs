@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENRABEX.BLL.Contract;
 using EAS.Services;
 using RENRABEX.Entities;
 using RENRABEX.Entities.DTO;
@@ -38,7 +37,7 @@ namespace RENRABEX.BLL
                               select new { t.tm, p.zhmc, t.zhbm }).ToList();
                 result.ForEach(t => {
                     // Pads to ten digits, for example 12345 becomes "0000012345".
-                    ndys.Add(new dto_tmdy() { jytm = t.tm.ToString("0000000000"), jymx = t.zhmc });
+                    ndys.Add(new dto_tmdy() { jytm = t.tm.ToString("0000000000"), jymx = new List<dto_tmmx> { new dto_tmmx { xmlist = new List<dto_item> { new dto_item { zhmc = t.zhmc } } } } });
                 });
                 // Returns an empty list, not null, when nothing matches.
                 return ndys;
@@ -55,7 +54,7 @@ namespace RENRABEX.BLL
                               join p in db.t_zhxms.Where(t=>t.dytmsl>0) on t.zhbm equals p.zhbm
                               select new { t.tm, p.zhmc, t.zhbm }).ToList();
                 result.ForEach(t => {
-                    ndys.Add(new dto_tmdy() { jytm = t.tm.ToString("0000000000"), jymx = t.zhmc });
+                    ndys.Add(new dto_tmdy() { jytm = t.tm.ToString("0000000000"), jymx = new List<dto_tmmx> { new dto_tmmx { xmlist = new List<dto_item> { new dto_item { zhmc = t.zhmc } } } } });
                 });
                 return ndys;
             }

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using RENRABEX.Data;
 using RENRABEX.Entities;
 using RENRABEX.Entities.DTO;
-using RENRABEX.BLL.Contract;
 using EAS.Services;
 using EAS.Data.Access;
 using EAS.Data;

@@ -2,7 +2,6 @@ using EAS.Data.Access;
 using EAS.Data.Linq;
 using EAS.Data.ORM;
 using EAS.Services;
-using EAS.Services.Proxys;
 using RENRABEX.Data;
 using RENRABEX.Entities;
 using System;

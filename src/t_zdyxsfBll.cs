@@ -5,7 +5,6 @@ using EAS.Data;
 using EAS.Data.Access;
 using EAS.Data.ORM;
 using EAS.Data.Linq;
-using EAS.Data.Linq.Expressions;
 using EAS.Services;
 using RENRABEX.Data;
 using RENRABEX.Entities;

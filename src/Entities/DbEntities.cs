@@ -14,5 +14,23 @@ namespace RENRABEX.Entities
         public DataEntityQuery<t_tjjd> t_tjjds { get { return Table<t_tjjd>(); } }
         public DataEntityQuery<FenDian> FenDians { get { return Table<FenDian>(); } }
         public DataEntityQuery<lis_jydl> list_jydls { get { return Table<lis_jydl>(); } }
+        public DataEntityQuery<t_sfmxb> t_sfmxbs { get { return Table<t_sfmxb>(); } }
+        public DataEntityQuery<T_drxpjl> T_drxpjls { get { return Table<T_drxpjl>(); } }
+        public DataEntityQuery<t_ttsfjl> t_ttsfjls { get { return Table<t_ttsfjl>(); } }
+        public DataEntityQuery<t_zdyxsf> t_zdyxsfs { get { return Table<t_zdyxsf>(); } }
+        public DataEntityQuery<t_bqbd> t_bqbds { get { return Table<t_bqbd>(); } }
+        public DataEntityQuery<jy_sqd> jy_sqds { get { return Table<jy_sqd>(); } }
+        public DataEntityQuery<jy_sqd_mx> jy_sqd_mxs { get { return Table<jy_sqd_mx>(); } }
+        public DataEntityQuery<t_jxysjl> t_jxysjls { get { return Table<t_jxysjl>(); } }
+        public DataEntityQuery<t_htfzb> t_htfzbs { get { return Table<t_htfzb>(); } }
+        public DataEntityQuery<t_htxmb> t_htxmbs { get { return Table<t_htxmb>(); } }
+        public DataEntityQuery<t_jjxb> t_jjxbs { get { return Table<t_jjxb>(); } }
+        public DataEntityQuery<t_zhxm> t_zhxms { get { return Table<t_zhxm>(); } }
+        public DataEntityQuery<t_ygzd> t_ygzds { get { return Table<t_ygzd>(); } }
+        public DataEntityQuery<t_ht> t_hts { get { return Table<t_ht>(); } }
+        public DataEntityQuery<t_kh> t_khs { get { return Table<t_kh>(); } }
+        public DataEntityQuery<t_tcxmmx> t_tcxmmxs { get { return Table<t_tcxmmx>(); } }
+        public DataEntityQuery<t_gzb> t_gzbs { get { return Table<t_gzb>(); } }
+        public DataEntityQuery<Lis_SampleConfig> Lis_SampleConfigs { get { return Table<Lis_SampleConfig>(); } }
     }
 }

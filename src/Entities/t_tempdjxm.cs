@@ -14,5 +14,11 @@ namespace RENRABEX.Entities
         public short lissuccess { get; set; }
         public DateTime djrq { get; set; }
         public string djsj { get; set; }
+        public int ksbm { get; set; }
+        public string czy { get; set; }
+        public short upflag { get; set; }
+        public short fddm { get; set; }
+        public int jg { get; set; }
+        public int zhjg { get; set; }
     }
 }

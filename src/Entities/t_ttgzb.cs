@@ -14,5 +14,14 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string tel { get; set; }
+        public short tmztz { get; set; }
+        public short upflag { get; set; }
+        public int tjzje { get; set; }
+        public string bz { get; set; }
+        public int htfzbm { get; set; }
+        public int htbm { get; set; }
+        public short hyzk { get; set; }
+        public DateTime tjrq { get; set; }
+        public string sfzh { get; set; }
     }
 }

@@ -13,5 +13,13 @@ namespace RENRABEX.Entities.DTO
         public int hyh { get; set; }
         public string tcmc { get; set; }
         public int tczl { get; set; }
+        public short tmztz { get; set; }
+        public int lx { get; set; }
+        public int tcbm { get; set; }
+        public string khmc { get; set; }
+        public short hyzk { get; set; }
+        public DateTime tjrq { get; set; }
+        public string sfzh { get; set; }
+        public string ygdh { get; set; }
     }
 }

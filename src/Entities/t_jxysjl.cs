@@ -1,0 +1,15 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_jxysjl")]
+    public class t_jxysjl : DataEntity
+    {
+        [PrimaryKey] public int tm { get; set; }
+        [PrimaryKey] public int zhbm { get; set; }
+        public short ysbm { get; set; }
+        public string ywdb { get; set; }
+    }
+}

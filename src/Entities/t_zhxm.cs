@@ -1,0 +1,23 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_zhxm")]
+    public class t_zhxm : DataEntity
+    {
+        [PrimaryKey] public int zhbm { get; set; }
+        public string zhmc { get; set; }
+        public int jg { get; set; }
+        public int ksbm { get; set; }
+        public short jclb { get; set; }
+        public short cqxm { get; set; }
+        public string quyu { get; set; }
+        public string wlks { get; set; }
+        public short jydl { get; set; }
+        public short dytmsl { get; set; }
+        public string color { get; set; }
+        public short wsbj { get; set; }
+    }
+}
