@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace RENRABEX.Entities.DTO
 {
     /// <summary>A registered item of a barcode, as the charging screens list it.</summary>

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace RENRABEX.Entities.DTO
 {
     /// <summary>The contract group and customer of a group barcode.</summary>

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace RENRABEX.Entities.DTO
 {
     /// <summary>An item printed on a label, bs copies.</summary>

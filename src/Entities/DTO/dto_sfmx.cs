@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace RENRABEX.Entities.DTO
 {
     /// <summary>A payment line: amount je by method lx.</summary>
