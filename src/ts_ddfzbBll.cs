@@ -1,13 +1,11 @@
 using EAS.Data.Linq;
 using EAS.Services;
-using EAS.Services.Proxys;
 using Newtonsoft.Json;
 using RENRABEX.Data;
 using RENRABEX.Entities;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Transactions;
 
 namespace RENRABEX.BLL
 {

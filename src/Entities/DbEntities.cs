@@ -14,5 +14,24 @@ namespace RENRABEX.Entities
         public DataEntityQuery<t_tjjd> t_tjjds { get { return Table<t_tjjd>(); } }
         public DataEntityQuery<FenDian> FenDians { get { return Table<FenDian>(); } }
         public DataEntityQuery<lis_jydl> list_jydls { get { return Table<lis_jydl>(); } }
+        public DataEntityQuery<ts_dd> ts_dds { get { return Table<ts_dd>(); } }
+        public DataEntityQuery<ts_ddfzb> ts_ddfzbs { get { return Table<ts_ddfzb>(); } }
+        public DataEntityQuery<ts_ddxmb> ts_ddxmbs { get { return Table<ts_ddxmb>(); } }
+        public DataEntityQuery<ts_kh> ts_khs { get { return Table<ts_kh>(); } }
+        public DataEntityQuery<ts_khlxr> ts_khlxrs { get { return Table<ts_khlxr>(); } }
+        public DataEntityQuery<ts_khlx> ts_khlxs { get { return Table<ts_khlx>(); } }
+        public DataEntityQuery<ts_khly> ts_khlys { get { return Table<ts_khly>(); } }
+        public DataEntityQuery<ts_khzt> ts_khzts { get { return Table<ts_khzt>(); } }
+        public DataEntityQuery<ts_quyu> ts_quyus { get { return Table<ts_quyu>(); } }
+        public DataEntityQuery<ts_hangye> ts_hangyes { get { return Table<ts_hangye>(); } }
+        public DataEntityQuery<t_kh> t_khs { get { return Table<t_kh>(); } }
+        public DataEntityQuery<t_ht> t_hts { get { return Table<t_ht>(); } }
+        public DataEntityQuery<t_htfzb> t_htfzbs { get { return Table<t_htfzb>(); } }
+        public DataEntityQuery<t_htxmb> t_htxmbs { get { return Table<t_htxmb>(); } }
+        public DataEntityQuery<t_zhxm> t_zhxms { get { return Table<t_zhxm>(); } }
+        public DataEntityQuery<t_ygzd> t_ygzds { get { return Table<t_ygzd>(); } }
+        public DataEntityQuery<t_czygl> t_czygls { get { return Table<t_czygl>(); } }
+        public DataEntityQuery<czyrole> czyroles { get { return Table<czyrole>(); } }
+        public DataEntityQuery<Role> Roles { get { return Table<Role>(); } }
     }
 }

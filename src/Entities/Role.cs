@@ -1,0 +1,13 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("Role")]
+    public class Role : DataEntity
+    {
+        [PrimaryKey] public int id { get; set; }
+        public string RoleNmae { get; set; }
+    }
+}
