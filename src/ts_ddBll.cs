@@ -79,7 +79,7 @@ namespace RENRABEX.BLL
                  model.xsshczy=xsshczy;
                  model.xsshtg=0;
                  model.cwshtg=0;
-                 model.xsshyj="补通过";
+                 model.xsshyj="不通过";
                  _context.ts_dds.OrmAccessor.Update(model);
                  result.State=1;
                 result.Message="该订单审核结果：不通过!";
