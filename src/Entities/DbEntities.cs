@@ -32,5 +32,18 @@ namespace RENRABEX.Entities
         public DataEntityQuery<t_tcxmmx> t_tcxmmxs { get { return Table<t_tcxmmx>(); } }
         public DataEntityQuery<t_gzb> t_gzbs { get { return Table<t_gzb>(); } }
         public DataEntityQuery<Lis_SampleConfig> Lis_SampleConfigs { get { return Table<Lis_SampleConfig>(); } }
+        public DataEntityQuery<ts_dd> ts_dds { get { return Table<ts_dd>(); } }
+        public DataEntityQuery<ts_ddfzb> ts_ddfzbs { get { return Table<ts_ddfzb>(); } }
+        public DataEntityQuery<ts_ddxmb> ts_ddxmbs { get { return Table<ts_ddxmb>(); } }
+        public DataEntityQuery<ts_kh> ts_khs { get { return Table<ts_kh>(); } }
+        public DataEntityQuery<ts_khlxr> ts_khlxrs { get { return Table<ts_khlxr>(); } }
+        public DataEntityQuery<ts_khlx> ts_khlxs { get { return Table<ts_khlx>(); } }
+        public DataEntityQuery<ts_khly> ts_khlys { get { return Table<ts_khly>(); } }
+        public DataEntityQuery<ts_khzt> ts_khzts { get { return Table<ts_khzt>(); } }
+        public DataEntityQuery<ts_quyu> ts_quyus { get { return Table<ts_quyu>(); } }
+        public DataEntityQuery<ts_hangye> ts_hangyes { get { return Table<ts_hangye>(); } }
+        public DataEntityQuery<t_czygl> t_czygls { get { return Table<t_czygl>(); } }
+        public DataEntityQuery<czyrole> czyroles { get { return Table<czyrole>(); } }
+        public DataEntityQuery<Role> Roles { get { return Table<Role>(); } }
     }
 }

@@ -9,5 +9,11 @@ namespace RENRABEX.Entities
     {
         [PrimaryKey] public int khbm { get; set; }
         public string khmc { get; set; }
+        public string khdz { get; set; }
+        public string khgddh { get; set; }
+        public string khyb { get; set; }
+        public string khlxr { get; set; }
+        public short fddm { get; set; }
+        public string zjm { get; set; }
     }
 }

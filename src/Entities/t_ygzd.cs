@@ -9,5 +9,6 @@ namespace RENRABEX.Entities
     {
         [PrimaryKey] public short bm { get; set; }
         public string xm { get; set; }
+        public short zhuxiao { get; set; }
     }
 }
