@@ -34,6 +34,30 @@ CREATE TABLE lis_jydl (
   PRIMARY KEY (lisdl)
 );
 
+DROP TABLE IF EXISTS t_ccbg;
+CREATE TABLE t_ccbg (
+  tmh INT NOT NULL,
+  ksbm INT NOT NULL,
+  image_path VARCHAR(100) NOT NULL,
+  PRIMARY KEY (tmh, ksbm, image_path)
+);
+
+DROP TABLE IF EXISTS t_czylrqx;
+CREATE TABLE t_czylrqx (
+  czy VARCHAR(100) NOT NULL,
+  ksbm SMALLINT NOT NULL,
+  PRIMARY KEY (czy, ksbm)
+);
+
+DROP TABLE IF EXISTS t_fq;
+CREATE TABLE t_fq (
+  tm INT NOT NULL,
+  zhbm INT NOT NULL,
+  czy TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (tm, zhbm)
+);
+
 DROP TABLE IF EXISTS t_grgzb;
 CREATE TABLE t_grgzb (
   tm INT NOT NULL,
@@ -43,7 +67,73 @@ CREATE TABLE t_grgzb (
   csrq DATETIME NULL,
   hyh INT NULL DEFAULT 0,
   dh TEXT NULL,
+  sex1 TEXT NULL,
+  sex2 TEXT NULL,
+  zjm TEXT NULL,
+  tmztz SMALLINT NULL DEFAULT 0,
+  tjrq DATETIME NULL,
+  dyrq DATETIME NULL,
+  tcbm SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_ht;
+CREATE TABLE t_ht (
+  htbm INT NOT NULL,
+  khbm INT NULL DEFAULT 0,
+  PRIMARY KEY (htbm)
+);
+
+DROP TABLE IF EXISTS t_jcxm;
+CREATE TABLE t_jcxm (
+  jcxmbm INT NOT NULL,
+  jcxmmc TEXT NULL,
+  zcjg TEXT NULL,
+  dw TEXT NULL,
+  cksx DOUBLE NULL DEFAULT 0,
+  ckxx DOUBLE NULL DEFAULT 0,
+  cksx1 DOUBLE NULL DEFAULT 0,
+  ckxx1 DOUBLE NULL DEFAULT 0,
+  xssx INT NULL DEFAULT 0,
+  PRIMARY KEY (jcxmbm)
+);
+
+DROP TABLE IF EXISTS t_jglr;
+CREATE TABLE t_jglr (
+  jcbm INT NULL DEFAULT 0,
+  dw TEXT NULL,
+  xmmc TEXT NULL,
+  flag INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  zcjg TEXT NULL,
+  defzcjg TEXT NULL,
+  cksx TEXT NULL,
+  ckxx TEXT NULL,
+  ksbm INT NULL DEFAULT 0
+);
+
+DROP TABLE IF EXISTS t_kh;
+CREATE TABLE t_kh (
+  khbm INT NOT NULL,
+  khmc TEXT NULL,
+  PRIMARY KEY (khbm)
+);
+
+DROP TABLE IF EXISTS t_ks;
+CREATE TABLE t_ks (
+  ksbm INT NOT NULL,
+  ksmc TEXT NULL,
+  lx INT NULL DEFAULT 0,
+  kszdjg TEXT NULL,
+  xssx INT NULL DEFAULT 0,
+  PRIMARY KEY (ksbm)
+);
+
+DROP TABLE IF EXISTS t_tc;
+CREATE TABLE t_tc (
+  tcbm SMALLINT NOT NULL,
+  tcmc TEXT NULL,
+  PRIMARY KEY (tcbm)
 );
 
 DROP TABLE IF EXISTS t_tempdjxm;
@@ -55,6 +145,8 @@ CREATE TABLE t_tempdjxm (
   lissuccess SMALLINT NULL DEFAULT 0,
   djrq DATETIME NULL,
   djsj TEXT NULL,
+  ksbm INT NULL DEFAULT 0,
+  v_ztz TEXT NULL,
   PRIMARY KEY (tm, zhbm)
 );
 
@@ -89,6 +181,38 @@ CREATE TABLE t_ttgzb (
   csrq DATETIME NULL,
   hyh INT NULL DEFAULT 0,
   tel TEXT NULL,
+  sex1 TEXT NULL,
+  sex2 TEXT NULL,
+  zjm TEXT NULL,
+  tmztz SMALLINT NULL DEFAULT 0,
+  tjrq DATETIME NULL,
+  dyrq DATETIME NULL,
+  htbm INT NULL DEFAULT 0,
   PRIMARY KEY (tm)
 );
+
+DROP TABLE IF EXISTS t_zhxm;
+CREATE TABLE t_zhxm (
+  zhbm INT NOT NULL,
+  zhmc TEXT NULL,
+  xssx INT NULL DEFAULT 0,
+  ksbm INT NULL DEFAULT 0,
+  wsbj SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (zhbm)
+);
+
+DROP TABLE IF EXISTS t_zhxmmx;
+CREATE TABLE t_zhxmmx (
+  zhbm INT NOT NULL,
+  xmbm INT NOT NULL,
+  PRIMARY KEY (zhbm, xmbm)
+);
 -- END entity tables
+
+-- t_deltjjg: named only by the given SQL
+DROP TABLE IF EXISTS t_deltjjg;
+CREATE TABLE t_deltjjg LIKE t_tjjg;
+
+-- t_deltjjd: named only by the given SQL
+DROP TABLE IF EXISTS t_deltjjd;
+CREATE TABLE t_deltjjd LIKE t_tjjd;

@@ -5,7 +5,7 @@ using EAS.Data.Access;
 
 namespace RENRABEX.BLL
 {
-    public partial class t_tempdjxmBll : RENRABEX.BLL.Contract.It_tempdjxm
+    public partial class t_tempdjxmBll : It_tempdjxm
     {
         public string getDrtjr(DateTime djrq, string czym)
         {

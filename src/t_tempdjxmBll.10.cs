@@ -4,8 +4,6 @@ using System.ServiceModel;
 using EAS.Services;
 using RENRABEX.Entities;
 using EAS.Data.Linq;
-using EAS.Data.Linq.Builder;
-using RENRABEX.Kernel;
 using Newtonsoft.Json;
 
 namespace RENRABEX.BLL

@@ -4,12 +4,8 @@ using System.IO;
 using System.Linq;
 using RENRABEX.Entities;
 using RENRABEX.BLL;
-using RENRABEX.BLL.Contract;
-using RENRABEX.Kernel;
 using EAS.Services;
 using Newtonsoft.Json;
-using FastReport;
-using FastReport.Export.Image;
 using System.Collections.Generic;
 
 
@@ -19,7 +15,7 @@ namespace RENRABEX.BLL
 	/// <summary>
 	/// 查体项目表
 	/// </summary>
-    public partial class t_tempdjxmBll : RENRABEX.BLL.Contract.It_tempdjxm
+    public partial class t_tempdjxmBll : It_tempdjxm
     {
         public string rygzl(DateTime startTime, DateTime endTime, string czym)
         {

@@ -3,17 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using EAS.Services;
 using EAS.Data.Access;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities;
 using System.Security.Cryptography;
 using System.ServiceModel;
 using EAS.Data;
-using EAS.IO;
 using System.Data.SqlClient;
-using Apache.NMS;
-using Apache.NMS.ActiveMQ;
 using Newtonsoft.Json;
-using FastReport;
 namespace RENRABEX.BLL
 {
     /// <summary>

@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
 using EAS.Services;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities;
 using System.Linq;
 
 
 namespace RENRABEX.BLL
 {
-    [ServiceObject("查体项目表")]
-    [ServiceBind(typeof(It_tempdjxm))]
-    public class t_tempdjxmBll : It_tempdjxm
+    public partial class t_tempdjxmBll : It_tempdjxm
     {
         /// <summary>
         /// Returns a flat list of package header rows, each followed directly by its test items in

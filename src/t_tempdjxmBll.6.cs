@@ -5,18 +5,16 @@ using EAS.Data;
 using EAS.Data.Linq;
 using EAS.Services;
 using RENRABEX.Entities;
-using RENRABEX.Kernel;
 using EAS;
 using System.Linq.Expressions;
 using Newtonsoft.Json;  
-using RENRABEX.BLL.MQ;
 
 namespace RENRABEX.BLL
 {
     /// <summary>
     /// 查体项目表
     /// </summary>
-    public partial class t_tempdjxmBll : Entities.It_tempdjxm
+    public partial class t_tempdjxmBll : It_tempdjxm
     {
         public string getHuaYanInfo(DateTime startTime, DateTime endTime, int ksbm, int tm)
         {

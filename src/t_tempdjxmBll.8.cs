@@ -1,5 +1,4 @@
 using RENRABEX.Entities;
-using RENRABEX.Kernel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using EAS.Data;
 using EAS.Data.Linq;
 using EAS.Data.ORM;
 using EAS.Services;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities;
 using EAS.Data.Access;
 using RENRABEX.Data;
@@ -19,7 +18,7 @@ namespace RENRABEX.BLL
     /// </summary>
     [ServiceObject("查体项目表")]//定义为一个服务对象，服务对象名为“查体项目表”
     [ServiceBind(typeof(It_tempdjxm))]//绑定It_tempdjxm接口到此服务对象
-    public class t_tempdjxmBll : It_tempdjxm
+    public partial class t_tempdjxmBll : It_tempdjxm
     {
         #region IIt_tempdjxm 成员
         public string getInfo(string tm)

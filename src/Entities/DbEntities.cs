@@ -14,5 +14,15 @@ namespace RENRABEX.Entities
         public DataEntityQuery<t_tjjd> t_tjjds { get { return Table<t_tjjd>(); } }
         public DataEntityQuery<FenDian> FenDians { get { return Table<FenDian>(); } }
         public DataEntityQuery<lis_jydl> list_jydls { get { return Table<lis_jydl>(); } }
+        public DataEntityQuery<t_czylrqx> t_czylrqxs { get { return Table<t_czylrqx>(); } }
+        public DataEntityQuery<t_ks> t_kss { get { return Table<t_ks>(); } }
+        public DataEntityQuery<t_zhxm> t_zhxms { get { return Table<t_zhxm>(); } }
+        public DataEntityQuery<t_zhxmmx> t_zhxmmxs { get { return Table<t_zhxmmx>(); } }
+        public DataEntityQuery<t_jcxm> t_jcxms { get { return Table<t_jcxm>(); } }
+        public DataEntityQuery<t_fq> t_fqs { get { return Table<t_fq>(); } }
+        public DataEntityQuery<t_ccbg> CCBG { get { return Table<t_ccbg>(); } }
+        public DataEntityQuery<t_ht> t_hts { get { return Table<t_ht>(); } }
+        public DataEntityQuery<t_kh> t_khs { get { return Table<t_kh>(); } }
+        public DataEntityQuery<t_tc> t_tcs { get { return Table<t_tc>(); } }
     }
 }

@@ -14,5 +14,12 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string tel { get; set; }
+        public string sex1 { get; set; }
+        public string sex2 { get; set; }
+        public string zjm { get; set; }
+        public short tmztz { get; set; }
+        public DateTime tjrq { get; set; }
+        public DateTime? dyrq { get; set; }
+        public int htbm { get; set; }
     }
 }

@@ -18,6 +18,14 @@ namespace EAS.Data.Linq
     {
         public DataContext() : base(o => o.UseConnectionString(ProviderName.MariaDB10MySqlConnector, ConnectionString())) { }
 
+        // The EAS provider translated DateTime.CompareTo and AddMilliseconds inside queries;
+        // linq2db is taught them here (its MariaDB form of AddMilliseconds names no valid unit).
+        static DataContext()
+        {
+            LinqToDB.Linq.Expressions.MapMember<DateTime, DateTime, int>((a, b) => a.CompareTo(b), (a, b) => a > b ? 1 : a < b ? -1 : 0);
+            LinqToDB.Linq.Expressions.MapMember<DateTime, double, DateTime>((d, ms) => d.AddMilliseconds(ms), (d, ms) => d.AddSeconds(ms / 1000));
+        }
+
         /// <summary>The connection string named "DbEntities" in the program's config file; the
         /// environment variable RENRABEX_DBNAME, where set, names another database (as db/up does).</summary>
         public static string ConnectionString()

@@ -1,0 +1,16 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_ks")]
+    public class t_ks : DataEntity
+    {
+        [PrimaryKey] public int ksbm { get; set; }
+        public string ksmc { get; set; }
+        public int lx { get; set; }
+        public string kszdjg { get; set; }
+        public int xssx { get; set; }
+    }
+}
