@@ -90,11 +90,26 @@ CREATE TABLE t_bqbd (
   PRIMARY KEY (tm)
 );
 
+DROP TABLE IF EXISTS t_ccbg;
+CREATE TABLE t_ccbg (
+  tmh INT NOT NULL,
+  ksbm INT NOT NULL,
+  image_path VARCHAR(100) NOT NULL,
+  PRIMARY KEY (tmh, ksbm, image_path)
+);
+
 DROP TABLE IF EXISTS t_czygl;
 CREATE TABLE t_czygl (
   czym VARCHAR(100) NOT NULL,
   ygbm SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (czym)
+);
+
+DROP TABLE IF EXISTS t_czylrqx;
+CREATE TABLE t_czylrqx (
+  czy VARCHAR(100) NOT NULL,
+  ksbm SMALLINT NOT NULL,
+  PRIMARY KEY (czy, ksbm)
 );
 
 DROP TABLE IF EXISTS T_drxpjl;
@@ -124,6 +139,15 @@ CREATE TABLE T_drxpjl (
   PRIMARY KEY (xh)
 );
 
+DROP TABLE IF EXISTS t_fq;
+CREATE TABLE t_fq (
+  tm INT NOT NULL,
+  zhbm INT NOT NULL,
+  czy TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (tm, zhbm)
+);
+
 DROP TABLE IF EXISTS t_grgzb;
 CREATE TABLE t_grgzb (
   tm INT NOT NULL,
@@ -146,6 +170,10 @@ CREATE TABLE t_grgzb (
   sfzh TEXT NULL,
   fddm SMALLINT NULL DEFAULT 0,
   jxqrzt SMALLINT NULL DEFAULT 0,
+  sex1 TEXT NULL,
+  sex2 TEXT NULL,
+  zjm TEXT NULL,
+  dyrq DATETIME NULL,
   PRIMARY KEY (tm)
 );
 
@@ -205,6 +233,34 @@ CREATE TABLE t_htxmb (
   PRIMARY KEY (htfzbm, zhbm)
 );
 
+DROP TABLE IF EXISTS t_jcxm;
+CREATE TABLE t_jcxm (
+  jcxmbm INT NOT NULL,
+  jcxmmc TEXT NULL,
+  zcjg TEXT NULL,
+  dw TEXT NULL,
+  cksx DOUBLE NULL DEFAULT 0,
+  ckxx DOUBLE NULL DEFAULT 0,
+  cksx1 DOUBLE NULL DEFAULT 0,
+  ckxx1 DOUBLE NULL DEFAULT 0,
+  xssx INT NULL DEFAULT 0,
+  PRIMARY KEY (jcxmbm)
+);
+
+DROP TABLE IF EXISTS t_jglr;
+CREATE TABLE t_jglr (
+  jcbm INT NULL DEFAULT 0,
+  dw TEXT NULL,
+  xmmc TEXT NULL,
+  flag INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  zcjg TEXT NULL,
+  defzcjg TEXT NULL,
+  cksx TEXT NULL,
+  ckxx TEXT NULL,
+  ksbm INT NULL DEFAULT 0
+);
+
 DROP TABLE IF EXISTS t_jjxb;
 CREATE TABLE t_jjxb (
   tm INT NULL DEFAULT 0,
@@ -237,6 +293,16 @@ CREATE TABLE t_kh (
   fddm SMALLINT NULL DEFAULT 0,
   zjm TEXT NULL,
   PRIMARY KEY (khbm)
+);
+
+DROP TABLE IF EXISTS t_ks;
+CREATE TABLE t_ks (
+  ksbm INT NOT NULL,
+  ksmc TEXT NULL,
+  lx INT NULL DEFAULT 0,
+  kszdjg TEXT NULL,
+  xssx INT NULL DEFAULT 0,
+  PRIMARY KEY (ksbm)
 );
 
 DROP TABLE IF EXISTS t_sfmxb;
@@ -283,6 +349,7 @@ CREATE TABLE t_tempdjxm (
   fddm SMALLINT NULL DEFAULT 0,
   jg INT NULL DEFAULT 0,
   zhjg INT NULL DEFAULT 0,
+  v_ztz TEXT NULL,
   PRIMARY KEY (tm, zhbm)
 );
 
@@ -337,6 +404,10 @@ CREATE TABLE t_ttgzb (
   hyzk SMALLINT NULL DEFAULT 0,
   tjrq DATETIME NULL,
   sfzh TEXT NULL,
+  sex1 TEXT NULL,
+  sex2 TEXT NULL,
+  zjm TEXT NULL,
+  dyrq DATETIME NULL,
   PRIMARY KEY (tm)
 );
 
@@ -380,7 +451,15 @@ CREATE TABLE t_zhxm (
   dytmsl SMALLINT NULL DEFAULT 0,
   color TEXT NULL,
   wsbj SMALLINT NULL DEFAULT 0,
+  xssx INT NULL DEFAULT 0,
   PRIMARY KEY (zhbm)
+);
+
+DROP TABLE IF EXISTS t_zhxmmx;
+CREATE TABLE t_zhxmmx (
+  zhbm INT NOT NULL,
+  xmbm INT NOT NULL,
+  PRIMARY KEY (zhbm, xmbm)
 );
 
 DROP TABLE IF EXISTS ts_dd;
@@ -502,3 +581,11 @@ CREATE TABLE ris_yyysq (
   info TEXT NULL,
   rq DATETIME NULL
 );
+
+-- t_deltjjg: named only by the given SQL
+DROP TABLE IF EXISTS t_deltjjg;
+CREATE TABLE t_deltjjg LIKE t_tjjg;
+
+-- t_deltjjd: named only by the given SQL
+DROP TABLE IF EXISTS t_deltjjd;
+CREATE TABLE t_deltjjd LIKE t_tjjd;

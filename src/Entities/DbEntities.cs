@@ -45,5 +45,12 @@ namespace RENRABEX.Entities
         public DataEntityQuery<t_czygl> t_czygls { get { return Table<t_czygl>(); } }
         public DataEntityQuery<czyrole> czyroles { get { return Table<czyrole>(); } }
         public DataEntityQuery<Role> Roles { get { return Table<Role>(); } }
+        public DataEntityQuery<t_czylrqx> t_czylrqxs { get { return Table<t_czylrqx>(); } }
+        public DataEntityQuery<t_ks> t_kss { get { return Table<t_ks>(); } }
+        public DataEntityQuery<t_zhxmmx> t_zhxmmxs { get { return Table<t_zhxmmx>(); } }
+        public DataEntityQuery<t_jcxm> t_jcxms { get { return Table<t_jcxm>(); } }
+        public DataEntityQuery<t_fq> t_fqs { get { return Table<t_fq>(); } }
+        public DataEntityQuery<t_ccbg> CCBG { get { return Table<t_ccbg>(); } }
+        public DataEntityQuery<t_tc> t_tcs { get { return Table<t_tc>(); } }
     }
 }

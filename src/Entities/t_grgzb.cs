@@ -27,5 +27,9 @@ namespace RENRABEX.Entities
         public string sfzh { get; set; }
         public short fddm { get; set; }
         public short? jxqrzt { get; set; }
+        public string sex1 { get; set; }
+        public string sex2 { get; set; }
+        public string zjm { get; set; }
+        public DateTime? dyrq { get; set; }
     }
 }

@@ -20,5 +20,6 @@ namespace RENRABEX.Entities
         public short fddm { get; set; }
         public int jg { get; set; }
         public int zhjg { get; set; }
+        public string v_ztz { get; set; }
     }
 }

@@ -23,5 +23,9 @@ namespace RENRABEX.Entities
         public short hyzk { get; set; }
         public DateTime tjrq { get; set; }
         public string sfzh { get; set; }
+        public string sex1 { get; set; }
+        public string sex2 { get; set; }
+        public string zjm { get; set; }
+        public DateTime? dyrq { get; set; }
     }
 }

@@ -19,5 +19,6 @@ namespace RENRABEX.Entities
         public short dytmsl { get; set; }
         public string color { get; set; }
         public short wsbj { get; set; }
+        public int xssx { get; set; }
     }
 }
