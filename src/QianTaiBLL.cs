@@ -4,8 +4,6 @@ using System.Linq;
 
 using System.ServiceModel;
 using System.Collections.Generic;
-using FastReport;
-using FastReport.Utils;
 
 using EAS.Data;
 using EAS.Data.Access;
@@ -13,11 +11,8 @@ using EAS.Data.Linq;
 using EAS.Data.ORM;
 using EAS.Services;
 
-using RENRABEX.Common;
 using RENRABEX.Entities;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Data;
-using RENRABEX.BLL.Extension;
 using RENRABEX.Entities.DTO;
 
 using Newtonsoft.Json;

@@ -3,7 +3,6 @@ using System.Linq;
 using EAS.Services;
 using System.Collections.Generic;
 using EAS.Data.Linq;
-using RENRABEX.Kernel;
 using RENRABEX.Entities;
 using RENRABEX.Entities.DTO;
 

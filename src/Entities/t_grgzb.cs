@@ -14,5 +14,21 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string dh { get; set; }
+        public short tmztz { get; set; }
+        public short hyzk { get; set; }
+        public string sfzh { get; set; }
+        public DateTime? dyrq { get; set; }
+        public short upflag { get; set; }
+        public short fddm { get; set; }
+        public DateTime tjrq { get; set; }
+        public short tcbm { get; set; }
+        public short tczl { get; set; }
+        public string dz { get; set; }
+        public short dxtj { get; set; }
+        public string bz { get; set; }
+        public string image { get; set; }
+        public int tjzje { get; set; }
+        public short czjjxbj { get; set; }
+        public short? jxqrzt { get; set; }
     }
 }

@@ -14,5 +14,8 @@ namespace RENRABEX.Entities
         public short lissuccess { get; set; }
         public DateTime djrq { get; set; }
         public string djsj { get; set; }
+        public short upflag { get; set; }
+        public int ksbm { get; set; }
+        public short fddm { get; set; }
     }
 }

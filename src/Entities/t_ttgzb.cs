@@ -14,5 +14,25 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string tel { get; set; }
+        public short tmztz { get; set; }
+        public short hyzk { get; set; }
+        public string sfzh { get; set; }
+        public string image { get; set; }
+        public string ygh { get; set; }
+        public string ssbm { get; set; }
+        public DateTime? dyrq { get; set; }
+        public short upflag { get; set; }
+        public short fddm { get; set; }
+        public DateTime tjrq { get; set; }
+        public int htfzbm { get; set; }
+        public int htbm { get; set; }
+        public string djczy { get; set; }
+        public string bz { get; set; }
+        public short tjjb { get; set; }
+        public int xh { get; set; }
+        public short dybz { get; set; }
+        public short cs { get; set; }
+        public int tjzje { get; set; }
+        public short czjjxbj { get; set; }
     }
 }

@@ -13,5 +13,19 @@ namespace RENRABEX.Entities.DTO
         public int hyh { get; set; }
         public string tcmc { get; set; }
         public int tczl { get; set; }
+        public short tmztz { get; set; }
+        public short hyzk { get; set; }
+        public string sfzh { get; set; }
+        public int lx { get; set; }
+        public string image { get; set; }
+        public string ygbh { get; set; }
+        public string ygbm { get; set; }
+        public string ygdh { get; set; }
+        public DateTime tjrq { get; set; }
+        public int tcbm { get; set; }
+        public short jxgzfbj { get; set; }
+        public short fddm { get; set; }
+        public short gzfbj { get; set; }
+        public short jxzl { get; set; }
     }
 }

@@ -1,0 +1,15 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_fq")]
+    public class t_fq : DataEntity
+    {
+        [PrimaryKey] public int tm { get; set; }
+        [PrimaryKey] public int zhbm { get; set; }
+        [PrimaryKey] public short fddm { get; set; }
+        public string czy { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_jxysjl")]
+    public class t_jxysjl : DataEntity
+    {
+        [PrimaryKey] public int tm { get; set; }
+        [PrimaryKey] public int zhbm { get; set; }
+        public string ysbm { get; set; }
+        public short upflag { get; set; }
+        public short fddm { get; set; }
+        public DateTime rq { get; set; }
+        public string ywdb { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_kh")]
+    public class t_kh : DataEntity
+    {
+        [PrimaryKey] public int khbm { get; set; }
+        public string khmc { get; set; }
+    }
+}
