@@ -162,14 +162,13 @@ CREATE TABLE t_jjxb (
 
 DROP TABLE IF EXISTS t_jxysjl;
 CREATE TABLE t_jxysjl (
-  tm INT NOT NULL,
-  zhbm INT NOT NULL,
+  tm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
   ysbm TEXT NULL,
   upflag SMALLINT NULL DEFAULT 0,
   fddm SMALLINT NULL DEFAULT 0,
   rq DATETIME NULL,
-  ywdb TEXT NULL,
-  PRIMARY KEY (tm, zhbm)
+  ywdb TEXT NULL
 );
 
 DROP TABLE IF EXISTS t_kh;
