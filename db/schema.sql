@@ -174,6 +174,10 @@ CREATE TABLE t_grgzb (
   sex2 TEXT NULL,
   zjm TEXT NULL,
   dyrq DATETIME NULL,
+  dz TEXT NULL,
+  dxtj SMALLINT NULL DEFAULT 0,
+  image TEXT NULL,
+  czjjxbj SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (tm)
 );
 
@@ -233,6 +237,41 @@ CREATE TABLE t_htxmb (
   PRIMARY KEY (htfzbm, zhbm)
 );
 
+DROP TABLE IF EXISTS t_hyb;
+CREATE TABLE t_hyb (
+  hyh INT NOT NULL,
+  sfz TEXT NULL,
+  hybz SMALLINT NULL DEFAULT 0,
+  xm TEXT NULL,
+  xb SMALLINT NULL DEFAULT 0,
+  nl SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  csrq DATETIME NULL,
+  dw TEXT NULL,
+  mz TEXT NULL,
+  xx SMALLINT NULL DEFAULT 0,
+  zw TEXT NULL,
+  txdz TEXT NULL,
+  yb TEXT NULL,
+  tel1 TEXT NULL,
+  tel2 TEXT NULL,
+  tel3 TEXT NULL,
+  email TEXT NULL,
+  yhjb SMALLINT NULL DEFAULT 0,
+  bz TEXT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (hyh)
+);
+
+DROP TABLE IF EXISTS t_hzfx;
+CREATE TABLE t_hzfx (
+  tm INT NOT NULL,
+  zt SMALLINT NULL DEFAULT 0,
+  shtg SMALLINT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (tm)
+);
+
 DROP TABLE IF EXISTS t_jcxm;
 CREATE TABLE t_jcxm (
   jcxmbm INT NOT NULL,
@@ -244,6 +283,7 @@ CREATE TABLE t_jcxm (
   cksx1 DOUBLE NULL DEFAULT 0,
   ckxx1 DOUBLE NULL DEFAULT 0,
   xssx INT NULL DEFAULT 0,
+  ksbm INT NULL DEFAULT 0,
   PRIMARY KEY (jcxmbm)
 );
 
@@ -270,7 +310,12 @@ CREATE TABLE t_jjxb (
   jjx SMALLINT NULL DEFAULT 0,
   jjxlx SMALLINT NULL DEFAULT 0,
   jjxje INT NULL DEFAULT 0,
-  upflag SMALLINT NULL DEFAULT 0
+  upflag SMALLINT NULL DEFAULT 0,
+  xh INT NOT NULL,
+  jglx SMALLINT NULL DEFAULT 0,
+  czy TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (xh)
 );
 
 DROP TABLE IF EXISTS t_jxysjl;
@@ -279,6 +324,9 @@ CREATE TABLE t_jxysjl (
   zhbm INT NOT NULL,
   ysbm SMALLINT NULL DEFAULT 0,
   ywdb TEXT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
+  fddm SMALLINT NULL DEFAULT 0,
+  rq DATETIME NULL,
   PRIMARY KEY (tm, zhbm)
 );
 
@@ -324,6 +372,11 @@ DROP TABLE IF EXISTS t_tc;
 CREATE TABLE t_tc (
   tcbm SMALLINT NOT NULL,
   tcmc TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  upflag TEXT NULL,
+  zhuxiao SMALLINT NULL DEFAULT 0,
+  xb SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (tcbm)
 );
 
@@ -408,6 +461,16 @@ CREATE TABLE t_ttgzb (
   sex2 TEXT NULL,
   zjm TEXT NULL,
   dyrq DATETIME NULL,
+  image TEXT NULL,
+  ygh TEXT NULL,
+  ssbm TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  djczy TEXT NULL,
+  tjjb SMALLINT NULL DEFAULT 0,
+  xh INT NULL DEFAULT 0,
+  dybz SMALLINT NULL DEFAULT 0,
+  cs SMALLINT NULL DEFAULT 0,
+  czjjxbj SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (tm)
 );
 
@@ -423,6 +486,7 @@ CREATE TABLE t_ygzd (
   bm SMALLINT NOT NULL,
   xm TEXT NULL,
   zhuxiao SMALLINT NULL DEFAULT 0,
+  yydm SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (bm)
 );
 
@@ -452,6 +516,9 @@ CREATE TABLE t_zhxm (
   color TEXT NULL,
   wsbj SMALLINT NULL DEFAULT 0,
   xssx INT NULL DEFAULT 0,
+  jg_v DECIMAL(18,4) NULL DEFAULT 0,
+  xb SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (zhbm)
 );
 
@@ -589,3 +656,27 @@ CREATE TABLE t_deltjjg LIKE t_tjjg;
 -- t_deltjjd: named only by the given SQL
 DROP TABLE IF EXISTS t_deltjjd;
 CREATE TABLE t_deltjjd LIKE t_tjjd;
+
+-- t_jjdtx: named only by the given SQL
+DROP TABLE IF EXISTS t_jjdtx;
+CREATE TABLE t_jjdtx (
+  tm INT NOT NULL
+);
+
+-- pd_yssj: named only by the given SQL (and the queue, PaiDuiJiaoHaoBLL): the examinee, one row a barcode
+DROP TABLE IF EXISTS pd_yssj;
+CREATE TABLE pd_yssj (
+  qtxtid INT NOT NULL PRIMARY KEY,
+  xm TEXT NULL,
+  txm TEXT NULL
+);
+
+-- pd_rylb: named only by the given SQL (and the queue, PaiDuiJiaoHaoBLL): the department a barcode is queued for
+DROP TABLE IF EXISTS pd_rylb;
+CREATE TABLE pd_rylb (
+  qtxtid INT NOT NULL PRIMARY KEY,
+  xm TEXT NULL,
+  txm TEXT NULL,
+  ksbm INT NULL,
+  pdsj DATETIME NULL
+);

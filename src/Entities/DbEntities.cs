@@ -52,5 +52,7 @@ namespace RENRABEX.Entities
         public DataEntityQuery<t_fq> t_fqs { get { return Table<t_fq>(); } }
         public DataEntityQuery<t_ccbg> CCBG { get { return Table<t_ccbg>(); } }
         public DataEntityQuery<t_tc> t_tcs { get { return Table<t_tc>(); } }
+        public DataEntityQuery<t_hyb> t_hybs { get { return Table<t_hyb>(); } }
+        public DataEntityQuery<t_hzfx> t_hzfxs { get { return Table<t_hzfx>(); } }
     }
 }

@@ -31,5 +31,9 @@ namespace RENRABEX.Entities
         public string sex2 { get; set; }
         public string zjm { get; set; }
         public DateTime? dyrq { get; set; }
+        public string dz { get; set; }
+        public short dxtj { get; set; }
+        public string image { get; set; }
+        public short czjjxbj { get; set; }
     }
 }

@@ -16,5 +16,6 @@ namespace RENRABEX.Entities
         public double cksx1 { get; set; }
         public double ckxx1 { get; set; }
         public int xssx { get; set; }
+        public int ksbm { get; set; }
     }
 }

@@ -15,5 +15,9 @@ namespace RENRABEX.Entities
         public short jjxlx { get; set; }
         public int jjxje { get; set; }
         public short upflag { get; set; }
+        [PrimaryKey] public int xh { get; set; }
+        public short jglx { get; set; }
+        public string czy { get; set; }
+        public short fddm { get; set; }
     }
 }

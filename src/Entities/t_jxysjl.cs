@@ -11,5 +11,8 @@ namespace RENRABEX.Entities
         [PrimaryKey] public int zhbm { get; set; }
         public short ysbm { get; set; }
         public string ywdb { get; set; }
+        public short upflag { get; set; }
+        public short fddm { get; set; }
+        public DateTime rq { get; set; }
     }
 }

@@ -9,5 +9,10 @@ namespace RENRABEX.Entities
     {
         [PrimaryKey] public short tcbm { get; set; }
         public string tcmc { get; set; }
+        public short fddm { get; set; }
+        public string upflag { get; set; }
+        public short zhuxiao { get; set; }
+        public short xb { get; set; }
+        public short hyzk { get; set; }
     }
 }

@@ -27,5 +27,15 @@ namespace RENRABEX.Entities
         public string sex2 { get; set; }
         public string zjm { get; set; }
         public DateTime? dyrq { get; set; }
+        public string image { get; set; }
+        public string ygh { get; set; }
+        public string ssbm { get; set; }
+        public short fddm { get; set; }
+        public string djczy { get; set; }
+        public short tjjb { get; set; }
+        public int xh { get; set; }
+        public short dybz { get; set; }
+        public short cs { get; set; }
+        public short czjjxbj { get; set; }
     }
 }

@@ -20,5 +20,8 @@ namespace RENRABEX.Entities
         public string color { get; set; }
         public short wsbj { get; set; }
         public int xssx { get; set; }
+        public decimal jg_v { get; set; }
+        public short xb { get; set; }
+        public short hyzk { get; set; }
     }
 }

@@ -21,5 +21,12 @@ namespace RENRABEX.Entities.DTO
         public DateTime tjrq { get; set; }
         public string sfzh { get; set; }
         public string ygdh { get; set; }
+        public string image { get; set; }
+        public string ygbh { get; set; }
+        public string ygbm { get; set; }
+        public short jxgzfbj { get; set; }
+        public short fddm { get; set; }
+        public short gzfbj { get; set; }
+        public short jxzl { get; set; }
     }
 }
