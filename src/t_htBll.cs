@@ -5,8 +5,6 @@ using EAS.Data;
 using EAS.Data.Linq;
 using EAS.Services;
 using System.Transactions;
-using cn.vansky.eas.log;
-using cn.vansky.eas;
 using RENRABEX.Entities;
 using RENRABEX.BLL;
 using Newtonsoft.Json;

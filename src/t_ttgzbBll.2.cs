@@ -7,8 +7,6 @@ using EAS.Data;
 using EAS.Services;
 using System.Data;
 using Newtonsoft.Json;
-using Apache.NMS;
-using Apache.NMS.ActiveMQ;
 
 namespace RENRABEX.BLL
 {

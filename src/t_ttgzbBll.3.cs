@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 
 namespace RENRABEX.BLL
 {
-    public partial class t_ttgzbBll : RENRABEX.BLL.Contract.It_ttgzb
+    public partial class t_ttgzbBll : It_ttgzb
     {
         /// <summary>
         /// 根据条码查询体检检查的项目

@@ -3,7 +3,6 @@ using System.Linq;
 using EAS.Data.Access;
 using EAS.Data.Linq;
 using Newtonsoft.Json;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Data;
 using RENRABEX.Entities;
 

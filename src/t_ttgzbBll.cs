@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities;
 using EAS.Services;
 using Newtonsoft.Json;

@@ -14,5 +14,24 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string dh { get; set; }
+        public string sex2 { get; set; }
+        public DateTime tjrq { get; set; }
+        public DateTime? dyrq { get; set; }
+        public string dysj { get; set; }
+        public short tmztz { get; set; }
+        public short fddm { get; set; }
+        public string sfzh { get; set; }
+        public string dz { get; set; }
+        public string djczy { get; set; }
+        public string xiaoshou { get; set; }
+        public string doctor { get; set; }
+        public string zjm { get; set; }
+        public DateTime? dcrq { get; set; }
+        public string bz { get; set; }
+        public int khlx { get; set; }
+        public short tcbm { get; set; }
+        public int hfbz { get; set; }
+        public short hyzk { get; set; }
+        public int dxtj { get; set; }
     }
 }

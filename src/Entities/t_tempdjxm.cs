@@ -14,5 +14,8 @@ namespace RENRABEX.Entities
         public short lissuccess { get; set; }
         public DateTime djrq { get; set; }
         public string djsj { get; set; }
+        public int ksbm { get; set; }
+        public string v_ztz { get; set; }
+        public string czy { get; set; }
     }
 }

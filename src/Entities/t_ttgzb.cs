@@ -14,5 +14,31 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string tel { get; set; }
+        public string sex2 { get; set; }
+        public DateTime tjrq { get; set; }
+        public short tmztz { get; set; }
+        public string tmztz2 { get; set; }
+        public string ygh { get; set; }
+        public string ssbm { get; set; }
+        public string bz { get; set; }
+        public string zjm { get; set; }
+        public DateTime? dyrq { get; set; }
+        public string dysj { get; set; }
+        public DateTime? dcrq { get; set; }
+        public string djczy { get; set; }
+        public string beizhu { get; set; }
+        public int khlx { get; set; }
+        public int htbm { get; set; }
+        public int htfzbm { get; set; }
+        public string sfzh { get; set; }
+        public decimal tjzje { get; set; }
+        public int xh { get; set; }
+        public short fddm { get; set; }
+        public short hyzk { get; set; }
+        public string hyzk2 { get; set; }
+
+        t_htfzb _htfzb;
+        [Association(ThisKey = "htfzbm", OtherKey = "htfzbm"), Newtonsoft.Json.JsonIgnore]
+        public t_htfzb htfzb { get { return _htfzb ?? (_htfzb = Load<t_htfzb>(f => f.htfzbm == htfzbm)); } set { _htfzb = value; } }
     }
 }

@@ -65,6 +65,7 @@ namespace EAS.Data.Linq
         public void Update(T entity) { OrmAccessor.Update(entity); }
         public void Delete(T entity) { OrmAccessor.Delete(entity); }
         public int Delete(Expression<Func<T, bool>> predicate) { return table.Where(predicate).Delete(); }
+        public int Delete<E>(Expression<Func<E, bool>> predicate) where E : class { return context.GetTable<E>().Where(predicate).Delete(); }
     }
 
     /// <summary>Writes and reads any entity in its own table, by its primary key.</summary>

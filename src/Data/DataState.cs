@@ -1,0 +1,9 @@
+namespace RENRABEX.Data
+{
+    /// <summary>Result codes of OperationResult.State.</summary>
+    public class DataState
+    {
+        public const byte Failure = 0;
+        public const byte Successful = 1;
+    }
+}
