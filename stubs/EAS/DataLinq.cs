@@ -16,6 +16,21 @@ namespace EAS.Data.Linq
 {
     public class DataContext : DataConnection
     {
+        // DateTime.ToString(format) where a query needs it on the server (a grouping key) becomes
+        // DATE_FORMAT; in a final projection it still runs in .NET.
+        static DataContext()
+        {
+            LinqToDB.Linq.Expressions.MapMember<DateTime, string, string>((d, f) => d.ToString(f), (d, f) => DateText(d, f, MariaDbFormat(f)));
+        }
+
+        [Sql.Expression("DATE_FORMAT({0}, {2})")]
+        public static string DateText(DateTime d, string format, string mariaDbFormat) { return d.ToString(format); }
+
+        public static string MariaDbFormat(string f)
+        {
+            return f.Replace("yyyy", "%Y").Replace("MM", "%m").Replace("dd", "%d").Replace("HH", "%H").Replace("mm", "%i").Replace("ss", "%s");
+        }
+
         public DataContext() : base(o => o.UseConnectionString(ProviderName.MariaDB10MySqlConnector, ConnectionString())) { }
 
         /// <summary>The connection string named "DbEntities" in the program's config file; the
