@@ -256,11 +256,12 @@ namespace RENRABEX.Tests
             Assert.Equal(1, gr.Del(30000002).State);
             Assert.Null(gr.GetGrgzbByTm(30000002));
             Assert.Equal(7, Tables.Sum(t => Count(t.Insert(2, "del") + " where tm=30000002")));
-            Assert.Equal(1, gr.Hf(30000002).State);
-            Assert.Equal(before, Rows(30000002));
-            Db.Run("insert into t_delgrgzb(tm,xm) values (30000002,'重')", "insert into t_deltfb(tm) values (30000002)");
-            before = Rows(30000002);
+            Db.Run("insert into t_tjjd(tm,ksbm) values (30000002,74)");
+            var archived = Rows(30000002);
             Assert.Equal(0, gr.Hf(30000002).State);
+            Assert.Equal(archived, Rows(30000002));
+            Db.Run("delete from t_tjjd where tm=30000002");
+            Assert.Equal(1, gr.Hf(30000002).State);
             Assert.Equal(before, Rows(30000002));
         }
 
