@@ -50,8 +50,8 @@ namespace RENRABEX.Tests
                 "insert into t_czygl(czym,ygbm) values ('czy1',7)", "insert into t_ygzd(bm,xm) values (7,'医生甲')",
                 "insert into t_hyb(hyh,sfz) values (30000009,'110101199001011234')" });
             foreach (var tm in new[] { 30000002, 1030000001 })
-                sql.AddRange(new[] { "insert into T_drxpjl(tm,rq,sfjx) values (" + tm + ",'2026-03-02 09:30'," + (tm == 30000002 ? 1 : 0) + ")",
-                    "insert into t_jjxb(tm,zhbm) values (" + tm + ",12)", "insert into t_sfmxb(tm) values (" + tm + ")", "insert into t_tfb(tm) values (" + tm + ")",
+                sql.AddRange(new[] { "insert into T_drxpjl(xh,tm,rq,sfjx) values (" + tm % 10 + "," + tm + ",'2026-03-02 09:30'," + (tm == 30000002 ? 1 : 0) + ")",
+                    "insert into t_jjxb(tm,zhbm) values (" + tm + ",12)", "insert into t_sfmxb(xh,tm) values (" + tm % 10 + "," + tm + ")", "insert into t_tfb(xh,tm) values (" + tm % 10 + "," + tm + ")",
                     "insert into t_tjjg(tm,xmbm,jg) values (" + tm + ",5866,'阴性')", "insert into t_tjjd(tm,ksbm,zdjg) values (" + tm + ",74,'正常')" });
             Db.Run(sql.ToArray());
         }
@@ -245,7 +245,7 @@ namespace RENRABEX.Tests
             Assert.Equal("张三", tt.GetModelBytm(1030000001).xm);
             Db.Run("insert into t_deltjjd(tm,ksbm) values (1030000001,74)");
             before = Rows(1030000001);
-            Assert.Equal(2, tt.Del(1030000001).State);
+            Assert.Equal(RENRABEX.Data.OperationResultType.Error, tt.Del(1030000001).State);
             Assert.Equal(before, Rows(1030000001));
         }
 
@@ -339,7 +339,8 @@ namespace RENRABEX.Tests
             Assert.Equal("12,胸片,1", s(gr.GetLsjxMx(D1, D2)));
             Assert.Equal("11,血常规,2", s(gr.GetYzbmMx(D1, D2, "A")));
             Assert.Equal("11,医生甲,血常规,2", s(gr.GetYsgzlMx(D1, D2)));
-            Assert.Equal("30000002,12", s(gr.GetLsjx(D1, D2)));
+            var lsjx = gr.GetLsjx(D1, D2);
+            Assert.Equal("1:30000002,12", lsjx.Rows.Count + ":" + lsjx.Rows[0]["tm"] + "," + lsjx.Rows[0]["zhbm"]);
             Assert.Equal("2,A;2,B", string.Join(";", s(gr.GetYzbm(D1, D2)).Split(';').OrderBy(x => x, StringComparer.Ordinal)));
             Assert.Equal("0;0", s(gr.GetQtMan(D1, D2, "11")) + ";" + s(gr.GetQtMan(D1, D2, "12")));
             Db.Run("update t_tempdjxm set ztz=1 where tm=1030000001 and zhbm=12");

@@ -9,5 +9,9 @@ namespace RENRABEX.Entities
     {
         [PrimaryKey] public string czym { get; set; }
         public short ygbm { get; set; }
+
+        t_ygzd _yonggong;
+        [Association(ThisKey = "ygbm", OtherKey = "bm"), Newtonsoft.Json.JsonIgnore]
+        public t_ygzd yonggong { get { return _yonggong ?? (_yonggong = Load<t_ygzd>(y => y.bm == ygbm)); } set { _yonggong = value; } }
     }
 }

@@ -10,11 +10,14 @@ namespace RENRABEX.Entities
         [PrimaryKey] public int htbm { get; set; }
         public int khbm { get; set; }
         public string ywdbdm { get; set; }
-        public DateTime htqsrq { get; set; }
-        public DateTime htjzrq { get; set; }
-        public string nd { get; set; }
+        public int nd { get; set; }
         public string htbj { get; set; }
         public int yjtjrs { get; set; }
+        public DateTime htqsrq { get; set; }
+        public DateTime htjzrq { get; set; }
+        public string khhtlxr { get; set; }
+        public string khlxrdh { get; set; }
+        public short htzt { get; set; }
         public short fddm { get; set; }
 
         t_kh _khbianma;

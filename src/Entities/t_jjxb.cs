@@ -9,5 +9,11 @@ namespace RENRABEX.Entities
     {
         public int tm { get; set; }
         public int zhbm { get; set; }
+        public short ysfbz { get; set; }
+        public int zl { get; set; }
+        public short jjx { get; set; }
+        public short jjxlx { get; set; }
+        public int jjxje { get; set; }
+        public short upflag { get; set; }
     }
 }

@@ -8,10 +8,12 @@ namespace RENRABEX.Entities
     public class t_kh : DataEntity
     {
         [PrimaryKey] public int khbm { get; set; }
-        public string zjm { get; set; }
         public string khmc { get; set; }
-        public string khgddh { get; set; }
-        public string khlxr { get; set; }
         public string khdz { get; set; }
+        public string khgddh { get; set; }
+        public string khyb { get; set; }
+        public string khlxr { get; set; }
+        public short fddm { get; set; }
+        public string zjm { get; set; }
     }
 }

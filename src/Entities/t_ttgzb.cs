@@ -14,13 +14,19 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string tel { get; set; }
-        public string sex2 { get; set; }
-        public DateTime tjrq { get; set; }
         public short tmztz { get; set; }
+        public short upflag { get; set; }
+        public int tjzje { get; set; }
+        public string bz { get; set; }
+        public int htfzbm { get; set; }
+        public int htbm { get; set; }
+        public short hyzk { get; set; }
+        public DateTime tjrq { get; set; }
+        public string sfzh { get; set; }
+        public string sex2 { get; set; }
         public string tmztz2 { get; set; }
         public string ygh { get; set; }
         public string ssbm { get; set; }
-        public string bz { get; set; }
         public string zjm { get; set; }
         public DateTime? dyrq { get; set; }
         public string dysj { get; set; }
@@ -28,13 +34,8 @@ namespace RENRABEX.Entities
         public string djczy { get; set; }
         public string beizhu { get; set; }
         public int khlx { get; set; }
-        public int htbm { get; set; }
-        public int htfzbm { get; set; }
-        public string sfzh { get; set; }
-        public decimal tjzje { get; set; }
         public int xh { get; set; }
         public short fddm { get; set; }
-        public short hyzk { get; set; }
         public string hyzk2 { get; set; }
 
         t_htfzb _htfzb;
