@@ -178,6 +178,11 @@ CREATE TABLE t_grgzb (
   dxtj SMALLINT NULL DEFAULT 0,
   image TEXT NULL,
   czjjxbj SMALLINT NULL DEFAULT 0,
+  dysj TEXT NULL,
+  djczy TEXT NULL,
+  dcrq DATETIME NULL,
+  khlx INT NULL DEFAULT 0,
+  hfbz INT NULL DEFAULT 0,
   PRIMARY KEY (tm)
 );
 
@@ -471,6 +476,12 @@ CREATE TABLE t_ttgzb (
   dybz SMALLINT NULL DEFAULT 0,
   cs SMALLINT NULL DEFAULT 0,
   czjjxbj SMALLINT NULL DEFAULT 0,
+  tmztz2 TEXT NULL,
+  dysj TEXT NULL,
+  dcrq DATETIME NULL,
+  beizhu TEXT NULL,
+  khlx INT NULL DEFAULT 0,
+  hyzk2 TEXT NULL,
   PRIMARY KEY (tm)
 );
 
@@ -519,6 +530,7 @@ CREATE TABLE t_zhxm (
   jg_v DECIMAL(18,4) NULL DEFAULT 0,
   xb SMALLINT NULL DEFAULT 0,
   hyzk SMALLINT NULL DEFAULT 0,
+  yzbm TEXT NULL,
   PRIMARY KEY (zhbm)
 );
 
@@ -680,3 +692,37 @@ CREATE TABLE pd_rylb (
   ksbm INT NULL,
   pdsj DATETIME NULL
 );
+
+-- t_czrz: named only by the given SQL
+DROP TABLE IF EXISTS t_czrz;
+CREATE TABLE t_czrz (
+  czy VARCHAR(100) NULL,
+  czrq DATETIME NULL,
+  czfs VARCHAR(100) NULL,
+  tmztz INT NULL,
+  tm INT NULL
+);
+
+-- t_delttgzb: named only by the given SQL
+DROP TABLE IF EXISTS t_delttgzb;
+CREATE TABLE t_delttgzb LIKE t_ttgzb;
+
+-- t_delgrgzb: named only by the given SQL
+DROP TABLE IF EXISTS t_delgrgzb;
+CREATE TABLE t_delgrgzb LIKE t_grgzb;
+
+-- t_deljjxb: named only by the given SQL
+DROP TABLE IF EXISTS t_deljjxb;
+CREATE TABLE t_deljjxb LIKE t_jjxb;
+
+-- t_delsfmxb: named only by the given SQL
+DROP TABLE IF EXISTS t_delsfmxb;
+CREATE TABLE t_delsfmxb LIKE t_sfmxb;
+
+-- t_deltfb: named only by the given SQL
+DROP TABLE IF EXISTS t_deltfb;
+CREATE TABLE t_deltfb LIKE t_tfb;
+
+-- T_deldrxpjl: named only by the given SQL
+DROP TABLE IF EXISTS T_deldrxpjl;
+CREATE TABLE T_deldrxpjl LIKE T_drxpjl;

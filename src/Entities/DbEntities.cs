@@ -54,5 +54,6 @@ namespace RENRABEX.Entities
         public DataEntityQuery<t_tc> t_tcs { get { return Table<t_tc>(); } }
         public DataEntityQuery<t_hyb> t_hybs { get { return Table<t_hyb>(); } }
         public DataEntityQuery<t_hzfx> t_hzfxs { get { return Table<t_hzfx>(); } }
+        public DataEntityQuery<t_tfb> t_tfbs { get { return Table<t_tfb>(); } }
     }
 }

@@ -35,5 +35,10 @@ namespace RENRABEX.Entities
         public short dxtj { get; set; }
         public string image { get; set; }
         public short czjjxbj { get; set; }
+        public string dysj { get; set; }
+        public string djczy { get; set; }
+        public DateTime? dcrq { get; set; }
+        public int khlx { get; set; }
+        public int hfbz { get; set; }
     }
 }

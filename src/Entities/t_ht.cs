@@ -19,5 +19,9 @@ namespace RENRABEX.Entities
         public string khlxrdh { get; set; }
         public short htzt { get; set; }
         public short fddm { get; set; }
+
+        t_kh _khbianma;
+        [Association(ThisKey = "khbm", OtherKey = "khbm"), Newtonsoft.Json.JsonIgnore]
+        public t_kh khbianma { get { return _khbianma ?? (_khbianma = Load<t_kh>(k => k.khbm == khbm)); } set { _khbianma = value; } }
     }
 }

@@ -37,5 +37,14 @@ namespace RENRABEX.Entities
         public short dybz { get; set; }
         public short cs { get; set; }
         public short czjjxbj { get; set; }
+        public string tmztz2 { get; set; }
+        public string dysj { get; set; }
+        public DateTime? dcrq { get; set; }
+        public string beizhu { get; set; }
+        public int khlx { get; set; }
+        public string hyzk2 { get; set; }
+        t_htfzb _htfzb;
+        [Association(ThisKey = "htfzbm", OtherKey = "htfzbm"), Newtonsoft.Json.JsonIgnore]
+        public t_htfzb htfzb { get { return _htfzb ?? (_htfzb = Load<t_htfzb>(f => f.htfzbm == htfzbm)); } set { _htfzb = value; } }
     }
 }

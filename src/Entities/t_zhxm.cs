@@ -23,5 +23,6 @@ namespace RENRABEX.Entities
         public decimal jg_v { get; set; }
         public short xb { get; set; }
         public short hyzk { get; set; }
+        public string yzbm { get; set; }
     }
 }

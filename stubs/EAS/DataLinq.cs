@@ -16,12 +16,24 @@ namespace EAS.Data.Linq
 {
     public class DataContext : DataConnection
     {
+
+        [Sql.Expression("DATE_FORMAT({0}, {2})")]
+        public static string DateText(DateTime d, string format, string mariaDbFormat) { return d.ToString(format); }
+
+        public static string MariaDbFormat(string f)
+        {
+            return f.Replace("yyyy", "%Y").Replace("MM", "%m").Replace("dd", "%d").Replace("HH", "%H").Replace("mm", "%i").Replace("ss", "%s");
+        }
+
         public DataContext() : base(o => o.UseConnectionString(ProviderName.MariaDB10MySqlConnector, ConnectionString())) { }
 
         // The EAS provider translated DateTime.CompareTo and AddMilliseconds inside queries;
         // linq2db is taught them here (its MariaDB form of AddMilliseconds names no valid unit).
+        // DateTime.ToString(format) where a query needs it on the server (a grouping key) becomes
+        // DATE_FORMAT; in a final projection it still runs in .NET.
         static DataContext()
         {
+            LinqToDB.Linq.Expressions.MapMember<DateTime, string, string>((d, f) => d.ToString(f), (d, f) => DateText(d, f, MariaDbFormat(f)));
             LinqToDB.Linq.Expressions.MapMember<DateTime, DateTime, int>((a, b) => a.CompareTo(b), (a, b) => a > b ? 1 : a < b ? -1 : 0);
             LinqToDB.Linq.Expressions.MapMember<DateTime, double, DateTime>((d, ms) => d.AddMilliseconds(ms), (d, ms) => d.AddSeconds(ms / 1000));
         }
@@ -73,6 +85,7 @@ namespace EAS.Data.Linq
         public void Update(T entity) { OrmAccessor.Update(entity); }
         public void Delete(T entity) { OrmAccessor.Delete(entity); }
         public int Delete(Expression<Func<T, bool>> predicate) { return table.Where(predicate).Delete(); }
+        public int Delete<E>(Expression<Func<E, bool>> predicate) where E : class { return context.GetTable<E>().Where(predicate).Delete(); }
     }
 
     /// <summary>Writes and reads any entity in its own table, by its primary key.</summary>
