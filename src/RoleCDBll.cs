@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities;
 using EAS.Services;
 using RENRABEX.Data;

@@ -1,5 +1,4 @@
 using EAS.Services;
-using EAS.Services.Proxys;
 
 using Newtonsoft.Json;
 using RENRABEX.Data;

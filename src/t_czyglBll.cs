@@ -1,5 +1,4 @@
 using EAS.Services;
-using EAS.Services.Proxys;
 using RENRABEX.Data;
 using RENRABEX.Entities;
 using System;

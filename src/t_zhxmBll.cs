@@ -9,7 +9,6 @@ using EAS.Data.Linq;
 using EAS.Services;
 using RENRABEX.Entities;
 using RENRABEX.BLL;
-using RENRABEX.Entities.DataInterface;
 using RENRABEX.Entities.DTO;
 using RENRABEX.Data;
 

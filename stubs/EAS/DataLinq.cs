@@ -35,6 +35,8 @@ namespace EAS.Data.Linq
 
         public DbTransaction CreateTransaction() { return DataAccessor.CreateTransaction(); }
 
+        public OrmAccessor OrmAccessor { get { return new OrmAccessor(this); } }
+
         public object ExecuteScalar(string sql) { return DataAccessor.QueryScalar(sql); }
 
         protected DataEntityQuery<T> Table<T>() where T : class { return new DataEntityQuery<T>(this); }

@@ -1,0 +1,10 @@
+namespace RENRABEX.Data
+{
+    /// <summary>Result codes of OperationResult.State.</summary>
+    public class OperationResultType
+    {
+        public const byte Failure = 0;
+        public const byte Success = 1;
+        public const byte Error = 2;
+    }
+}

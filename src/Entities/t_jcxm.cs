@@ -1,0 +1,16 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_jcxm")]
+    public class t_jcxm : DataEntity
+    {
+        [PrimaryKey] public int jcxmbm { get; set; }
+        public int ksbm { get; set; }
+        public int xssx { get; set; }
+        public short zhuxiao { get; set; }
+        public string jcxmmc { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("t_ks")]
+    public class t_ks : DataEntity
+    {
+        [PrimaryKey] public int ksbm { get; set; }
+        public int lx { get; set; }
+        public int zhuxiao { get; set; }
+        public string ksmc { get; set; }
+        public string kszdjg { get; set; }
+        public string bgbt { get; set; }
+    }
+}
