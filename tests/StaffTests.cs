@@ -178,6 +178,18 @@ namespace RENRABEX.Tests
         }
 
         [Fact]
+        public void Navigations_work_inside_queries()
+        {
+            using (var db = new DbEntities())
+            {
+                Assert.Equal("zs", db.t_czygls.Single(t => t.yonggong.xm == "张三").czym);
+                Assert.Equal(new[] { 2, 2 }, db.RoleCDs.Where(t => t.menu.menuname == "登记").Select(t => t.menuid));
+                Assert.Equal(2, db.SYS_MENUs.Single(t => t.module.sys_ass.dllname == "qt.dll").id);
+                Assert.Equal("A1", db.SYS_ASSs.Single(t => t.modules.Any(m => m.guid == "M1")).guid);
+            }
+        }
+
+        [Fact]
         public void Roles_their_menus_and_operators()
         {
             Assert.Equal("销售员", role.GetRoles("销").Single().RoleNmae);
