@@ -51,6 +51,7 @@ namespace RENRABEX.BLL
                 catch (Exception ex)
                 {
                     op.Message=ex.ToString() ;
+                    return op;
                 }
             }
             op.State = 1;

@@ -82,6 +82,7 @@ namespace RENRABEX.Tests
             Assert.Equal(1, jgwh.Insert(new t_jgwh { zdxh = 6, xssx = 2, jcjg = "阳性" }).State);
             Assert.Equal(1, jgwh.Update(new t_jgwh { zdxh = 6, xssx = 1, jcjg = "弱阳性" }).State);
             Assert.Equal(new[] { "弱阳性", "阳性" }, jgwh.GetAlljgwh(6).Select(t => t.jcjg));
+            Assert.Equal(0, jgwh.Update(new t_jgwh { zdxh = 9, xssx = 9 }).State);
             Assert.Equal(1, jgwh.Del(new t_jgwh { zdxh = 6, xssx = 2 }).State);
             Assert.Single(jgwh.GetAlljgwh(6));
             Assert.Equal(3, Db.Scalar("select count(*) from t_jyms"));
