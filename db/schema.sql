@@ -41,10 +41,38 @@ CREATE TABLE FenDian (
   PRIMARY KEY (fddm)
 );
 
+DROP TABLE IF EXISTS jy_sqd;
+CREATE TABLE jy_sqd (
+  tm INT NULL DEFAULT 0,
+  jytm VARCHAR(100) NOT NULL,
+  lrrq DATETIME NULL,
+  bc SMALLINT NULL DEFAULT 0,
+  color TEXT NULL,
+  type SMALLINT NULL DEFAULT 0,
+  zf SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (jytm)
+);
+
+DROP TABLE IF EXISTS jy_sqd_mx;
+CREATE TABLE jy_sqd_mx (
+  jytm VARCHAR(100) NOT NULL,
+  zhxmbm INT NOT NULL,
+  zhxmmc TEXT NULL,
+  tm INT NULL DEFAULT 0,
+  PRIMARY KEY (jytm, zhxmbm)
+);
+
 DROP TABLE IF EXISTS lis_jydl;
 CREATE TABLE lis_jydl (
   lisdl INT NOT NULL,
   PRIMARY KEY (lisdl)
+);
+
+DROP TABLE IF EXISTS Lis_SampleConfig;
+CREATE TABLE Lis_SampleConfig (
+  color VARCHAR(100) NOT NULL,
+  SampleName TEXT NULL,
+  PRIMARY KEY (color)
 );
 
 DROP TABLE IF EXISTS modules;
@@ -93,6 +121,20 @@ CREATE TABLE SYS_MENU (
   PRIMARY KEY (id)
 );
 
+DROP TABLE IF EXISTS t_bqbd;
+CREATE TABLE t_bqbd (
+  tm INT NOT NULL,
+  bqrq DATETIME NULL,
+  czzbm INT NULL DEFAULT 0,
+  dyyb INT NULL DEFAULT 0,
+  hth TEXT NULL,
+  jl INT NULL DEFAULT 0,
+  wc INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  zt INT NULL DEFAULT 0,
+  PRIMARY KEY (tm)
+);
+
 DROP TABLE IF EXISTS t_bwwh;
 CREATE TABLE t_bwwh (
   jcxm INT NOT NULL,
@@ -100,12 +142,20 @@ CREATE TABLE t_bwwh (
   PRIMARY KEY (jcxm, xssx)
 );
 
+DROP TABLE IF EXISTS t_ccbg;
+CREATE TABLE t_ccbg (
+  tmh INT NOT NULL,
+  ksbm INT NOT NULL,
+  image_path VARCHAR(100) NOT NULL,
+  PRIMARY KEY (tmh, ksbm, image_path)
+);
+
 DROP TABLE IF EXISTS t_czygl;
 CREATE TABLE t_czygl (
   czym VARCHAR(100) NOT NULL,
+  ygbm SMALLINT NULL DEFAULT 0,
   czymm TEXT NULL,
   zhuxiao INT NULL DEFAULT 0,
-  ygbm SMALLINT NULL DEFAULT 0,
   image LONGBLOB NULL,
   image1 LONGBLOB NULL,
   PRIMARY KEY (czym)
@@ -114,8 +164,44 @@ CREATE TABLE t_czygl (
 DROP TABLE IF EXISTS t_czylrqx;
 CREATE TABLE t_czylrqx (
   czy VARCHAR(100) NOT NULL,
-  ksbm INT NOT NULL,
+  ksbm SMALLINT NOT NULL,
   PRIMARY KEY (czy, ksbm)
+);
+
+DROP TABLE IF EXISTS T_drxpjl;
+CREATE TABLE T_drxpjl (
+  xh INT NOT NULL,
+  tm INT NULL DEFAULT 0,
+  hyh TEXT NULL,
+  xm TEXT NULL,
+  sfczy TEXT NULL,
+  dw TEXT NULL,
+  age TEXT NULL,
+  tcorfzname TEXT NULL,
+  jzmoney TEXT NULL,
+  shouldpay TEXT NULL,
+  pay TEXT NULL,
+  nomoney TEXT NULL,
+  jzcard TEXT NULL,
+  bank TEXT NULL,
+  checkpaper TEXT NULL,
+  tccard TEXT NULL,
+  shouka TEXT NULL,
+  cash TEXT NULL,
+  sex TEXT NULL,
+  sftf SMALLINT NULL DEFAULT 0,
+  sfjx SMALLINT NULL DEFAULT 0,
+  rq DATETIME NULL,
+  PRIMARY KEY (xh)
+);
+
+DROP TABLE IF EXISTS t_fq;
+CREATE TABLE t_fq (
+  tm INT NOT NULL,
+  zhbm INT NOT NULL,
+  czy TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (tm, zhbm)
 );
 
 DROP TABLE IF EXISTS t_grgzb;
@@ -127,13 +213,79 @@ CREATE TABLE t_grgzb (
   csrq DATETIME NULL,
   hyh INT NULL DEFAULT 0,
   dh TEXT NULL,
+  tmztz SMALLINT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0,
+  tjrq DATETIME NULL,
+  tjzje INT NULL DEFAULT 0,
+  xiaoshou TEXT NULL,
+  doctor TEXT NULL,
+  bz TEXT NULL,
+  tcbm SMALLINT NULL DEFAULT 0,
+  tczl SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  sfzh TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  jxqrzt SMALLINT NULL DEFAULT 0,
+  sex1 TEXT NULL,
+  sex2 TEXT NULL,
+  zjm TEXT NULL,
+  dyrq DATETIME NULL,
   PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_gzb;
+CREATE TABLE t_gzb (
+  tm INT NOT NULL,
+  wc INT NULL DEFAULT 0,
+  PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_ht;
+CREATE TABLE t_ht (
+  htbm INT NOT NULL,
+  khbm INT NULL DEFAULT 0,
+  ywdbdm TEXT NULL,
+  nd INT NULL DEFAULT 0,
+  htbj TEXT NULL,
+  yjtjrs INT NULL DEFAULT 0,
+  htqsrq DATETIME NULL,
+  htjzrq DATETIME NULL,
+  khhtlxr TEXT NULL,
+  khlxrdh TEXT NULL,
+  htzt SMALLINT NULL DEFAULT 0,
+  fddm SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (htbm)
+);
+
+DROP TABLE IF EXISTS t_htfzb;
+CREATE TABLE t_htfzb (
+  htfzbm INT NOT NULL,
+  htfzmc TEXT NULL,
+  fzzl INT NULL DEFAULT 0,
+  htbm INT NULL DEFAULT 0,
+  xb SMALLINT NULL DEFAULT 0,
+  nlsx SMALLINT NULL DEFAULT 0,
+  nlxx SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  sfzj SMALLINT NULL DEFAULT 0,
+  gzfbj SMALLINT NULL DEFAULT 0,
+  jxgzfbj SMALLINT NULL DEFAULT 0,
+  tcbm SMALLINT NULL DEFAULT 0,
+  jjx SMALLINT NULL DEFAULT 0,
+  fzjg DECIMAL(18,4) NULL DEFAULT 0,
+  ssjg DECIMAL(18,4) NULL DEFAULT 0,
+  jxzl SMALLINT NULL DEFAULT 0,
+  tjlb SMALLINT NULL DEFAULT 0,
+  mm TEXT NULL,
+  qbfs SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (htfzbm)
 );
 
 DROP TABLE IF EXISTS t_htxmb;
 CREATE TABLE t_htxmb (
   htfzbm INT NOT NULL,
   zhbm INT NOT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (htfzbm, zhbm)
 );
 
@@ -147,11 +299,31 @@ CREATE TABLE t_jbk (
 DROP TABLE IF EXISTS t_jcxm;
 CREATE TABLE t_jcxm (
   jcxmbm INT NOT NULL,
-  ksbm INT NULL DEFAULT 0,
-  xssx INT NULL DEFAULT 0,
-  zhuxiao SMALLINT NULL DEFAULT 0,
   jcxmmc TEXT NULL,
+  zcjg TEXT NULL,
+  dw TEXT NULL,
+  cksx DOUBLE NULL DEFAULT 0,
+  ckxx DOUBLE NULL DEFAULT 0,
+  cksx1 DOUBLE NULL DEFAULT 0,
+  ckxx1 DOUBLE NULL DEFAULT 0,
+  xssx INT NULL DEFAULT 0,
+  ksbm INT NULL DEFAULT 0,
+  zhuxiao SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (jcxmbm)
+);
+
+DROP TABLE IF EXISTS t_jglr;
+CREATE TABLE t_jglr (
+  jcbm INT NULL DEFAULT 0,
+  dw TEXT NULL,
+  xmmc TEXT NULL,
+  flag INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  zcjg TEXT NULL,
+  defzcjg TEXT NULL,
+  cksx TEXT NULL,
+  ckxx TEXT NULL,
+  ksbm INT NULL DEFAULT 0
 );
 
 DROP TABLE IF EXISTS t_jgwh;
@@ -162,12 +334,46 @@ CREATE TABLE t_jgwh (
   PRIMARY KEY (zdxh, xssx)
 );
 
+DROP TABLE IF EXISTS t_jjxb;
+CREATE TABLE t_jjxb (
+  tm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  ysfbz SMALLINT NULL DEFAULT 0,
+  zl INT NULL DEFAULT 0,
+  jjx SMALLINT NULL DEFAULT 0,
+  jjxlx SMALLINT NULL DEFAULT 0,
+  jjxje INT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0
+);
+
+DROP TABLE IF EXISTS t_jxysjl;
+CREATE TABLE t_jxysjl (
+  tm INT NOT NULL,
+  zhbm INT NOT NULL,
+  ysbm SMALLINT NULL DEFAULT 0,
+  ywdb TEXT NULL,
+  PRIMARY KEY (tm, zhbm)
+);
+
 DROP TABLE IF EXISTS t_jyms;
 CREATE TABLE t_jyms (
   ksbm SMALLINT NOT NULL,
   zyzd VARCHAR(100) NOT NULL,
   zjm TEXT NULL,
   PRIMARY KEY (ksbm, zyzd)
+);
+
+DROP TABLE IF EXISTS t_kh;
+CREATE TABLE t_kh (
+  khbm INT NOT NULL,
+  khmc TEXT NULL,
+  khdz TEXT NULL,
+  khgddh TEXT NULL,
+  khyb TEXT NULL,
+  khlxr TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  zjm TEXT NULL,
+  PRIMARY KEY (khbm)
 );
 
 DROP TABLE IF EXISTS t_ks;
@@ -182,6 +388,7 @@ CREATE TABLE t_ks (
   zoom TEXT NULL,
   ccks INT NULL DEFAULT 0,
   kszdjg TEXT NULL,
+  xssx INT NULL DEFAULT 0,
   bgbt TEXT NULL,
   PRIMARY KEY (ksbm)
 );
@@ -190,6 +397,28 @@ DROP TABLE IF EXISTS t_ksjb;
 CREATE TABLE t_ksjb (
   jbbm INT NOT NULL,
   PRIMARY KEY (jbbm)
+);
+
+DROP TABLE IF EXISTS t_sfmxb;
+CREATE TABLE t_sfmxb (
+  xh INT NOT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  je DECIMAL(18,4) NULL DEFAULT 0,
+  sffs SMALLINT NULL DEFAULT 0,
+  czy TEXT NULL,
+  tjrq DATETIME NULL,
+  hslx SMALLINT NULL DEFAULT 0,
+  hsname TEXT NULL,
+  sffx SMALLINT NULL DEFAULT 0,
+  tm INT NULL DEFAULT 0,
+  PRIMARY KEY (xh)
+);
+
+DROP TABLE IF EXISTS t_tc;
+CREATE TABLE t_tc (
+  tcbm SMALLINT NOT NULL,
+  tcmc TEXT NULL,
+  PRIMARY KEY (tcbm)
 );
 
 DROP TABLE IF EXISTS t_tcxmmx;
@@ -208,7 +437,25 @@ CREATE TABLE t_tempdjxm (
   lissuccess SMALLINT NULL DEFAULT 0,
   djrq DATETIME NULL,
   djsj TEXT NULL,
+  ksbm INT NULL DEFAULT 0,
+  czy TEXT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
+  fddm SMALLINT NULL DEFAULT 0,
+  jg INT NULL DEFAULT 0,
+  zhjg INT NULL DEFAULT 0,
+  v_ztz TEXT NULL,
   PRIMARY KEY (tm, zhbm)
+);
+
+DROP TABLE IF EXISTS t_tfb;
+CREATE TABLE t_tfb (
+  xh INT NOT NULL,
+  tm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  tfje INT NULL DEFAULT 0,
+  czy TEXT NULL,
+  tjrq DATETIME NULL,
+  PRIMARY KEY (xh)
 );
 
 DROP TABLE IF EXISTS t_tjjd;
@@ -242,34 +489,73 @@ CREATE TABLE t_ttgzb (
   csrq DATETIME NULL,
   hyh INT NULL DEFAULT 0,
   tel TEXT NULL,
+  tmztz SMALLINT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0,
+  tjzje INT NULL DEFAULT 0,
+  bz TEXT NULL,
+  htfzbm INT NULL DEFAULT 0,
+  htbm INT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  tjrq DATETIME NULL,
+  sfzh TEXT NULL,
+  sex1 TEXT NULL,
+  sex2 TEXT NULL,
+  zjm TEXT NULL,
+  dyrq DATETIME NULL,
   PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_ttsfjl;
+CREATE TABLE t_ttsfjl (
+  xh INT NOT NULL AUTO_INCREMENT,
+  htbm INT NULL DEFAULT 0,
+  PRIMARY KEY (xh)
 );
 
 DROP TABLE IF EXISTS t_ygzd;
 CREATE TABLE t_ygzd (
   bm SMALLINT NOT NULL,
-  zjm TEXT NULL,
-  zhuxiao INT NULL DEFAULT 0,
   xm TEXT NULL,
+  zhuxiao SMALLINT NULL DEFAULT 0,
+  zjm TEXT NULL,
   ssks INT NULL DEFAULT 0,
   yydm SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (bm)
 );
 
+DROP TABLE IF EXISTS t_zdyxsf;
+CREATE TABLE t_zdyxsf (
+  tm INT NOT NULL,
+  ksmc VARCHAR(100) NOT NULL,
+  jcxm VARCHAR(100) NOT NULL,
+  tel TEXT NULL,
+  sbys TEXT NULL,
+  sbrq DATETIME NULL,
+  PRIMARY KEY (tm, ksmc, jcxm)
+);
+
 DROP TABLE IF EXISTS t_zhxm;
 CREATE TABLE t_zhxm (
   zhbm INT NOT NULL,
+  zhmc TEXT NULL,
+  jg INT NULL DEFAULT 0,
   ksbm INT NULL DEFAULT 0,
+  jclb SMALLINT NULL DEFAULT 0,
+  cqxm SMALLINT NULL DEFAULT 0,
+  quyu TEXT NULL,
+  wlks TEXT NULL,
+  jydl SMALLINT NULL DEFAULT 0,
+  dytmsl SMALLINT NULL DEFAULT 0,
+  color TEXT NULL,
+  wsbj SMALLINT NULL DEFAULT 0,
+  xssx INT NULL DEFAULT 0,
   fddm INT NULL DEFAULT 0,
   zhuxiao TEXT NULL,
-  xssx INT NULL DEFAULT 0,
   zjm TEXT NULL,
   xb SMALLINT NULL DEFAULT 0,
   hyzk SMALLINT NULL DEFAULT 0,
-  zhmc TEXT NULL,
   jg_v DECIMAL(18,4) NULL DEFAULT 0,
   mzjg_v DECIMAL(18,4) NULL DEFAULT 0,
-  wsbj SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (zhbm)
 );
 
@@ -280,10 +566,130 @@ CREATE TABLE t_zhxmmx (
   PRIMARY KEY (zhbm, xmbm)
 );
 
+DROP TABLE IF EXISTS ts_dd;
+CREATE TABLE ts_dd (
+  ddbm INT NOT NULL AUTO_INCREMENT,
+  khbm INT NULL DEFAULT 0,
+  ddzt INT NULL DEFAULT 0,
+  xsshtg INT NULL DEFAULT 0,
+  xsshczy TEXT NULL,
+  xsshyj TEXT NULL,
+  cwshtg INT NULL DEFAULT 0,
+  cwshczy TEXT NULL,
+  cwshyj TEXT NULL,
+  nd INT NULL DEFAULT 0,
+  ddbj TEXT NULL,
+  yjtjrs INT NULL DEFAULT 0,
+  qsrq DATETIME NULL,
+  jzrq DATETIME NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  xsczy TEXT NULL,
+  PRIMARY KEY (ddbm)
+);
+
+DROP TABLE IF EXISTS ts_ddfzb;
+CREATE TABLE ts_ddfzb (
+  ddfzbm INT NOT NULL AUTO_INCREMENT,
+  ddbm INT NULL DEFAULT 0,
+  ddfzmc TEXT NULL,
+  xb SMALLINT NULL DEFAULT 0,
+  nlsx SMALLINT NULL DEFAULT 0,
+  nlxx SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  sfzj SMALLINT NULL DEFAULT 0,
+  gzfbj SMALLINT NULL DEFAULT 0,
+  jxgzfbj SMALLINT NULL DEFAULT 0,
+  tcbm SMALLINT NULL DEFAULT 0,
+  jjx SMALLINT NULL DEFAULT 0,
+  fzjg DECIMAL(18,4) NULL DEFAULT 0,
+  ssjg DECIMAL(18,4) NULL DEFAULT 0,
+  fzzl SMALLINT NULL DEFAULT 0,
+  jxzl SMALLINT NULL DEFAULT 0,
+  tjlb SMALLINT NULL DEFAULT 0,
+  mm TEXT NULL,
+  qbfs SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (ddfzbm)
+);
+
 DROP TABLE IF EXISTS ts_ddxmb;
 CREATE TABLE ts_ddxmb (
-  ddfzbm INT NOT NULL,
-  zhbm INT NOT NULL,
-  PRIMARY KEY (ddfzbm, zhbm)
+  id INT NOT NULL AUTO_INCREMENT,
+  ddfzbm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS ts_hangye;
+CREATE TABLE ts_hangye (
+  hangyebm INT NOT NULL,
+  hangyemc TEXT NULL,
+  PRIMARY KEY (hangyebm)
+);
+
+DROP TABLE IF EXISTS ts_kh;
+CREATE TABLE ts_kh (
+  khbm INT NOT NULL AUTO_INCREMENT,
+  khmc TEXT NULL,
+  khdz TEXT NULL,
+  khdh TEXT NULL,
+  khzy TEXT NULL,
+  zjm TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (khbm)
+);
+
+DROP TABLE IF EXISTS ts_khlx;
+CREATE TABLE ts_khlx (
+  khlxbm INT NOT NULL,
+  khlxmc TEXT NULL,
+  PRIMARY KEY (khlxbm)
+);
+
+DROP TABLE IF EXISTS ts_khlxr;
+CREATE TABLE ts_khlxr (
+  lxrbm INT NOT NULL AUTO_INCREMENT,
+  khbm INT NULL DEFAULT 0,
+  xm TEXT NULL,
+  PRIMARY KEY (lxrbm)
+);
+
+DROP TABLE IF EXISTS ts_khly;
+CREATE TABLE ts_khly (
+  khlybm INT NOT NULL,
+  khlymc TEXT NULL,
+  PRIMARY KEY (khlybm)
+);
+
+DROP TABLE IF EXISTS ts_khzt;
+CREATE TABLE ts_khzt (
+  khztbm INT NOT NULL,
+  khztmc TEXT NULL,
+  PRIMARY KEY (khztbm)
+);
+
+DROP TABLE IF EXISTS ts_quyu;
+CREATE TABLE ts_quyu (
+  quyubm INT NOT NULL,
+  quyumc TEXT NULL,
+  PRIMARY KEY (quyubm)
 );
 -- END entity tables
+
+-- ris_yyysq: the imaging system's request queue, written by RisAdapter.RisYyysqSave
+DROP TABLE IF EXISTS ris_yyysq;
+CREATE TABLE ris_yyysq (
+  jytm VARCHAR(100) NOT NULL,
+  sqlx INT NULL DEFAULT 0,
+  zt INT NULL DEFAULT 0,
+  info TEXT NULL,
+  rq DATETIME NULL
+);
+
+-- t_deltjjg: named only by the given SQL
+DROP TABLE IF EXISTS t_deltjjg;
+CREATE TABLE t_deltjjg LIKE t_tjjg;
+
+-- t_deltjjd: named only by the given SQL
+DROP TABLE IF EXISTS t_deltjjd;
+CREATE TABLE t_deltjjd LIKE t_tjjd;

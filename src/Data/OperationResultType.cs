@@ -1,6 +1,6 @@
 namespace RENRABEX.Data
 {
-    /// <summary>Result codes of OperationResult.State.</summary>
+    /// <summary>Result codes of OperationResult.State: 1 success.</summary>
     public class OperationResultType
     {
         public const byte Failure = 0;

@@ -8,6 +8,6 @@ namespace RENRABEX.Entities
     public class t_czylrqx : DataEntity
     {
         [PrimaryKey] public string czy { get; set; }
-        [PrimaryKey] public int ksbm { get; set; }
+        [PrimaryKey] public short ksbm { get; set; }
     }
 }

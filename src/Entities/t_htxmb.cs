@@ -9,5 +9,6 @@ namespace RENRABEX.Entities
     {
         [PrimaryKey] public int htfzbm { get; set; }
         [PrimaryKey] public int zhbm { get; set; }
+        public short upflag { get; set; }
     }
 }

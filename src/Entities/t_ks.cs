@@ -8,10 +8,11 @@ namespace RENRABEX.Entities
     public class t_ks : DataEntity
     {
         [PrimaryKey] public int ksbm { get; set; }
-        public int lx { get; set; }
-        public int zhuxiao { get; set; }
         public string ksmc { get; set; }
+        public int lx { get; set; }
         public string kszdjg { get; set; }
+        public int xssx { get; set; }
+        public int zhuxiao { get; set; }
         public string bgbt { get; set; }
     }
 }

@@ -8,9 +8,9 @@ namespace RENRABEX.Entities
     public class t_ygzd : DataEntity
     {
         [PrimaryKey] public short bm { get; set; }
-        public string zjm { get; set; }
-        public int zhuxiao { get; set; }
         public string xm { get; set; }
+        public short zhuxiao { get; set; }
+        public string zjm { get; set; }
         public int ssks { get; set; }
         public short yydm { get; set; }
         FenDian _fendian;

@@ -7,7 +7,9 @@ namespace RENRABEX.Entities
     [Table("ts_ddxmb")]
     public class ts_ddxmb : DataEntity
     {
-        [PrimaryKey] public int ddfzbm { get; set; }
-        [PrimaryKey] public int zhbm { get; set; }
+        [PrimaryKey, Identity] public int id { get; set; }
+        public int ddfzbm { get; set; }
+        public int zhbm { get; set; }
+        public short upflag { get; set; }
     }
 }
