@@ -29,6 +29,12 @@ CREATE TABLE czyrole (
   PRIMARY KEY (czyid, roleid)
 );
 
+DROP TABLE IF EXISTS FamiliarDiagnose;
+CREATE TABLE FamiliarDiagnose (
+  ID INT NOT NULL,
+  PRIMARY KEY (ID)
+);
+
 DROP TABLE IF EXISTS FenDian;
 CREATE TABLE FenDian (
   fddm INT NOT NULL,
@@ -69,10 +75,49 @@ CREATE TABLE Lis_SampleConfig (
   PRIMARY KEY (color)
 );
 
+DROP TABLE IF EXISTS modules;
+CREATE TABLE modules (
+  id INT NOT NULL,
+  guid TEXT NULL,
+  assid INT NULL DEFAULT 0,
+  typename TEXT NULL,
+  FullName TEXT NULL,
+  PRIMARY KEY (id)
+);
+
 DROP TABLE IF EXISTS Role;
 CREATE TABLE Role (
-  id INT NOT NULL,
+  id INT NOT NULL AUTO_INCREMENT,
   RoleNmae TEXT NULL,
+  tczl INT NULL DEFAULT 0,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS RoleCD;
+CREATE TABLE RoleCD (
+  roleid INT NOT NULL,
+  menuid INT NOT NULL,
+  PRIMARY KEY (roleid, menuid)
+);
+
+DROP TABLE IF EXISTS SYS_ASS;
+CREATE TABLE SYS_ASS (
+  id INT NOT NULL,
+  guid TEXT NULL,
+  assname TEXT NULL,
+  dllname TEXT NULL,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS SYS_MENU;
+CREATE TABLE SYS_MENU (
+  id INT NOT NULL,
+  menuname TEXT NULL,
+  mtype TINYINT UNSIGNED NULL DEFAULT 0,
+  opentype TINYINT UNSIGNED NULL DEFAULT 0,
+  pid INT NULL DEFAULT 0,
+  px INT NULL DEFAULT 0,
+  modulesid INT NULL DEFAULT 0,
   PRIMARY KEY (id)
 );
 
@@ -90,6 +135,13 @@ CREATE TABLE t_bqbd (
   PRIMARY KEY (tm)
 );
 
+DROP TABLE IF EXISTS t_bwwh;
+CREATE TABLE t_bwwh (
+  jcxm INT NOT NULL,
+  xssx INT NOT NULL,
+  PRIMARY KEY (jcxm, xssx)
+);
+
 DROP TABLE IF EXISTS t_ccbg;
 CREATE TABLE t_ccbg (
   tmh INT NOT NULL,
@@ -102,6 +154,10 @@ DROP TABLE IF EXISTS t_czygl;
 CREATE TABLE t_czygl (
   czym VARCHAR(100) NOT NULL,
   ygbm SMALLINT NULL DEFAULT 0,
+  czymm TEXT NULL,
+  zhuxiao INT NULL DEFAULT 0,
+  image LONGBLOB NULL,
+  image1 LONGBLOB NULL,
   PRIMARY KEY (czym)
 );
 
@@ -277,6 +333,13 @@ CREATE TABLE t_hzfx (
   PRIMARY KEY (tm)
 );
 
+DROP TABLE IF EXISTS t_jbk;
+CREATE TABLE t_jbk (
+  jbbm INT NOT NULL,
+  ksbm INT NULL DEFAULT 0,
+  PRIMARY KEY (jbbm)
+);
+
 DROP TABLE IF EXISTS t_jcxm;
 CREATE TABLE t_jcxm (
   jcxmbm INT NOT NULL,
@@ -289,6 +352,7 @@ CREATE TABLE t_jcxm (
   ckxx1 DOUBLE NULL DEFAULT 0,
   xssx INT NULL DEFAULT 0,
   ksbm INT NULL DEFAULT 0,
+  zhuxiao SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (jcxmbm)
 );
 
@@ -304,6 +368,14 @@ CREATE TABLE t_jglr (
   cksx TEXT NULL,
   ckxx TEXT NULL,
   ksbm INT NULL DEFAULT 0
+);
+
+DROP TABLE IF EXISTS t_jgwh;
+CREATE TABLE t_jgwh (
+  zdxh INT NOT NULL,
+  xssx INT NOT NULL,
+  jcjg TEXT NULL,
+  PRIMARY KEY (zdxh, xssx)
 );
 
 DROP TABLE IF EXISTS t_jjxb;
@@ -335,6 +407,14 @@ CREATE TABLE t_jxysjl (
   PRIMARY KEY (tm, zhbm)
 );
 
+DROP TABLE IF EXISTS t_jyms;
+CREATE TABLE t_jyms (
+  ksbm SMALLINT NOT NULL,
+  zyzd VARCHAR(100) NOT NULL,
+  zjm TEXT NULL,
+  PRIMARY KEY (ksbm, zyzd)
+);
+
 DROP TABLE IF EXISTS t_kh;
 CREATE TABLE t_kh (
   khbm INT NOT NULL,
@@ -351,11 +431,24 @@ CREATE TABLE t_kh (
 DROP TABLE IF EXISTS t_ks;
 CREATE TABLE t_ks (
   ksbm INT NOT NULL,
+  zhuxiao INT NULL DEFAULT 0,
   ksmc TEXT NULL,
   lx INT NULL DEFAULT 0,
+  fddm INT NULL DEFAULT 0,
+  kszjm TEXT NULL,
+  upflag TEXT NULL,
+  zoom TEXT NULL,
+  ccks INT NULL DEFAULT 0,
   kszdjg TEXT NULL,
   xssx INT NULL DEFAULT 0,
+  bgbt TEXT NULL,
   PRIMARY KEY (ksbm)
+);
+
+DROP TABLE IF EXISTS t_ksjb;
+CREATE TABLE t_ksjb (
+  jbbm INT NOT NULL,
+  PRIMARY KEY (jbbm)
 );
 
 DROP TABLE IF EXISTS t_sfmxb;
@@ -498,6 +591,8 @@ CREATE TABLE t_ygzd (
   xm TEXT NULL,
   zhuxiao SMALLINT NULL DEFAULT 0,
   yydm SMALLINT NULL DEFAULT 0,
+  zjm TEXT NULL,
+  ssks INT NULL DEFAULT 0,
   PRIMARY KEY (bm)
 );
 
@@ -531,6 +626,10 @@ CREATE TABLE t_zhxm (
   xb SMALLINT NULL DEFAULT 0,
   hyzk SMALLINT NULL DEFAULT 0,
   yzbm TEXT NULL,
+  fddm INT NULL DEFAULT 0,
+  zhuxiao TEXT NULL,
+  zjm TEXT NULL,
+  mzjg_v DECIMAL(18,4) NULL DEFAULT 0,
   PRIMARY KEY (zhbm)
 );
 

@@ -55,5 +55,16 @@ namespace RENRABEX.Entities
         public DataEntityQuery<t_hyb> t_hybs { get { return Table<t_hyb>(); } }
         public DataEntityQuery<t_hzfx> t_hzfxs { get { return Table<t_hzfx>(); } }
         public DataEntityQuery<t_tfb> t_tfbs { get { return Table<t_tfb>(); } }
+        public DataEntityQuery<t_bwwh> t_bwwhs { get { return Table<t_bwwh>(); } }
+        public DataEntityQuery<t_jbk> t_jbks { get { return Table<t_jbk>(); } }
+        public DataEntityQuery<t_ksjb> t_ksjbs { get { return Table<t_ksjb>(); } }
+        public DataEntityQuery<keshi> keshis { get { return Table<keshi>(); } }
+        public DataEntityQuery<t_jgwh> t_jgwhs { get { return Table<t_jgwh>(); } }
+        public DataEntityQuery<t_jyms> t_jymss { get { return Table<t_jyms>(); } }
+        public DataEntityQuery<FamiliarDiagnose> FamiliarDiagnoses { get { return Table<FamiliarDiagnose>(); } }
+        public DataEntityQuery<SYS_ASS> SYS_ASSs { get { return Table<SYS_ASS>(); } }
+        public DataEntityQuery<modules> moduless { get { return Table<modules>(); } }
+        public DataEntityQuery<SYS_MENU> SYS_MENUs { get { return Table<SYS_MENU>(); } }
+        public DataEntityQuery<RoleCD> RoleCDs { get { return Table<RoleCD>(); } }
     }
 }

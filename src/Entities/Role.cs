@@ -7,7 +7,8 @@ namespace RENRABEX.Entities
     [Table("Role")]
     public class Role : DataEntity
     {
-        [PrimaryKey] public int id { get; set; }
+        [PrimaryKey, Identity] public int id { get; set; }
         public string RoleNmae { get; set; }
+        public int tczl { get; set; }
     }
 }

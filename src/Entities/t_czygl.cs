@@ -13,5 +13,9 @@ namespace RENRABEX.Entities
         t_ygzd _yonggong;
         [Association(ThisKey = "ygbm", OtherKey = "bm"), Newtonsoft.Json.JsonIgnore]
         public t_ygzd yonggong { get { return _yonggong ?? (_yonggong = Load<t_ygzd>(y => y.bm == ygbm)); } set { _yonggong = value; } }
+        public string czymm { get; set; }
+        public int zhuxiao { get; set; }
+        public byte[] image { get; set; }
+        public byte[] image1 { get; set; }
     }
 }

@@ -17,5 +17,6 @@ namespace RENRABEX.Entities
         public double ckxx1 { get; set; }
         public int xssx { get; set; }
         public int ksbm { get; set; }
+        public short zhuxiao { get; set; }
     }
 }

@@ -12,5 +12,7 @@ namespace RENRABEX.Entities
         public int lx { get; set; }
         public string kszdjg { get; set; }
         public int xssx { get; set; }
+        public int zhuxiao { get; set; }
+        public string bgbt { get; set; }
     }
 }

@@ -24,5 +24,9 @@ namespace RENRABEX.Entities
         public short xb { get; set; }
         public short hyzk { get; set; }
         public string yzbm { get; set; }
+        public int fddm { get; set; }
+        public string zhuxiao { get; set; }
+        public string zjm { get; set; }
+        public decimal mzjg_v { get; set; }
     }
 }

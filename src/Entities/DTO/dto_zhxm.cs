@@ -8,5 +8,11 @@ namespace RENRABEX.Entities.DTO
         public string zhmc { get; set; }
         public int zhbm { get; set; }
         public decimal jg { get; set; }
+        public int ksbm { get; set; }
+        public string ksmc { get; set; }
+        public decimal mzjg { get; set; }
+        public short xb { get; set; }
+        public short hyzk { get; set; }
+        public string zjm { get; set; }
     }
 }
