@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EAS.Services;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities;
 using Newtonsoft.Json;
 using RENRABEX.BLL;
-using RENRABEX.BLL.Contract.HL7.ZH;
 using System.Web;
 
-using RENRABEX.BLL.Contract.HL7.ZQ;
-using RENRABEX.BLL.Contract.HL7.BS;
-using RENRABEX.BLL.Contract.HL7.SX;
-using RENRABEX.BLL.Contract.HL7.DZ;
 
 namespace RENRABEX.BLL
 {

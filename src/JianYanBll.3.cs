@@ -1,5 +1,4 @@
 using EAS.Services;
-using RENRABEX.BLL.Contract;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +6,6 @@ using RENRABEX.Entities;
 
 namespace RENRABEX.BLL
 {
-    [ServiceObject("检验基本功能")]
-    [ServiceBind(typeof(IJianYan))]
     public partial class JianYanBll : IJianYan
     {
         public List<t_jcxm> getjyxmbyzhxm(int zhbm)

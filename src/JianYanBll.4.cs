@@ -2,25 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Apache.NMS;
-using Apache.NMS.Util;
 using EAS.Services;
 using EAS.Data;
 using EAS.Data.Linq;
 using EAS.Data.Access;
 using EAS.Loggers;
 using Newtonsoft.Json;
-using RENRABEX.Codes;
 using RENRABEX.Entities;
 using RENRABEX.Data;
-using RENRABEX.Kernel;
-using RENRABEX.BLL.Net.QuanWei;
-using RENRABEX.BLL.Net.cos;
-using RENRABEX.CosUpdata;
-using RENRABEX.BLL.Contract;
 
 using System.Drawing.Imaging;
-using EAS.Services.Publication;
 using EAS.Data.Mapping;
 
 namespace RENRABEX.BLL

@@ -6,7 +6,6 @@ using RENRABEX.Data;
 using EAS.Data.Linq;
 using System.Linq.Expressions;
 using EAS.Data.Access;
-using RENRABEX.Model;
 using System.Text.RegularExpressions;
 namespace RENRABEX.BLL
 {

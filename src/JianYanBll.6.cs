@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
-using RENRABEX.BLL.Contract;
 using EAS.Data.ORM;
 using EAS.Services;
 using EAS.Data;
@@ -16,8 +15,7 @@ namespace RENRABEX.BLL
     /// Service implementation bound to IJianYan through the EAS service attributes. It holds the
     /// review-upload step for a lab specimen barcode.
     /// </summary>
-    [ServiceObject("检验基本功能"), ServiceBind(typeof(IJianYan))]
-    public class JianYanBll : IJianYan
+    public partial class JianYanBll : IJianYan
     {
         /// <summary>
         /// Reviews the specimen with barcode listm and uploads its results. State 1 means success;
@@ -252,7 +250,7 @@ namespace RENRABEX.BLL
                                             // first gets id 1 and jgsx becomes 1, the second gets
                                             // id 3 and jgsx becomes 3, and the third gets id 6.
                                             jgsx += i;
-                                            zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm == jyxm)?.zhbm;
+                                            zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm.ToString() == jyxm)?.zhbm.ToString();
                                         }
                                         else
                                         {
@@ -496,7 +494,7 @@ namespace RENRABEX.BLL
                                             d.dw = dw;
 
                                             sqdjg.Add(d);
-                                            zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm == jyxm)?.zhbm;
+                                            zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm.ToString() == jyxm)?.zhbm.ToString();
                                         }
                                     }
                                     else
@@ -692,7 +690,7 @@ namespace RENRABEX.BLL
                                         d.dw = dw;
 
                                         sqdjg.Add(d);
-                                        zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm == jyxm)?.zhbm;
+                                        zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm.ToString() == jyxm)?.zhbm.ToString();
                                     }
 
                                 });
@@ -974,7 +972,7 @@ namespace RENRABEX.BLL
 
                                             sqdjg.Add(d);
                                             jgsx += i;
-                                            zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm == jyxm)?.zhbm;
+                                            zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm.ToString() == jyxm)?.zhbm.ToString();
                                         }
                                         else
                                         {
@@ -1251,7 +1249,7 @@ namespace RENRABEX.BLL
                                         d.dw = dw;
 
                                         sqdjg.Add(d);
-                                        zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm == jyxm)?.zhbm;
+                                        zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm.ToString() == jyxm)?.zhbm.ToString();
                                     }
                                 });
                             }

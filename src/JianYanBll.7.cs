@@ -7,10 +7,7 @@ using RENRABEX.Entities;
 using EAS.Services;
 using RENRABEX.Data;
 using RENRABEX.BLL;
-using RENRABEX.Data.Entities;
-using RENRABEX.Data.DataAccessor;
 using System.Data;
-using RENRABEX.Data.DbAccessor;
 
 namespace RENRABEX.BLL
 {
@@ -198,7 +195,7 @@ namespace RENRABEX.BLL
                                     {
                                         // numjg is set only for numeric text. For text results it
                                         // keeps whatever value it had.
-                                        if(y.jg.IsNumicString())
+                                        if(isNumeric(y.jg))
                                         {
                                             y.numjg = Convert.ToDouble(y.jg);
                                         }
@@ -303,7 +300,7 @@ namespace RENRABEX.BLL
                                     switch(y.ksbm.ToString())
                                     {
                                         case "705":
-                                            tjjd.ksbm = "705";
+                                            tjjd.ksbm = 705;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;
@@ -328,7 +325,7 @@ namespace RENRABEX.BLL
                                             }
                                             break;
                                         case "502":
-                                            tjjd.ksbm = "502";
+                                            tjjd.ksbm = 502;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;
@@ -362,7 +359,7 @@ namespace RENRABEX.BLL
                                             }
                                             break;
                                         case "603":
-                                            tjjd.ksbm = "603";
+                                            tjjd.ksbm = 603;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;
@@ -452,7 +449,7 @@ namespace RENRABEX.BLL
                                             }
                                             break;
                                         case "323":
-                                            tjjd.ksbm = "323";
+                                            tjjd.ksbm = 323;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;
@@ -496,11 +493,11 @@ namespace RENRABEX.BLL
                                         // This department sets only the key fields and appends no
                                         // finding, so on its own it ends up as "未见异常".
                                         case "604":
-                                            tjjd.ksbm = "604";
+                                            tjjd.ksbm = 604;
                                             tjjd.tm = y.tm;
                                             break;
                                         case "709":
-                                            tjjd.ksbm = "709";
+                                            tjjd.ksbm = 709;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;
@@ -616,7 +613,7 @@ namespace RENRABEX.BLL
                                     y.ckxx = yqxm.ckxx;
                                     if (!string.IsNullOrEmpty(y.jg))
                                     {
-                                        if (y.jg.IsNumicString())
+                                        if (isNumeric(y.jg))
                                         {
                                             y.numjg = Convert.ToDouble(y.jg);
                                         }
@@ -710,7 +707,7 @@ namespace RENRABEX.BLL
                                     switch (y.ksbm.ToString())
                                     {
                                         case "705":
-                                            tjjd.ksbm = "705";
+                                            tjjd.ksbm = 705;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;
@@ -732,7 +729,7 @@ namespace RENRABEX.BLL
                                             }
                                             break;
                                         case "502":
-                                            tjjd.ksbm = "502";
+                                            tjjd.ksbm = 502;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;
@@ -766,7 +763,7 @@ namespace RENRABEX.BLL
                                             }
                                             break;
                                         case "603":
-                                            tjjd.ksbm = "603";
+                                            tjjd.ksbm = 603;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;
@@ -856,7 +853,7 @@ namespace RENRABEX.BLL
                                             }
                                             break;
                                         case "323":
-                                            tjjd.ksbm = "323";
+                                            tjjd.ksbm = 323;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;
@@ -898,11 +895,11 @@ namespace RENRABEX.BLL
                                             }
                                             break;
                                         case "604":
-                                            tjjd.ksbm = "604";
+                                            tjjd.ksbm = 604;
                                             tjjd.tm = y.tm;
                                             break;
                                         case "709":
-                                            tjjd.ksbm = "709";
+                                            tjjd.ksbm = 709;
                                             tjjd.tm = y.tm;
                                             tjjd.ksys = y.shysgh;
                                             tjjd.shrq = y.jyrq;

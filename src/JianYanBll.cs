@@ -1,5 +1,4 @@
 using EAS.Services;
-using RENRABEX.BLL.Contract;
 using RENRABEX.Entities;
 using EAS.Data.Linq;
 using RENRABEX.Entities.DTO;

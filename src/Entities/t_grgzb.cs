@@ -14,5 +14,7 @@ namespace RENRABEX.Entities
         public DateTime csrq { get; set; }
         public int hyh { get; set; }
         public string dh { get; set; }
+        public byte[] image { get; set; }
+        public DateTime tjrq { get; set; }
     }
 }

@@ -13,5 +13,6 @@ namespace RENRABEX.Entities.DTO
         public int hyh { get; set; }
         public string tcmc { get; set; }
         public int tczl { get; set; }
+        public byte[] image { get; set; }
     }
 }

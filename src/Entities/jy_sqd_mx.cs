@@ -1,0 +1,16 @@
+using System;
+using EAS.Data.Mapping;
+using EAS.Data.ORM;
+
+namespace RENRABEX.Entities
+{
+    [Table("jy_sqd_mx")]
+    public class jy_sqd_mx : DataEntity
+    {
+        [PrimaryKey] public string jytm { get; set; }
+        [PrimaryKey] public int zhxmbm { get; set; }
+        public string zhxmmc { get; set; }
+        public string fxxx { get; set; }
+        public string bz { get; set; }
+    }
+}
