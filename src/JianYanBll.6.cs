@@ -720,7 +720,7 @@ namespace RENRABEX.BLL
                                 // including null, is merged.
                                 dts = dts.Where(t => t.st != "1").ToList();
                                 // 用临时登记项目表更新临检危言项目
-                                tran.Rollback();
+                                tran.Commit();
                                 // The merge writes below run in this new transaction and are
                                 // committed together at the end of this branch.
                                 tran = db.CreateTransaction();
@@ -1276,7 +1276,7 @@ namespace RENRABEX.BLL
                                 // Items with st "1" are again left out of the merge.
                                 dts = dts.Where(t => t.st != "1").ToList();
                                 // 用临时登记项目表更新临检危言项目
-                                tran.Rollback();
+                                tran.Commit();
                                 // The merge writes run in this new transaction and commit
                                 // together.
                                 tran = db.CreateTransaction();

@@ -286,7 +286,6 @@ namespace RENRABEX.BLL
                                     }
                                     return true;
                                 }).ToList();
-                                tran = db.CreateTransaction();
                                 var tjjd = new t_tjjd();
                                 // One summary object is shared by all rows. Each row in a listed
                                 // department overwrites ksbm, tm, reviewer and date, so the last
@@ -697,7 +696,6 @@ namespace RENRABEX.BLL
                                     }
                                     return true;
                                 }).ToList();
-                                tran = db.CreateTransaction();
                                 var tjjd = new t_tjjd();
                                 // All rows feed one summary. The last row in a listed department
                                 // sets the key, and findings accumulate across rows.

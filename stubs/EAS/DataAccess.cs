@@ -101,6 +101,7 @@ namespace EAS.Data.Access
                         reader.GetValues(values);
                         dt.Rows.Add(values);
                     }
+                    dt.AcceptChanges(); // rows as a DataAdapter fills them: Unchanged
                     ds.Tables.Add(dt);
                 } while (reader.NextResult());
             }
