@@ -207,11 +207,13 @@ namespace RENRABEX.Tests
             // 比值 is the last item of 血常规: the finding is named by the group, in its department
             Assert.Equal("白细胞偏高|血常规|5", Db.Scalar("select concat(zdjg,'|',jcxm,'|',zxks) from t_tjjd where tm=1030000001 and ksbm=705"));
             Assert.Equal("当前用户数据已经上传不能重复上传！", jy.shenhe(tm1, "XN1000", "张三", "doc", 0).Message);
-            // without pending items the review alone is committed; AU680 skips the completeness check
-            Db.Run("delete from t_tempdjxm", "delete from t_tjjd", "update jy_yhxx set state=0,xb='女'", "delete from jy_yssj where xmbm='WR'");
+            // without pending items the review alone is committed; AU680 skips the completeness
+            // check; results of a category the finding already has go into its note
+            Db.Run("delete from t_tempdjxm", "delete from t_tjjd", "update jy_yhxx set state=0,xb='女',brlb='A'", "delete from jy_yssj where xmbm='WR'",
+                   "insert into t_tjjd(tm,ksbm,jyrq,jybmbb,unit) values (1030000001,705,'" + today + "','A','U1')");
             Assert.Equal(1, jy.shenhe(tm1, "AU680", "张三", "doc", 0).State);
             Assert.Equal(1, jy.getjyyhxxbytm(tm1).state);
-            Assert.Equal(0, Convert.ToInt32(Db.Scalar("select count(*) from t_tjjd")));
+            Assert.Equal("1|4 RBC,5 WBC|705", Db.Scalar("select concat(id,'|',ltz,'|',ksys) from jy_ltnr"));
         }
 
         [Fact]
