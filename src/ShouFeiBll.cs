@@ -121,7 +121,7 @@ namespace RENRABEX.BLL
                                  czy = "",
                                  upflag = 0,
                                  fddm = fddm,
-                                 jg = jgje*100,
+                                 jg = (jgje*100).ToString(),
                                  zhjg= jjxje*100
                              };
                              db.t_tempdjxms.Insert(djxm);

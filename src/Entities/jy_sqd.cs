@@ -14,5 +14,8 @@ namespace RENRABEX.Entities
         public string color { get; set; }
         public short type { get; set; }
         public short zf { get; set; }
+        public DateTime? cxsj { get; set; }
+        public string cxyy { get; set; }
+        public int state { get; set; }
     }
 }

@@ -11,5 +11,7 @@ namespace RENRABEX.Entities
         [PrimaryKey] public int zhxmbm { get; set; }
         public string zhxmmc { get; set; }
         public int tm { get; set; }
+        public string fxxx { get; set; }
+        public string bz { get; set; }
     }
 }

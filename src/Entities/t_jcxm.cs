@@ -18,5 +18,6 @@ namespace RENRABEX.Entities
         public int xssx { get; set; }
         public int ksbm { get; set; }
         public short zhuxiao { get; set; }
+        public string lis { get; set; }
     }
 }
