@@ -31,6 +31,13 @@ CREATE TABLE Advice (
   PRIMARY KEY (ID)
 );
 
+DROP TABLE IF EXISTS czyrole;
+CREATE TABLE czyrole (
+  czyid VARCHAR(100) NOT NULL,
+  roleid INT NOT NULL,
+  PRIMARY KEY (czyid, roleid)
+);
+
 DROP TABLE IF EXISTS FamiliarDiagnose;
 CREATE TABLE FamiliarDiagnose (
   ID INT NOT NULL AUTO_INCREMENT,
@@ -63,22 +70,318 @@ CREATE TABLE ItemIndexResultTemplet (
   PRIMARY KEY (ID)
 );
 
+DROP TABLE IF EXISTS jy_bmzd_b;
+CREATE TABLE jy_bmzd_b (
+  yqbh VARCHAR(100) NOT NULL,
+  jybm VARCHAR(100) NOT NULL,
+  bz TEXT NULL,
+  bb TEXT NULL,
+  PRIMARY KEY (yqbh, jybm)
+);
+
+DROP TABLE IF EXISTS jy_ltnr;
+CREATE TABLE jy_ltnr (
+  id BIGINT NOT NULL,
+  ltz TEXT NULL,
+  isnew INT NULL DEFAULT 0,
+  unit TEXT NULL,
+  tm INT NULL DEFAULT 0,
+  jyrq DATETIME NULL,
+  ksys INT NULL DEFAULT 0,
+  PRIMARY KEY (id)
+);
+
 DROP TABLE IF EXISTS jy_sqd;
 CREATE TABLE jy_sqd (
-  jytm VARCHAR(100) NOT NULL,
   tm INT NULL DEFAULT 0,
+  jytm VARCHAR(100) NOT NULL,
+  lrrq DATETIME NULL,
+  bc SMALLINT NULL DEFAULT 0,
+  color TEXT NULL,
+  type SMALLINT NULL DEFAULT 0,
+  zf SMALLINT NULL DEFAULT 0,
+  cxsj DATETIME NULL,
+  cxyy TEXT NULL,
+  state INT NULL DEFAULT 0,
   PRIMARY KEY (jytm)
 );
 
 DROP TABLE IF EXISTS jy_sqd_jg;
 CREATE TABLE jy_sqd_jg (
-  jytm TEXT NULL
+  id INT NOT NULL,
+  sqdh TEXT NULL,
+  xmmc TEXT NULL,
+  time DATETIME NULL,
+  jyid INT NULL DEFAULT 0,
+  jybmmx TEXT NULL,
+  restul TINYINT(1) NULL DEFAULT 0,
+  fxxx TEXT NULL,
+  bz TEXT NULL,
+  cksx TEXT NULL,
+  ckxx TEXT NULL,
+  jyxm TEXT NULL,
+  yxsj DATETIME NULL,
+  jgsx INT NULL DEFAULT 0,
+  result TEXT NULL,
+  dw TEXT NULL,
+  djxm INT NULL DEFAULT 0,
+  jcxm INT NULL DEFAULT 0,
+  wcxm INT NULL DEFAULT 0,
+  gjqx INT NULL DEFAULT 0,
+  jytm TEXT NULL,
+  jcyc TEXT NULL,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS jy_sqd_mx;
+CREATE TABLE jy_sqd_mx (
+  jytm VARCHAR(100) NOT NULL,
+  zhxmbm INT NOT NULL,
+  zhxmmc TEXT NULL,
+  tm INT NULL DEFAULT 0,
+  fxxx TEXT NULL,
+  bz TEXT NULL,
+  PRIMARY KEY (jytm, zhxmbm)
+);
+
+DROP TABLE IF EXISTS jy_yhxx;
+CREATE TABLE jy_yhxx (
+  yqbh VARCHAR(100) NOT NULL,
+  jyrq DATETIME NOT NULL,
+  bbh INT NOT NULL,
+  jytm TEXT NULL,
+  tm INT NULL DEFAULT 0,
+  xm TEXT NULL,
+  xb TEXT NULL,
+  state TINYINT UNSIGNED NULL DEFAULT 0,
+  shyy TEXT NULL,
+  shsj DATETIME NULL,
+  brlb TEXT NULL,
+  jcyc TEXT NULL,
+  PRIMARY KEY (yqbh, jyrq, bbh)
+);
+
+DROP TABLE IF EXISTS jy_yiqi;
+CREATE TABLE jy_yiqi (
+  yq VARCHAR(100) NOT NULL,
+  yqlb INT NULL DEFAULT 0,
+  yqmc TEXT NULL,
+  yqxh TEXT NULL,
+  dnname TEXT NULL,
+  azrq DATETIME NULL,
+  zhuxiao INT NULL DEFAULT 0,
+  PRIMARY KEY (yq)
+);
+
+DROP TABLE IF EXISTS jy_yiqi_xm;
+CREATE TABLE jy_yiqi_xm (
+  id INT NOT NULL AUTO_INCREMENT,
+  yq TEXT NULL,
+  tdh TEXT NULL,
+  xmdm TEXT NULL,
+  xmmc TEXT NULL,
+  cksx TEXT NULL,
+  ckxx TEXT NULL,
+  cksx1 TEXT NULL,
+  ckxx1 TEXT NULL,
+  dw TEXT NULL,
+  dyckz TEXT NULL,
+  dysx INT NULL DEFAULT 0,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS jy_yiqi_xm_calc;
+CREATE TABLE jy_yiqi_xm_calc (
+  yq VARCHAR(100) NOT NULL,
+  jsxm VARCHAR(100) NOT NULL,
+  jsgs TEXT NULL,
+  xmmc TEXT NULL,
+  cksx TEXT NULL,
+  ckxx TEXT NULL,
+  cksx1 TEXT NULL,
+  ckxx1 TEXT NULL,
+  dw TEXT NULL,
+  dyckz TEXT NULL,
+  dysx INT NULL DEFAULT 0,
+  PRIMARY KEY (yq, jsxm)
+);
+
+DROP TABLE IF EXISTS jy_yssj;
+CREATE TABLE jy_yssj (
+  yqbh VARCHAR(100) NOT NULL,
+  jyrq DATETIME NOT NULL,
+  bbh INT NOT NULL,
+  xmbm VARCHAR(100) NOT NULL,
+  id INT NULL DEFAULT 0,
+  tdh TEXT NULL,
+  czk TEXT NULL,
+  jg TEXT NULL,
+  jssj DATETIME NULL,
+  bz TEXT NULL,
+  bb TEXT NULL,
+  isfail INT NULL DEFAULT 0,
+  jyys TEXT NULL,
+  jysj DATETIME NULL,
+  yys TEXT NULL,
+  yssj DATETIME NULL,
+  cksx TEXT NULL,
+  ckxx TEXT NULL,
+  numjg DOUBLE NULL DEFAULT 0,
+  jytm TEXT NULL,
+  xmmc TEXT NULL,
+  bldw TEXT NULL,
+  yydm SMALLINT NULL DEFAULT 0,
+  bgqbz TEXT NULL,
+  tm TEXT NULL,
+  PRIMARY KEY (yqbh, jyrq, bbh, xmbm)
 );
 
 DROP TABLE IF EXISTS lis_jydl;
 CREATE TABLE lis_jydl (
   lisdl INT NOT NULL,
   PRIMARY KEY (lisdl)
+);
+
+DROP TABLE IF EXISTS Lis_SampleConfig;
+CREATE TABLE Lis_SampleConfig (
+  color VARCHAR(100) NOT NULL,
+  SampleName TEXT NULL,
+  PRIMARY KEY (color)
+);
+
+DROP TABLE IF EXISTS modules;
+CREATE TABLE modules (
+  id INT NOT NULL,
+  guid TEXT NULL,
+  assid INT NULL DEFAULT 0,
+  typename TEXT NULL,
+  FullName TEXT NULL,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS QC_DELObject;
+CREATE TABLE QC_DELObject (
+  QCOID INT NOT NULL,
+  yqbh TEXT NULL,
+  qybj INT NULL DEFAULT 0,
+  pch TEXT NULL,
+  sccj TEXT NULL,
+  ndName TEXT NULL,
+  jyff TEXT NULL,
+  hxsj TEXT NULL,
+  bz TEXT NULL,
+  strrq DATETIME NULL,
+  endrq DATETIME NULL,
+  delrq DATETIME NULL,
+  delczy TEXT NULL,
+  PRIMARY KEY (QCOID)
+);
+
+DROP TABLE IF EXISTS QC_Items;
+CREATE TABLE QC_Items (
+  xmbm INT NOT NULL,
+  yqbh TEXT NULL,
+  QCOID INT NULL DEFAULT 0,
+  xmmc TEXT NULL,
+  ywmc TEXT NULL,
+  qybj INT NULL DEFAULT 0,
+  bzVar TEXT NULL,
+  sdVar TEXT NULL,
+  jsbzVar TEXT NULL,
+  jssdVar TEXT NULL,
+  PRIMARY KEY (xmbm)
+);
+
+DROP TABLE IF EXISTS QC_Object;
+CREATE TABLE QC_Object (
+  QCOID INT NOT NULL,
+  yqbh TEXT NULL,
+  qybj INT NULL DEFAULT 0,
+  pch TEXT NULL,
+  sccj TEXT NULL,
+  ndName TEXT NULL,
+  jyff TEXT NULL,
+  hxsj TEXT NULL,
+  bz TEXT NULL,
+  strrq DATETIME NULL,
+  endrq DATETIME NULL,
+  PRIMARY KEY (QCOID)
+);
+
+DROP TABLE IF EXISTS QC_Value;
+CREATE TABLE QC_Value (
+  id INT NOT NULL,
+  xmbm INT NULL DEFAULT 0,
+  DataValue TEXT NULL,
+  TimeValue TEXT NULL,
+  QCOID INT NULL DEFAULT 0,
+  yqbh TEXT NULL,
+  jg TEXT NULL,
+  ndName TEXT NULL,
+  bzVar TEXT NULL,
+  sdVar TEXT NULL,
+  jsbzVar DOUBLE NULL DEFAULT 0,
+  jssdVar DOUBLE NULL DEFAULT 0,
+  QCRID INT NULL DEFAULT 0,
+  SD DOUBLE NULL DEFAULT 0,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS Role;
+CREATE TABLE Role (
+  id INT NOT NULL AUTO_INCREMENT,
+  RoleNmae TEXT NULL,
+  tczl INT NULL DEFAULT 0,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS RoleCD;
+CREATE TABLE RoleCD (
+  roleid INT NOT NULL,
+  menuid INT NOT NULL,
+  PRIMARY KEY (roleid, menuid)
+);
+
+DROP TABLE IF EXISTS SYS_ASS;
+CREATE TABLE SYS_ASS (
+  id INT NOT NULL,
+  guid TEXT NULL,
+  assname TEXT NULL,
+  dllname TEXT NULL,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS SYS_MENU;
+CREATE TABLE SYS_MENU (
+  id INT NOT NULL,
+  menuname TEXT NULL,
+  mtype TINYINT UNSIGNED NULL DEFAULT 0,
+  opentype TINYINT UNSIGNED NULL DEFAULT 0,
+  pid INT NULL DEFAULT 0,
+  px INT NULL DEFAULT 0,
+  modulesid INT NULL DEFAULT 0,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS t_bqbd;
+CREATE TABLE t_bqbd (
+  tm INT NOT NULL,
+  bqrq DATETIME NULL,
+  czzbm INT NULL DEFAULT 0,
+  dyyb INT NULL DEFAULT 0,
+  hth TEXT NULL,
+  jl INT NULL DEFAULT 0,
+  wc INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  zt INT NULL DEFAULT 0,
+  PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_bwwh;
+CREATE TABLE t_bwwh (
+  jcxm INT NOT NULL,
+  xssx INT NOT NULL,
+  PRIMARY KEY (jcxm, xssx)
 );
 
 DROP TABLE IF EXISTS t_ccbg;
@@ -93,6 +396,8 @@ DROP TABLE IF EXISTS t_czygl;
 CREATE TABLE t_czygl (
   czym VARCHAR(100) NOT NULL,
   ygbm SMALLINT NULL DEFAULT 0,
+  czymm TEXT NULL,
+  zhuxiao INT NULL DEFAULT 0,
   image LONGBLOB NULL,
   image1 LONGBLOB NULL,
   PRIMARY KEY (czym)
@@ -101,35 +406,35 @@ CREATE TABLE t_czygl (
 DROP TABLE IF EXISTS t_czylrqx;
 CREATE TABLE t_czylrqx (
   czy VARCHAR(100) NOT NULL,
-  ksbm INT NOT NULL,
+  ksbm SMALLINT NOT NULL,
   PRIMARY KEY (czy, ksbm)
 );
 
 DROP TABLE IF EXISTS T_drxpjl;
 CREATE TABLE T_drxpjl (
   xh INT NOT NULL,
-  rq DATETIME NULL,
   tm INT NULL DEFAULT 0,
+  hyh TEXT NULL,
   xm TEXT NULL,
-  sex SMALLINT NULL DEFAULT 0,
-  age SMALLINT NULL DEFAULT 0,
-  dw TEXT NULL,
-  hyh INT NULL DEFAULT 0,
-  bank INT NULL DEFAULT 0,
-  cash INT NULL DEFAULT 0,
-  checkpaper INT NULL DEFAULT 0,
-  jzcard TEXT NULL,
-  jzmoney INT NULL DEFAULT 0,
-  nomoney INT NULL DEFAULT 0,
-  paper INT NULL DEFAULT 0,
-  pay INT NULL DEFAULT 0,
-  sfjx SMALLINT NULL DEFAULT 0,
-  sftf SMALLINT NULL DEFAULT 0,
-  shouldpay INT NULL DEFAULT 0,
-  tccard TEXT NULL,
-  tcorfzname TEXT NULL,
-  shouka INT NULL DEFAULT 0,
   sfczy TEXT NULL,
+  dw TEXT NULL,
+  age TEXT NULL,
+  tcorfzname TEXT NULL,
+  jzmoney TEXT NULL,
+  shouldpay TEXT NULL,
+  pay TEXT NULL,
+  nomoney TEXT NULL,
+  jzcard TEXT NULL,
+  bank TEXT NULL,
+  checkpaper TEXT NULL,
+  tccard TEXT NULL,
+  shouka TEXT NULL,
+  cash TEXT NULL,
+  sex TEXT NULL,
+  sftf SMALLINT NULL DEFAULT 0,
+  sfjx SMALLINT NULL DEFAULT 0,
+  rq DATETIME NULL,
+  paper INT NULL DEFAULT 0,
   PRIMARY KEY (xh)
 );
 
@@ -137,9 +442,9 @@ DROP TABLE IF EXISTS t_fq;
 CREATE TABLE t_fq (
   tm INT NOT NULL,
   zhbm INT NOT NULL,
-  fddm SMALLINT NOT NULL,
   czy TEXT NULL,
-  PRIMARY KEY (tm, zhbm, fddm)
+  fddm SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (tm, zhbm)
 );
 
 DROP TABLE IF EXISTS t_grgzb;
@@ -152,19 +457,39 @@ CREATE TABLE t_grgzb (
   hyh INT NULL DEFAULT 0,
   dh TEXT NULL,
   tmztz SMALLINT NULL DEFAULT 0,
-  sfzh TEXT NULL,
-  image TEXT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
   tjrq DATETIME NULL,
-  hfbz SMALLINT NULL DEFAULT 0,
-  fddm SMALLINT NULL DEFAULT 0,
-  dyrq DATETIME NULL,
-  printczy TEXT NULL,
-  dxtj SMALLINT NULL DEFAULT 0,
-  tcbm INT NULL DEFAULT 0,
+  tjzje INT NULL DEFAULT 0,
+  xiaoshou TEXT NULL,
+  doctor TEXT NULL,
   bz TEXT NULL,
-  dz TEXT NULL,
+  tcbm SMALLINT NULL DEFAULT 0,
+  tczl SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  sfzh TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  jxqrzt SMALLINT NULL DEFAULT 0,
+  sex1 TEXT NULL,
+  sex2 TEXT NULL,
   zjm TEXT NULL,
+  dyrq DATETIME NULL,
+  dz TEXT NULL,
+  dxtj SMALLINT NULL DEFAULT 0,
+  image TEXT NULL,
+  czjjxbj SMALLINT NULL DEFAULT 0,
   dysj TEXT NULL,
+  djczy TEXT NULL,
+  dcrq DATETIME NULL,
+  khlx INT NULL DEFAULT 0,
+  hfbz INT NULL DEFAULT 0,
+  printczy TEXT NULL,
+  PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_gzb;
+CREATE TABLE t_gzb (
+  tm INT NOT NULL,
+  wc INT NULL DEFAULT 0,
   PRIMARY KEY (tm)
 );
 
@@ -172,9 +497,16 @@ DROP TABLE IF EXISTS t_ht;
 CREATE TABLE t_ht (
   htbm INT NOT NULL,
   khbm INT NULL DEFAULT 0,
-  htbj TEXT NULL,
-  fddm SMALLINT NULL DEFAULT 0,
   ywdbdm TEXT NULL,
+  nd INT NULL DEFAULT 0,
+  htbj TEXT NULL,
+  yjtjrs INT NULL DEFAULT 0,
+  htqsrq DATETIME NULL,
+  htjzrq DATETIME NULL,
+  khhtlxr TEXT NULL,
+  khlxrdh TEXT NULL,
+  htzt SMALLINT NULL DEFAULT 0,
+  fddm SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (htbm)
 );
 
@@ -182,26 +514,76 @@ DROP TABLE IF EXISTS t_htfzb;
 CREATE TABLE t_htfzb (
   htfzbm INT NOT NULL,
   htfzmc TEXT NULL,
-  ssjg INT NULL DEFAULT 0,
-  tcbm INT NULL DEFAULT 0,
+  fzzl INT NULL DEFAULT 0,
+  htbm INT NULL DEFAULT 0,
+  xb SMALLINT NULL DEFAULT 0,
+  nlsx SMALLINT NULL DEFAULT 0,
+  nlxx SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  sfzj SMALLINT NULL DEFAULT 0,
+  gzfbj SMALLINT NULL DEFAULT 0,
+  jxgzfbj SMALLINT NULL DEFAULT 0,
+  tcbm SMALLINT NULL DEFAULT 0,
+  jjx SMALLINT NULL DEFAULT 0,
+  fzjg DECIMAL(18,4) NULL DEFAULT 0,
+  ssjg DECIMAL(18,4) NULL DEFAULT 0,
+  jxzl SMALLINT NULL DEFAULT 0,
+  tjlb SMALLINT NULL DEFAULT 0,
+  mm TEXT NULL,
+  qbfs SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (htfzbm)
+);
+
+DROP TABLE IF EXISTS t_htxmb;
+CREATE TABLE t_htxmb (
+  htfzbm INT NOT NULL,
+  zhbm INT NOT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (htfzbm, zhbm)
+);
+
+DROP TABLE IF EXISTS t_hyb;
+CREATE TABLE t_hyb (
+  hyh INT NOT NULL,
+  sfz TEXT NULL,
+  hybz SMALLINT NULL DEFAULT 0,
+  xm TEXT NULL,
+  xb SMALLINT NULL DEFAULT 0,
+  nl SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  csrq DATETIME NULL,
+  dw TEXT NULL,
+  mz TEXT NULL,
+  xx SMALLINT NULL DEFAULT 0,
+  zw TEXT NULL,
+  txdz TEXT NULL,
+  yb TEXT NULL,
+  tel1 TEXT NULL,
+  tel2 TEXT NULL,
+  tel3 TEXT NULL,
+  email TEXT NULL,
+  yhjb SMALLINT NULL DEFAULT 0,
+  bz TEXT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (hyh)
 );
 
 DROP TABLE IF EXISTS t_hzfx;
 CREATE TABLE t_hzfx (
   tm INT NOT NULL,
-  fx TEXT NULL,
-  fddm SMALLINT NULL DEFAULT 0,
   zt SMALLINT NULL DEFAULT 0,
-  czy TEXT NULL,
   shtg SMALLINT NULL DEFAULT 0,
   upflag SMALLINT NULL DEFAULT 0,
+  czy TEXT NULL,
+  fx TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (tm)
 );
 
 DROP TABLE IF EXISTS t_jbk;
 CREATE TABLE t_jbk (
   jbbm INT NOT NULL,
+  ksbm INT NULL DEFAULT 0,
   jbmc TEXT NULL,
   zjm TEXT NULL,
   txnr TEXT NULL,
@@ -228,17 +610,18 @@ DROP TABLE IF EXISTS t_jcxm;
 CREATE TABLE t_jcxm (
   jcxmbm INT NOT NULL,
   jcxmmc TEXT NULL,
-  dw TEXT NULL,
   zcjg TEXT NULL,
+  dw TEXT NULL,
   cksx DOUBLE NULL DEFAULT 0,
   ckxx DOUBLE NULL DEFAULT 0,
   cksx1 DOUBLE NULL DEFAULT 0,
   ckxx1 DOUBLE NULL DEFAULT 0,
-  lis TEXT NULL,
+  xssx INT NULL DEFAULT 0,
   ksbm INT NULL DEFAULT 0,
+  zhuxiao SMALLINT NULL DEFAULT 0,
+  lis TEXT NULL,
   lx INT NULL DEFAULT 0,
   xb SMALLINT NULL DEFAULT 0,
-  xssx INT NULL DEFAULT 0,
   PRIMARY KEY (jcxmbm)
 );
 
@@ -248,18 +631,58 @@ CREATE TABLE t_jglr (
   dw TEXT NULL,
   xmmc TEXT NULL,
   flag INT NULL DEFAULT 0,
-  ksbm INT NULL DEFAULT 0,
   zhbm INT NULL DEFAULT 0,
   zcjg TEXT NULL,
+  defzcjg TEXT NULL,
   cksx TEXT NULL,
-  ckxx TEXT NULL
+  ckxx TEXT NULL,
+  ksbm INT NULL DEFAULT 0
+);
+
+DROP TABLE IF EXISTS t_jgwh;
+CREATE TABLE t_jgwh (
+  zdxh INT NOT NULL,
+  xssx INT NOT NULL,
+  jcjg TEXT NULL,
+  PRIMARY KEY (zdxh, xssx)
+);
+
+DROP TABLE IF EXISTS t_jjxb;
+CREATE TABLE t_jjxb (
+  tm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  ysfbz SMALLINT NULL DEFAULT 0,
+  zl INT NULL DEFAULT 0,
+  jjx SMALLINT NULL DEFAULT 0,
+  jjxlx SMALLINT NULL DEFAULT 0,
+  jjxje INT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0,
+  xh INT NOT NULL,
+  jglx SMALLINT NULL DEFAULT 0,
+  czy TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (xh)
+);
+
+DROP TABLE IF EXISTS t_jxysjl;
+CREATE TABLE t_jxysjl (
+  tm INT NOT NULL,
+  zhbm INT NOT NULL,
+  ysbm SMALLINT NULL DEFAULT 0,
+  ywdb TEXT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
+  fddm SMALLINT NULL DEFAULT 0,
+  rq DATETIME NULL,
+  PRIMARY KEY (tm, zhbm)
 );
 
 DROP TABLE IF EXISTS t_jyms;
 CREATE TABLE t_jyms (
-  ksbm SMALLINT NULL DEFAULT 0,
-  zyzd TEXT NULL,
-  jcjy TEXT NULL
+  ksbm SMALLINT NOT NULL,
+  zyzd VARCHAR(100) NOT NULL,
+  zjm TEXT NULL,
+  jcjy TEXT NULL,
+  PRIMARY KEY (ksbm, zyzd)
 );
 
 DROP TABLE IF EXISTS t_kh;
@@ -267,21 +690,38 @@ CREATE TABLE t_kh (
   khbm INT NOT NULL,
   khmc TEXT NULL,
   khdz TEXT NULL,
+  khgddh TEXT NULL,
+  khyb TEXT NULL,
   khlxr TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  zjm TEXT NULL,
   PRIMARY KEY (khbm)
 );
 
 DROP TABLE IF EXISTS t_ks;
 CREATE TABLE t_ks (
   ksbm INT NOT NULL,
-  ksmc TEXT NULL,
-  xssx INT NULL DEFAULT 0,
-  lx INT NULL DEFAULT 0,
   zhuxiao INT NULL DEFAULT 0,
+  ksmc TEXT NULL,
+  lx INT NULL DEFAULT 0,
+  fddm INT NULL DEFAULT 0,
+  kszjm TEXT NULL,
+  upflag TEXT NULL,
+  zoom TEXT NULL,
+  ccks INT NULL DEFAULT 0,
+  bgbt TEXT NULL,
+  kszdjg TEXT NULL,
+  xssx INT NULL DEFAULT 0,
   fxsx INT NULL DEFAULT 0,
   bglk TEXT NULL,
   zdmc TEXT NULL,
   PRIMARY KEY (ksbm)
+);
+
+DROP TABLE IF EXISTS t_ksjb;
+CREATE TABLE t_ksjb (
+  jbbm INT NOT NULL,
+  PRIMARY KEY (jbbm)
 );
 
 DROP TABLE IF EXISTS t_kszdjg;
@@ -294,11 +734,38 @@ CREATE TABLE t_kszdjg (
   PRIMARY KEY (jcxmbm, zdjg)
 );
 
+DROP TABLE IF EXISTS t_sfmxb;
+CREATE TABLE t_sfmxb (
+  xh INT NOT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  je DECIMAL(18,4) NULL DEFAULT 0,
+  sffs SMALLINT NULL DEFAULT 0,
+  czy TEXT NULL,
+  tjrq DATETIME NULL,
+  hslx SMALLINT NULL DEFAULT 0,
+  hsname TEXT NULL,
+  sffx SMALLINT NULL DEFAULT 0,
+  tm INT NULL DEFAULT 0,
+  PRIMARY KEY (xh)
+);
+
 DROP TABLE IF EXISTS t_tc;
 CREATE TABLE t_tc (
-  tcbm INT NOT NULL,
+  tcbm SMALLINT NOT NULL,
   tcmc TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  upflag TEXT NULL,
+  zhuxiao SMALLINT NULL DEFAULT 0,
+  xb SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (tcbm)
+);
+
+DROP TABLE IF EXISTS t_tcxmmx;
+CREATE TABLE t_tcxmmx (
+  tcbm SMALLINT NOT NULL,
+  zhbm INT NOT NULL,
+  PRIMARY KEY (tcbm, zhbm)
 );
 
 DROP TABLE IF EXISTS t_tempdjxm;
@@ -311,7 +778,48 @@ CREATE TABLE t_tempdjxm (
   djrq DATETIME NULL,
   djsj TEXT NULL,
   ksbm INT NULL DEFAULT 0,
+  czy TEXT NULL,
+  upflag SMALLINT NULL DEFAULT 0,
+  fddm SMALLINT NULL DEFAULT 0,
+  jg TEXT NULL,
+  zhjg INT NULL DEFAULT 0,
+  v_ztz TEXT NULL,
+  st TEXT NULL,
+  sqxm TEXT NULL,
+  scsj DATETIME NULL,
+  brlb TEXT NULL,
+  checkpoint TEXT NULL,
+  isling TEXT NULL,
+  jiapian TEXT NULL,
+  jzks INT NULL DEFAULT 0,
+  unit TEXT NULL,
+  bbbh TEXT NULL,
+  xb TEXT NULL,
+  xm TEXT NULL,
+  yzztlx TEXT NULL,
+  ksmc TEXT NULL,
+  yjtj TEXT NULL,
+  jyrq DATETIME NULL,
+  zxks INT NULL DEFAULT 0,
+  jyzf INT NULL DEFAULT 0,
+  jytm TEXT NULL,
+  ptm TEXT NULL,
+  yqbh TEXT NULL,
+  bbh INT NULL DEFAULT 0,
+  xmdm TEXT NULL,
+  shysgh TEXT NULL,
   PRIMARY KEY (tm, zhbm)
+);
+
+DROP TABLE IF EXISTS t_tfb;
+CREATE TABLE t_tfb (
+  xh INT NOT NULL,
+  tm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  tfje INT NULL DEFAULT 0,
+  czy TEXT NULL,
+  tjrq DATETIME NULL,
+  PRIMARY KEY (xh)
 );
 
 DROP TABLE IF EXISTS t_tjjd;
@@ -322,6 +830,24 @@ CREATE TABLE t_tjjd (
   zdys TEXT NULL,
   czy TEXT NULL,
   djsj TEXT NULL,
+  jyrq DATETIME NULL,
+  jybmbb TEXT NULL,
+  unit TEXT NULL,
+  jcxm TEXT NULL,
+  scsj DATETIME NULL,
+  brlb TEXT NULL,
+  checkpoint TEXT NULL,
+  isling TEXT NULL,
+  jiapian TEXT NULL,
+  jzks INT NULL DEFAULT 0,
+  xb TEXT NULL,
+  xm TEXT NULL,
+  yzlx TEXT NULL,
+  ks TEXT NULL,
+  yjtj TEXT NULL,
+  zxks INT NULL DEFAULT 0,
+  ksys TEXT NULL,
+  shrq DATETIME NULL,
   czys TEXT NULL,
   PRIMARY KEY (tm, ksbm)
 );
@@ -346,41 +872,91 @@ CREATE TABLE t_ttgzb (
   csrq DATETIME NULL,
   hyh INT NULL DEFAULT 0,
   tel TEXT NULL,
-  htbm INT NULL DEFAULT 0,
   tmztz SMALLINT NULL DEFAULT 0,
-  sfzh TEXT NULL,
-  image TEXT NULL,
-  tjrq DATETIME NULL,
-  htfzbm INT NULL DEFAULT 0,
-  hyzk SMALLINT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0,
   tjzje INT NULL DEFAULT 0,
+  bz TEXT NULL,
+  htfzbm INT NULL DEFAULT 0,
+  htbm INT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  tjrq DATETIME NULL,
+  sfzh TEXT NULL,
+  sex1 TEXT NULL,
+  sex2 TEXT NULL,
+  zjm TEXT NULL,
   dyrq DATETIME NULL,
-  fddm SMALLINT NULL DEFAULT 0,
-  printczy TEXT NULL,
+  image TEXT NULL,
   ygh TEXT NULL,
   ssbm TEXT NULL,
-  bz TEXT NULL,
-  zjm TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  djczy TEXT NULL,
+  tjjb SMALLINT NULL DEFAULT 0,
+  xh INT NULL DEFAULT 0,
+  dybz SMALLINT NULL DEFAULT 0,
+  cs SMALLINT NULL DEFAULT 0,
+  czjjxbj SMALLINT NULL DEFAULT 0,
+  tmztz2 TEXT NULL,
   dysj TEXT NULL,
+  dcrq DATETIME NULL,
+  beizhu TEXT NULL,
+  khlx INT NULL DEFAULT 0,
+  hyzk2 TEXT NULL,
+  printczy TEXT NULL,
   PRIMARY KEY (tm)
+);
+
+DROP TABLE IF EXISTS t_ttsfjl;
+CREATE TABLE t_ttsfjl (
+  xh INT NOT NULL AUTO_INCREMENT,
+  htbm INT NULL DEFAULT 0,
+  PRIMARY KEY (xh)
 );
 
 DROP TABLE IF EXISTS t_ygzd;
 CREATE TABLE t_ygzd (
   bm SMALLINT NOT NULL,
   xm TEXT NULL,
+  zhuxiao SMALLINT NULL DEFAULT 0,
+  yydm SMALLINT NULL DEFAULT 0,
+  zjm TEXT NULL,
+  ssks INT NULL DEFAULT 0,
   PRIMARY KEY (bm)
+);
+
+DROP TABLE IF EXISTS t_zdyxsf;
+CREATE TABLE t_zdyxsf (
+  tm INT NOT NULL,
+  ksmc VARCHAR(100) NOT NULL,
+  jcxm VARCHAR(100) NOT NULL,
+  tel TEXT NULL,
+  sbys TEXT NULL,
+  sbrq DATETIME NULL,
+  PRIMARY KEY (tm, ksmc, jcxm)
 );
 
 DROP TABLE IF EXISTS t_zhxm;
 CREATE TABLE t_zhxm (
   zhbm INT NOT NULL,
   zhmc TEXT NULL,
+  jg INT NULL DEFAULT 0,
   ksbm INT NULL DEFAULT 0,
+  jclb SMALLINT NULL DEFAULT 0,
+  cqxm SMALLINT NULL DEFAULT 0,
+  quyu TEXT NULL,
+  wlks TEXT NULL,
+  jydl SMALLINT NULL DEFAULT 0,
+  dytmsl SMALLINT NULL DEFAULT 0,
+  color TEXT NULL,
+  wsbj SMALLINT NULL DEFAULT 0,
   xssx INT NULL DEFAULT 0,
-  jclb INT NULL DEFAULT 0,
+  jg_v DECIMAL(18,4) NULL DEFAULT 0,
+  xb SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  yzbm TEXT NULL,
+  fddm INT NULL DEFAULT 0,
   zhuxiao TEXT NULL,
-  wsbj INT NULL DEFAULT 0,
+  zjm TEXT NULL,
+  mzjg_v DECIMAL(18,4) NULL DEFAULT 0,
   wsjg TEXT NULL,
   PRIMARY KEY (zhbm)
 );
@@ -394,12 +970,203 @@ CREATE TABLE t_zhxmmx (
 
 DROP TABLE IF EXISTS ts_dd;
 CREATE TABLE ts_dd (
-  ddbm INT NOT NULL,
+  ddbm INT NOT NULL AUTO_INCREMENT,
+  khbm INT NULL DEFAULT 0,
+  ddzt INT NULL DEFAULT 0,
+  xsshtg INT NULL DEFAULT 0,
+  xsshczy TEXT NULL,
+  xsshyj TEXT NULL,
+  cwshtg INT NULL DEFAULT 0,
+  cwshczy TEXT NULL,
+  cwshyj TEXT NULL,
+  nd INT NULL DEFAULT 0,
+  ddbj TEXT NULL,
+  yjtjrs INT NULL DEFAULT 0,
+  qsrq DATETIME NULL,
+  jzrq DATETIME NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  xsczy TEXT NULL,
   cjfw SMALLINT NULL DEFAULT 0,
   zcyy SMALLINT NULL DEFAULT 0,
   PRIMARY KEY (ddbm)
 );
+
+DROP TABLE IF EXISTS ts_ddfzb;
+CREATE TABLE ts_ddfzb (
+  ddfzbm INT NOT NULL AUTO_INCREMENT,
+  ddbm INT NULL DEFAULT 0,
+  ddfzmc TEXT NULL,
+  xb SMALLINT NULL DEFAULT 0,
+  nlsx SMALLINT NULL DEFAULT 0,
+  nlxx SMALLINT NULL DEFAULT 0,
+  hyzk SMALLINT NULL DEFAULT 0,
+  sfzj SMALLINT NULL DEFAULT 0,
+  gzfbj SMALLINT NULL DEFAULT 0,
+  jxgzfbj SMALLINT NULL DEFAULT 0,
+  tcbm SMALLINT NULL DEFAULT 0,
+  jjx SMALLINT NULL DEFAULT 0,
+  fzjg DECIMAL(18,4) NULL DEFAULT 0,
+  ssjg DECIMAL(18,4) NULL DEFAULT 0,
+  fzzl SMALLINT NULL DEFAULT 0,
+  jxzl SMALLINT NULL DEFAULT 0,
+  tjlb SMALLINT NULL DEFAULT 0,
+  mm TEXT NULL,
+  qbfs SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (ddfzbm)
+);
+
+DROP TABLE IF EXISTS ts_ddxmb;
+CREATE TABLE ts_ddxmb (
+  id INT NOT NULL AUTO_INCREMENT,
+  ddfzbm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
+  upflag SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (id)
+);
+
+DROP TABLE IF EXISTS ts_hangye;
+CREATE TABLE ts_hangye (
+  hangyebm INT NOT NULL,
+  hangyemc TEXT NULL,
+  PRIMARY KEY (hangyebm)
+);
+
+DROP TABLE IF EXISTS ts_kh;
+CREATE TABLE ts_kh (
+  khbm INT NOT NULL AUTO_INCREMENT,
+  khmc TEXT NULL,
+  khdz TEXT NULL,
+  khdh TEXT NULL,
+  khzy TEXT NULL,
+  zjm TEXT NULL,
+  fddm SMALLINT NULL DEFAULT 0,
+  PRIMARY KEY (khbm)
+);
+
+DROP TABLE IF EXISTS ts_khlx;
+CREATE TABLE ts_khlx (
+  khlxbm INT NOT NULL,
+  khlxmc TEXT NULL,
+  PRIMARY KEY (khlxbm)
+);
+
+DROP TABLE IF EXISTS ts_khlxr;
+CREATE TABLE ts_khlxr (
+  lxrbm INT NOT NULL AUTO_INCREMENT,
+  khbm INT NULL DEFAULT 0,
+  xm TEXT NULL,
+  PRIMARY KEY (lxrbm)
+);
+
+DROP TABLE IF EXISTS ts_khly;
+CREATE TABLE ts_khly (
+  khlybm INT NOT NULL,
+  khlymc TEXT NULL,
+  PRIMARY KEY (khlybm)
+);
+
+DROP TABLE IF EXISTS ts_khzt;
+CREATE TABLE ts_khzt (
+  khztbm INT NOT NULL,
+  khztmc TEXT NULL,
+  PRIMARY KEY (khztbm)
+);
+
+DROP TABLE IF EXISTS ts_quyu;
+CREATE TABLE ts_quyu (
+  quyubm INT NOT NULL,
+  quyumc TEXT NULL,
+  PRIMARY KEY (quyubm)
+);
+
+DROP TABLE IF EXISTS xmhz;
+CREATE TABLE xmhz (
+  jcxmbm VARCHAR(100) NOT NULL,
+  yqbh VARCHAR(100) NOT NULL,
+  yydm SMALLINT NOT NULL,
+  lyhzs INT NULL DEFAULT 0,
+  bcz INT NULL DEFAULT 0,
+  lyzs TEXT NULL,
+  bgqbz TEXT NULL,
+  PRIMARY KEY (jcxmbm, yqbh, yydm)
+);
 -- END entity tables
+
+-- ris_yyysq: the imaging system's request queue, written by RisAdapter.RisYyysqSave
+DROP TABLE IF EXISTS ris_yyysq;
+CREATE TABLE ris_yyysq (
+  jytm VARCHAR(100) NOT NULL,
+  sqlx INT NULL DEFAULT 0,
+  zt INT NULL DEFAULT 0,
+  info TEXT NULL,
+  rq DATETIME NULL
+);
+
+-- t_deltjjg: named only by the given SQL
+DROP TABLE IF EXISTS t_deltjjg;
+CREATE TABLE t_deltjjg LIKE t_tjjg;
+
+-- t_deltjjd: named only by the given SQL
+DROP TABLE IF EXISTS t_deltjjd;
+CREATE TABLE t_deltjjd LIKE t_tjjd;
+
+-- t_jjdtx: named only by the given SQL
+DROP TABLE IF EXISTS t_jjdtx;
+CREATE TABLE t_jjdtx (
+  tm INT NOT NULL
+);
+
+-- pd_yssj: named only by the given SQL (and the queue, PaiDuiJiaoHaoBLL): the examinee, one row a barcode
+DROP TABLE IF EXISTS pd_yssj;
+CREATE TABLE pd_yssj (
+  qtxtid INT NOT NULL PRIMARY KEY,
+  xm TEXT NULL,
+  txm TEXT NULL
+);
+
+-- pd_rylb: named only by the given SQL (and the queue, PaiDuiJiaoHaoBLL): the department a barcode is queued for
+DROP TABLE IF EXISTS pd_rylb;
+CREATE TABLE pd_rylb (
+  qtxtid INT NOT NULL PRIMARY KEY,
+  xm TEXT NULL,
+  txm TEXT NULL,
+  ksbm INT NULL,
+  pdsj DATETIME NULL
+);
+
+-- t_czrz: named only by the given SQL
+DROP TABLE IF EXISTS t_czrz;
+CREATE TABLE t_czrz (
+  czy VARCHAR(100) NULL,
+  czrq DATETIME NULL,
+  czfs VARCHAR(100) NULL,
+  tmztz INT NULL,
+  tm INT NULL
+);
+
+-- t_delttgzb: named only by the given SQL
+DROP TABLE IF EXISTS t_delttgzb;
+CREATE TABLE t_delttgzb LIKE t_ttgzb;
+
+-- t_delgrgzb: named only by the given SQL
+DROP TABLE IF EXISTS t_delgrgzb;
+CREATE TABLE t_delgrgzb LIKE t_grgzb;
+
+-- t_deljjxb: named only by the given SQL
+DROP TABLE IF EXISTS t_deljjxb;
+CREATE TABLE t_deljjxb LIKE t_jjxb;
+
+-- t_delsfmxb: named only by the given SQL
+DROP TABLE IF EXISTS t_delsfmxb;
+CREATE TABLE t_delsfmxb LIKE t_sfmxb;
+
+-- t_deltfb: named only by the given SQL
+DROP TABLE IF EXISTS t_deltfb;
+CREATE TABLE t_deltfb LIKE t_tfb;
+
+-- T_deldrxpjl: named only by the given SQL
+DROP TABLE IF EXISTS T_deldrxpjl;
+CREATE TABLE T_deldrxpjl LIKE T_drxpjl;
 
 -- IllnessSort: named only by the given SQL
 DROP TABLE IF EXISTS IllnessSort;

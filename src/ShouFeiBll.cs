@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using RENRABEX.Data;
 using RENRABEX.Entities;
 using RENRABEX.Entities.DTO;
-using RENRABEX.BLL.Contract;
 using EAS.Services;
 using EAS.Data.Access;
 using EAS.Data;
@@ -122,7 +121,7 @@ namespace RENRABEX.BLL
                                  czy = "",
                                  upflag = 0,
                                  fddm = fddm,
-                                 jg = jgje*100,
+                                 jg = (jgje*100).ToString(),
                                  zhjg= jjxje*100
                              };
                              db.t_tempdjxms.Insert(djxm);

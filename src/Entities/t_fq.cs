@@ -9,7 +9,7 @@ namespace RENRABEX.Entities
     {
         [PrimaryKey] public int tm { get; set; }
         [PrimaryKey] public int zhbm { get; set; }
-        [PrimaryKey] public short fddm { get; set; }
         public string czy { get; set; }
+        public short fddm { get; set; }
     }
 }

@@ -15,20 +15,31 @@ namespace RENRABEX.Entities
         public int hyh { get; set; }
         public string dh { get; set; }
         public short tmztz { get; set; }
-        public string sfzh { get; set; }
-        public string image { get; set; }
+        public short upflag { get; set; }
         public DateTime tjrq { get; set; }
-        public short hfbz { get; set; }
-        public short fddm { get; set; }
-        public DateTime? dyrq { get; set; }
-        public string printczy { get; set; }
-        public short dxtj { get; set; }
-        public int tcbm { get; set; }
+        public int tjzje { get; set; }
+        public string xiaoshou { get; set; }
+        public string doctor { get; set; }
         public string bz { get; set; }
-        public string dz { get; set; }
+        public short tcbm { get; set; }
+        public short tczl { get; set; }
+        public short hyzk { get; set; }
+        public string sfzh { get; set; }
+        public short fddm { get; set; }
+        public short? jxqrzt { get; set; }
+        public string sex1 { get; set; }
+        public string sex2 { get; set; }
         public string zjm { get; set; }
+        public DateTime? dyrq { get; set; }
+        public string dz { get; set; }
+        public short dxtj { get; set; }
+        public string image { get; set; }
+        public short czjjxbj { get; set; }
         public string dysj { get; set; }
-        [NotColumn] public string sex1 { get { return xb == 0 ? "男" : "女"; } }
-        [NotColumn] public string sex2 { get { return xb == 0 ? "男" : "女"; } }
+        public string djczy { get; set; }
+        public DateTime? dcrq { get; set; }
+        public int khlx { get; set; }
+        public int hfbz { get; set; }
+        public string printczy { get; set; }
     }
 }

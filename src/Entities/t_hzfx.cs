@@ -8,11 +8,11 @@ namespace RENRABEX.Entities
     public class t_hzfx : DataEntity
     {
         [PrimaryKey] public int tm { get; set; }
-        public string fx { get; set; }
-        public short fddm { get; set; }
         public short zt { get; set; }
-        public string czy { get; set; }
         public short shtg { get; set; }
         public short upflag { get; set; }
+        public string czy { get; set; }
+        public string fx { get; set; }
+        public short fddm { get; set; }
     }
 }

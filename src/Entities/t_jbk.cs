@@ -8,6 +8,7 @@ namespace RENRABEX.Entities
     public class t_jbk : DataEntity
     {
         [PrimaryKey] public int jbbm { get; set; }
+        public int ksbm { get; set; }
         public string jbmc { get; set; }
         public string zjm { get; set; }
         public string txnr { get; set; }

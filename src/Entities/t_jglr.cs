@@ -11,10 +11,11 @@ namespace RENRABEX.Entities
         public string dw { get; set; }
         public string xmmc { get; set; }
         public int flag { get; set; }
-        public int ksbm { get; set; }
         public int zhbm { get; set; }
         public string zcjg { get; set; }
+        public string defzcjg { get; set; }
         public string cksx { get; set; }
         public string ckxx { get; set; }
+        public int ksbm { get; set; }
     }
 }

@@ -7,8 +7,9 @@ namespace RENRABEX.Entities
     [Table("t_jyms")]
     public class t_jyms : DataEntity
     {
-        public short ksbm { get; set; }
-        public string zyzd { get; set; }
+        [PrimaryKey] public short ksbm { get; set; }
+        [PrimaryKey] public string zyzd { get; set; }
+        public string zjm { get; set; }
         public string jcjy { get; set; }
     }
 }

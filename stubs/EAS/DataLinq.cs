@@ -16,14 +16,28 @@ namespace EAS.Data.Linq
 {
     public class DataContext : DataConnection
     {
-        static DataContext()
+
+        [Sql.Expression("DATE_FORMAT({0}, {2})")]
+        public static string DateText(DateTime d, string format, string mariaDbFormat) { return d.ToString(format); }
+
+        public static string MariaDbFormat(string f)
         {
-            // the given LINQ compares a date column with a boxed date: djrq.CompareTo(object)
-            LinqToDB.Linq.Expressions.MapMember<DateTime, object, int>((d, o) => d.CompareTo(o),
-                (d, o) => d > (DateTime)o ? 1 : d < (DateTime)o ? -1 : 0);
+            return f.Replace("yyyy", "%Y").Replace("MM", "%m").Replace("dd", "%d").Replace("HH", "%H").Replace("mm", "%i").Replace("ss", "%s");
         }
 
         public DataContext() : base(o => o.UseConnectionString(ProviderName.MariaDB10MySqlConnector, ConnectionString())) { }
+
+        // The EAS provider translated DateTime.CompareTo and AddMilliseconds inside queries;
+        // linq2db is taught them here (its MariaDB form of AddMilliseconds names no valid unit).
+        // DateTime.ToString(format) where a query needs it on the server (a grouping key) becomes
+        // DATE_FORMAT; in a final projection it still runs in .NET.
+        static DataContext()
+        {
+            LinqToDB.Linq.Expressions.MapMember<DateTime, string, string>((d, f) => d.ToString(f), (d, f) => DateText(d, f, MariaDbFormat(f)));
+            LinqToDB.Linq.Expressions.MapMember<DateTime, DateTime, int>((a, b) => a.CompareTo(b), (a, b) => a > b ? 1 : a < b ? -1 : 0);
+            LinqToDB.Linq.Expressions.MapMember<DateTime, object, int>((a, b) => a.CompareTo(b), (a, b) => a > (DateTime)b ? 1 : a < (DateTime)b ? -1 : 0);
+            LinqToDB.Linq.Expressions.MapMember<DateTime, double, DateTime>((d, ms) => d.AddMilliseconds(ms), (d, ms) => d.AddSeconds(ms / 1000));
+        }
 
         /// <summary>The connection string named "DbEntities" in the program's config file; the
         /// environment variable RENRABEX_DBNAME, where set, names another database (as db/up does).</summary>
@@ -41,6 +55,8 @@ namespace EAS.Data.Linq
         public DataAccessor DataAccessor { get { return accessor ?? (accessor = new DataAccessor(this)); } }
 
         public DbTransaction CreateTransaction() { return DataAccessor.CreateTransaction(); }
+
+        public OrmAccessor OrmAccessor { get { return new OrmAccessor(this); } }
 
         public object ExecuteScalar(string sql) { return DataAccessor.QueryScalar(sql); }
 
@@ -72,6 +88,7 @@ namespace EAS.Data.Linq
         public void Update(T entity) { OrmAccessor.Update(entity); }
         public void Delete(T entity) { OrmAccessor.Delete(entity); }
         public int Delete(Expression<Func<T, bool>> predicate) { return table.Where(predicate).Delete(); }
+        public int Delete<E>(Expression<Func<E, bool>> predicate) where E : class { return context.GetTable<E>().Where(predicate).Delete(); }
     }
 
     /// <summary>Writes and reads any entity in its own table, by its primary key.</summary>
