@@ -92,6 +92,8 @@ namespace RENRABEX.Tests
             Assert.Equal("200|102|男职工|0|60|18|2|4|27000.0000|90|m",
                 Q("select concat(htfzbm,'|',htbm,'|',htfzmc,'|',xb,'|',nlsx,'|',nlxx,'|',hyzk,'|',tcbm,'|',ssjg,'|',fzzl,'|',mm) from t_htfzb"));
             Assert.Equal("200:11:1,200:12:1", Q("select group_concat(htfzbm,':',zhbm,':',upflag order by zhbm) from t_htxmb"));
+            Assert.Equal(102, ServiceContainer.GetService<It_ht>().GetListByparam("华光").Single().htbm);
+            Assert.Equal("男职工", ServiceContainer.GetService<It_htfzb>().GetListByhtbm(102).Single().htfzmc);
             Assert.Equal("4", Q("select concat(ddzt) from ts_dd where ddbm=102"));
             Assert.Equal("1", Q("select concat(fzzl) from ts_ddfzb where ddfzbm=200"));
             // a customer already in t_kh is updated; an order not approved by finance makes no contract
