@@ -81,7 +81,7 @@ CREATE TABLE jy_bmzd_b (
 
 DROP TABLE IF EXISTS jy_ltnr;
 CREATE TABLE jy_ltnr (
-  id BIGINT NOT NULL,
+  id BIGINT NOT NULL AUTO_INCREMENT,
   ltz TEXT NULL,
   isnew INT NULL DEFAULT 0,
   unit TEXT NULL,
@@ -135,13 +135,12 @@ CREATE TABLE jy_sqd_jg (
 
 DROP TABLE IF EXISTS jy_sqd_mx;
 CREATE TABLE jy_sqd_mx (
-  jytm VARCHAR(100) NOT NULL,
-  zhxmbm INT NOT NULL,
+  jytm TEXT NULL,
+  zhxmbm INT NULL DEFAULT 0,
   zhxmmc TEXT NULL,
   tm INT NULL DEFAULT 0,
   fxxx TEXT NULL,
-  bz TEXT NULL,
-  PRIMARY KEY (jytm, zhxmbm)
+  bz TEXT NULL
 );
 
 DROP TABLE IF EXISTS jy_yhxx;
@@ -592,11 +591,10 @@ CREATE TABLE t_jbk (
 
 DROP TABLE IF EXISTS t_jbtj;
 CREATE TABLE t_jbtj (
-  tm INT NOT NULL,
-  jbbm INT NOT NULL,
-  upflag INT NOT NULL,
-  fddm SMALLINT NOT NULL,
-  PRIMARY KEY (tm, jbbm, upflag, fddm)
+  tm INT NULL DEFAULT 0,
+  jbbm INT NULL DEFAULT 0,
+  upflag INT NULL DEFAULT 0,
+  fddm SMALLINT NULL DEFAULT 0
 );
 
 DROP TABLE IF EXISTS t_jbtj1;
@@ -666,14 +664,13 @@ CREATE TABLE t_jjxb (
 
 DROP TABLE IF EXISTS t_jxysjl;
 CREATE TABLE t_jxysjl (
-  tm INT NOT NULL,
-  zhbm INT NOT NULL,
+  tm INT NULL DEFAULT 0,
+  zhbm INT NULL DEFAULT 0,
   ysbm SMALLINT NULL DEFAULT 0,
   ywdb TEXT NULL,
   upflag SMALLINT NULL DEFAULT 0,
   fddm SMALLINT NULL DEFAULT 0,
-  rq DATETIME NULL,
-  PRIMARY KEY (tm, zhbm)
+  rq DATETIME NULL
 );
 
 DROP TABLE IF EXISTS t_jyms;
@@ -1102,13 +1099,15 @@ CREATE TABLE ris_yyysq (
   rq DATETIME NULL
 );
 
--- t_deltjjg: named only by the given SQL
+-- t_deltjjg: named only by the given SQL; an archive: the same columns, no key (an item may be given up again)
 DROP TABLE IF EXISTS t_deltjjg;
 CREATE TABLE t_deltjjg LIKE t_tjjg;
+ALTER TABLE t_deltjjg DROP PRIMARY KEY;
 
--- t_deltjjd: named only by the given SQL
+-- t_deltjjd: named only by the given SQL; an archive: the same columns, no key (an item may be given up again)
 DROP TABLE IF EXISTS t_deltjjd;
 CREATE TABLE t_deltjjd LIKE t_tjjd;
+ALTER TABLE t_deltjjd DROP PRIMARY KEY;
 
 -- t_jjdtx: named only by the given SQL
 DROP TABLE IF EXISTS t_jjdtx;

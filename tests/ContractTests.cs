@@ -243,7 +243,7 @@ namespace RENRABEX.Tests
             Assert.Equal(1, tt.Hf(1030000001).State);
             Assert.Equal(before, Rows(1030000001));
             Assert.Equal("张三", tt.GetModelBytm(1030000001).xm);
-            Db.Run("insert into t_deltjjd(tm,ksbm) values (1030000001,74)");
+            Db.Run("insert into t_delttgzb(tm) values (1030000001)");
             before = Rows(1030000001);
             Assert.Equal(RENRABEX.Data.OperationResultType.Error, tt.Del(1030000001).State);
             Assert.Equal(before, Rows(1030000001));

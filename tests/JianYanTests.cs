@@ -214,6 +214,13 @@ namespace RENRABEX.Tests
             Assert.Equal(1, jy.shenhe(tm1, "AU680", "张三", "doc", 0).State);
             Assert.Equal(1, jy.getjyyhxxbytm(tm1).state);
             Assert.Equal("1|4 RBC,5 WBC|705", Db.Scalar("select concat(id,'|',ltz,'|',ksys) from jy_ltnr"));
+            // the male branch numbers no note itself: each review of another unit writes a new one
+            foreach (var unit in new[] { "U2", "U3" })
+            {
+                Db.Run("update jy_yhxx set state=0,xb='男'", "update t_tjjd set unit='" + unit + "'");
+                Assert.Equal("上传成功！", jy.shenhe(tm1, "AU680", "张三", "doc", 0).Message);
+            }
+            Assert.Equal("U1,U2,U3", Db.Scalar("select group_concat(distinct unit order by unit) from jy_ltnr"));
         }
 
         [Fact]

@@ -171,6 +171,9 @@ namespace RENRABEX.Tests
             Assert.Equal(1, qt.LSJX(new List<dto_lsjx>(), 1030000001, 1, 2, 3, "前台", "1").State);
             Assert.Equal(3, FrontDesk.N("select tmztz from t_ttgzb where tm=1030000001"));
             Assert.Equal("没有加项信息", qt.LSJX(null, 1030000001, 0, 2, 3, "前台", "1").Message);
+            // the same pay-later add-on again is accepted
+            Assert.Equal(1, qt.LSJX(later, 30000001, 1, 1, 3, "前台", "1").State);
+            Assert.Equal(2, FrontDesk.N("select count(*) from t_jxysjl where tm=30000001 and zhbm=13"));
         }
 
         [Fact]

@@ -181,6 +181,9 @@ namespace RENRABEX.Tests
             Assert.Equal(new[] { "心电图", "骨密度" }, sf.getycztm(30000001).Select(t => t.jymx[0].xmlist[0].zhmc).OrderBy(t => t));
             Assert.Equal("1030000002", sf.getycztm2(1030000002).Single().jytm);
             Assert.Empty(sf.getycztm2(30000001));
+            // a group examinee not yet confirmed whose item has its request: the detail is written again
+            Assert.Equal(1, sf.gettm2(1030000002, 0, 0).State);
+            Assert.Equal("2", Q("select count(*) from jy_sqd_mx where jytm='103000000200000001'"));
         }
 
         [Fact]

@@ -95,6 +95,13 @@ namespace RENRABEX.Tests
             Assert.Equal(1, svc.updateTjxmZtz(1030000001, 101, 0).State);
             Assert.Equal("0", Ztz(1030000001, 101));
             Assert.Null(Db.Scalar("select czy from t_fq where tm=1030000001 and zhbm=101"));
+            // taken back, given a new result and given up again: the archives keep both rows
+            Assert.Equal(1, svc.updateTjxmZtz(1030000001, 301, 0).State);
+            Db.Run("insert into t_tjjg(tm,xmbm,jg) values (1030000001,1001,'7.0')", "insert into t_tjjd(tm,ksbm,zdjg) values (1030000001,3,'脂肪肝')");
+            Assert.Equal(1, svc.updateTjxmZtz(1030000001, 101, 2).State);
+            Assert.Equal(1, svc.updateTjxmZtz(1030000001, 301, 2).State);
+            Assert.Equal("6.5,7.0", Db.Scalar("select group_concat(jg order by jg) from t_deltjjg where tm=1030000001 and xmbm=1001"));
+            Assert.Equal(2, Convert.ToInt32(Db.Scalar("select count(*) from t_deltjjd where tm=1030000001 and ksbm=3")));
             Assert.Equal(0, svc.updateTjxmZtz(1030000001, 999, 2).State);
         }
 

@@ -41,6 +41,10 @@ namespace RENRABEX.Tests
             Assert.Equal("保存成功", r.Message);
             Assert.Equal(2, Db.Scalar("select count(*) from t_jbtj where tm=30000002 and fddm=1 and upflag=0 and jbbm in (7,8)"));
             Assert.Equal((short)5, Status(30000002));
+            // saved again (a doctor correcting it), its diseases are recorded again
+            r = tjjd.Update(new t_tjjd { tm = 30000002, ksbm = 30, zdjg = "高血压，心律不齐", zdys = "王医生", czy = "wang" }, true, 1);
+            Assert.Equal("0 保存成功", r.State + " " + r.Message);
+            Assert.Equal(4, Db.Scalar("select count(*) from t_jbtj where tm=30000002"));
             // saving again updates the finding in place
             tjjd.Update(new t_tjjd { tm = 30000002, ksbm = 30, zdjg = "未见异常", zdys = "王医生" }, false, 1);
             Assert.Equal("未见异常", tjjd.getTjjd("30000002", 30).zdjg);

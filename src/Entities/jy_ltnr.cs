@@ -7,7 +7,7 @@ namespace RENRABEX.Entities
     [Table("jy_ltnr")]
     public class jy_ltnr : DataEntity
     {
-        [PrimaryKey] public long id { get; set; }
+        [PrimaryKey, Identity] public long id { get; set; }
         public string ltz { get; set; }
         public int isnew { get; set; }
         public string unit { get; set; }

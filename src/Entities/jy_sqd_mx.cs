@@ -7,8 +7,8 @@ namespace RENRABEX.Entities
     [Table("jy_sqd_mx")]
     public class jy_sqd_mx : DataEntity
     {
-        [PrimaryKey] public string jytm { get; set; }
-        [PrimaryKey] public int zhxmbm { get; set; }
+        public string jytm { get; set; }
+        public int zhxmbm { get; set; }
         public string zhxmmc { get; set; }
         public int tm { get; set; }
         public string fxxx { get; set; }

@@ -7,9 +7,9 @@ namespace RENRABEX.Entities
     [Table("t_jbtj")]
     public class t_jbtj : DataEntity
     {
-        [PrimaryKey] public int tm { get; set; }
-        [PrimaryKey] public int jbbm { get; set; }
-        [PrimaryKey] public int upflag { get; set; }
-        [PrimaryKey] public short fddm { get; set; }
+        public int tm { get; set; }
+        public int jbbm { get; set; }
+        public int upflag { get; set; }
+        public short fddm { get; set; }
     }
 }

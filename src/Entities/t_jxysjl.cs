@@ -7,8 +7,8 @@ namespace RENRABEX.Entities
     [Table("t_jxysjl")]
     public class t_jxysjl : DataEntity
     {
-        [PrimaryKey] public int tm { get; set; }
-        [PrimaryKey] public int zhbm { get; set; }
+        public int tm { get; set; }
+        public int zhbm { get; set; }
         public short ysbm { get; set; }
         public string ywdb { get; set; }
         public short upflag { get; set; }

@@ -106,6 +106,12 @@ namespace EAS.Data.Linq
                 context.Insert(entity);
                 return;
             }
+            // a number the caller set is kept, as AUTO_INCREMENT keeps it; 0 draws the next one
+            if (!Equals(identity.MemberAccessor.GetValue(entity), System.Activator.CreateInstance(identity.MemberType)))
+            {
+                context.BulkCopy(new BulkCopyOptions { KeepIdentity = true, BulkCopyType = BulkCopyType.MultipleRows }, new[] { entity });
+                return;
+            }
             var id = context.InsertWithIdentity(entity);
             identity.MemberAccessor.SetValue(entity, System.Convert.ChangeType(id, identity.MemberType));
         }
@@ -120,22 +126,31 @@ namespace EAS.Data.Linq
 
         public void Delete<E>(E entity) where E : class
         {
-            if (context.Delete(entity) == 0)
+            // a table without a key loses one row equal to the entity in every column
+            var keyless = !context.MappingSchema.GetEntityDescriptor(typeof(E)).Columns.Any(c => c.IsPrimaryKey);
+            if ((keyless ? context.GetTable<E>().Where(Match(entity)).Take(1).Delete() : context.Delete(entity)) == 0)
                 throw new DataConcurrencyException("删除失败：记录不存在或已被修改");
         }
 
         /// <summary>The stored row with the key that entity holds, or null.</summary>
         public E Read<E>(E entity) where E : class
         {
+            return context.GetTable<E>().FirstOrDefault(Match(entity));
+        }
+
+        /// <summary>Rows with the key that entity holds; with no key, rows equal to it in every column.</summary>
+        Expression<Func<E, bool>> Match<E>(E entity) where E : class
+        {
             var x = Expression.Parameter(typeof(E), "x");
             Expression body = null;
-            foreach (var c in context.MappingSchema.GetEntityDescriptor(typeof(E)).Columns.Where(c => c.IsPrimaryKey))
+            var columns = context.MappingSchema.GetEntityDescriptor(typeof(E)).Columns;
+            foreach (var c in columns.Any(c => c.IsPrimaryKey) ? columns.Where(c => c.IsPrimaryKey) : columns)
             {
                 var eq = Expression.Equal(Expression.MakeMemberAccess(x, c.MemberInfo),
                     Expression.Constant(c.MemberAccessor.GetValue(entity), c.MemberType));
                 body = body == null ? eq : Expression.AndAlso(body, eq);
             }
-            return context.GetTable<E>().FirstOrDefault(Expression.Lambda<Func<E, bool>>(body, x));
+            return Expression.Lambda<Func<E, bool>>(body, x);
         }
     }
 }
