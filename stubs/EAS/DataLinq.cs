@@ -126,9 +126,8 @@ namespace EAS.Data.Linq
 
         public void Delete<E>(E entity) where E : class
         {
-            // a table without a key loses one row equal to the entity in every column
-            var keyless = !context.MappingSchema.GetEntityDescriptor(typeof(E)).Columns.Any(c => c.IsPrimaryKey);
-            if ((keyless ? context.GetTable<E>().Where(Match(entity)).Take(1).Delete() : context.Delete(entity)) == 0)
+            // the row with the entity's key; a table without a key loses one row equal to it in every column
+            if (context.GetTable<E>().Where(Match(entity)).Take(1).Delete() == 0)
                 throw new DataConcurrencyException("删除失败：记录不存在或已被修改");
         }
 
