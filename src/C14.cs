@@ -18,8 +18,9 @@ namespace RENRABEX.BLL
         #region IC14 成员
 
         /// <summary>
-        /// Returns null when no examinee has this barcode. A code starting with "1", as gettmh
-        /// issues for grortt 1, is looked up in t_ttgzbs; any other code is looked up in t_grgzbs.
+        /// Returns null when no examinee has this barcode. A code that starts with "1" once padded
+        /// to ten digits, as gettmh issues for grortt 1, is looked up in t_ttgzbs; any other code
+        /// is looked up in t_grgzbs.
         /// </summary>
         public dto_gzb GetGzb(string stm)
         {
@@ -30,7 +31,7 @@ namespace RENRABEX.BLL
                 // This parse runs before the prefix check, so a non-numeric code throws
                 // FormatException and a code beyond int range throws OverflowException.
                 int tm = int.Parse(stm);
-                if (stm.StartsWith("1"))//团购
+                if (tm.ToString("0000000000").StartsWith("1"))//团购
                 {
                     t_ttgzb ttgzb = dbe.t_ttgzbs.FirstOrDefault(t => t.tm == tm);
               

@@ -15,7 +15,7 @@ namespace RENRABEX.Tests
             Db.Run("delete from sys_identity", "delete from t_ttgzb", "delete from t_grgzb", "delete from t_tempdjxm",
                    "delete from t_tjjg", "delete from t_tjjd",
                    "insert into t_ttgzb(tm,xm,xb,nl,csrq,hyh,tel) values (1030000001,'张三',0,40,'1986-01-02',30000001,'13800000000')",
-                   "insert into t_grgzb(tm,xm,xb,nl,csrq,hyh,dh) values (30000002,'李四',1,30,'1996-01-02',30000002,'010-1')",
+                   "insert into t_grgzb(tm,xm,xb,nl,csrq,hyh,dh) values (30000002,'李四',1,30,'1996-01-02',30000002,'010-1'),(10000003,'王五',1,33,'1993-01-02',10000003,'010-3')",
                    "insert into t_tempdjxm(tm,zhbm,ztz,dytmsl,djrq) values (1030000001,29,0,0,'" + DateTime.Now + "')",
                    "insert into t_tempdjxm(tm,zhbm,ztz,dytmsl,djrq) values (30000002,29,0,0,'" + DateTime.Now + "')");
         }
@@ -31,6 +31,8 @@ namespace RENRABEX.Tests
             Assert.Equal("010-1", p.tcmc);
             Assert.Equal(2, p.tczl);
             Assert.Null(c14.GetGzb("1039999999"));
+            // an individual barcode of branch 1 also starts with "1"
+            Assert.Equal("010-3", c14.GetGzb("10000003").tcmc);
         }
 
         [Fact]
