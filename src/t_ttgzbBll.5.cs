@@ -153,7 +153,7 @@ namespace RENRABEX.BLL
             OperationResult result = new OperationResult();
             using (var db = new DbEntities())
             {
-                return db.t_ttgzbs.Where(t => t.htbm == htbm).Max(t => t.xh);
+                return db.t_ttgzbs.Where(t => t.htbm == htbm).Max(t => (int?)t.xh) ?? 0;
             }
         }
 

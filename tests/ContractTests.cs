@@ -174,6 +174,7 @@ namespace RENRABEX.Tests
             Assert.Null(tt.GetWJRYByHtbm(102));
             Assert.Equal(new short[] { -2, -5 }, new[] { tt.GetTmztzByTm(1030000003), tt.GetTmztzByTm(5) });
             Assert.Equal(3, tt.GetMaxxh(101));
+            Assert.Equal(0, tt.GetMaxxh(102));
         }
 
         [Fact]
