@@ -162,6 +162,8 @@ namespace RENRABEX.BLL
         {
             try
             {
+            using(var dbtransaction=_context.CreateTransaction())
+            {
                 var tyhdx=from t in _context.t_khs where t.khbm==khbm select t;
                 var modeltyh=new t_kh();
                 var modelyhd=_context.ts_khs.Where(t=>t.khbm==khbm).First();
@@ -195,8 +197,6 @@ namespace RENRABEX.BLL
                 if(equery1.Any())
                 {
                    var model=equery1.First();
-                   using(var dbtransaction=_context.CreateTransaction())
-                    {
                         var th1=new t_ht();
                         th1.htbm=model.ddbm;
                         th1.khbm=model.khbm;
@@ -285,11 +285,14 @@ namespace RENRABEX.BLL
                             }
                         }
                   dbtransaction.Commit();       
-                  
-                    }     
                  
                 }
-                
+                else
+                {
+                   result.Message="订单未通过财务审核，不能生成合同！";
+                   return result;
+                }
+            }
             }
             catch(Exception ex)
             {

@@ -96,11 +96,14 @@ namespace RENRABEX.Tests
             Assert.Equal("男职工", ServiceContainer.GetService<It_htfzb>().GetListByhtbm(102).Single().htfzmc);
             Assert.Equal("4", Q("select concat(ddzt) from ts_dd where ddbm=102"));
             Assert.Equal("1", Q("select concat(fzzl) from ts_ddfzb where ddfzbm=200"));
-            // a customer already in t_kh is updated; an order not approved by finance makes no contract
+            // an order not approved by finance makes no contract and reports it
             Db.Run("update ts_kh set khdh='010-9' where khbm=1");
-            Assert.Equal(1, dd.scht(100, 1).State);
-            Assert.Equal("010-9|hg.cn", Q("select concat(khgddh,'|',khyb) from t_kh where khbm=1"));
+            Assert.Equal(0, dd.scht(100, 1).State);
             Assert.Equal(1, Q("select count(*) from t_ht"));
+            // a customer already in t_kh is updated
+            Db.Run("update ts_dd set ddzt=3 where ddbm=102");
+            Assert.Equal(1, dd.scht(102, 1).State);
+            Assert.Equal("010-9|hg.cn", Q("select concat(khgddh,'|',khyb) from t_kh where khbm=1"));
             // an order without a salesperson fails and leaves nothing of its contract
             r = dd.scht(103, 2);
             Assert.Equal(2, r.State);
