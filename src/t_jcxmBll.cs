@@ -92,10 +92,8 @@ namespace RENRABEX.BLL
         {
             using (DbEntities db = new DbEntities())
             {
-                // The join drops items absent from t_zhxmmxs and repeats those listed there more
-                // than once.
+                // Every item whose name contains jcxmmc, once each, in or out of combinations.
                 var query = from db1 in db.t_jcxms
-                            join xs in db.t_zhxmmxs on db1.jcxmbm equals xs.xmbm
                             where db1.jcxmmc.Contains(jcxmmc)
                             select db1;
                 return query.OrderBy(t => t.xssx).ToList();

@@ -62,7 +62,7 @@ namespace RENRABEX.Tests
             Assert.Equal(2, jcxm.GetAllJcxm(10, 0).Count);
             Assert.Null(jcxm.GetAllJcxm(11, 1));
             Assert.Equal(new[] { 102, 101 }, jcxm.getJcxmByjcxmbm(1).Select(t => t.jcxmbm));
-            Assert.Equal(new[] { 101, 101 }, jcxm.getJcxmByjcxmmc("血压").Select(t => t.jcxmbm));
+            Assert.Equal(new[] { 201, 101 }, jcxm.getJcxmByjcxmmc("血").Select(t => t.jcxmbm));
             Assert.Equal("血糖", jcxm.getJcxm(201).jcxmmc);
             Assert.Null(jcxm.getJcxm(999));
             Assert.Equal("内科", jcxm.getKs(10).ksmc);
