@@ -96,6 +96,7 @@ namespace RENRABEX.BLL
             using (var db = new DbEntities())
             {
                 OperationResult result = new OperationResult();
+                var trans = db.DataAccessor.CreateTransaction();
                 try
                 {
                     foreach (t_ttgzb p in model)
@@ -126,15 +127,17 @@ namespace RENRABEX.BLL
                         // throws instead, they still describe the previous row.
                         num = num + 1;
                         name = p.xm;
-                        // Rows are inserted one by one with no transaction, so rows added before a
-                        // failure stay in the table.
+                        // Rows are inserted one by one in one transaction, so a failure leaves none
+                        // of them in the table.
                         db.t_ttgzbs.Insert(p);
                     }
+                    trans.Commit();
                     result.Message = "团检人员信息添加成功。";
                     result.State = 1;
                 }
                 catch (Exception e)
                 {
+                    trans.Rollback();
                     result.Message = "团检人员信息更新失败请联系管理员" + e.Message + "号码：" + num + name;
                     result.State = 2;
                 }

@@ -213,7 +213,7 @@ namespace RENRABEX.Tests
             r = tt.InsertModel(new List<t_ttgzb> { new t_ttgzb { tm = 1030000013, xm = "后", sfzh = "", tjrq = D1 }, new t_ttgzb { tm = 1030000010, xm = "重", sfzh = "", tjrq = D1 } }, 3);
             Assert.Equal(2, r.State);
             Assert.EndsWith("号码：2重", r.Message);
-            Assert.NotNull(tt.GetModelBytm(1030000013));
+            Assert.Null(tt.GetModelBytm(1030000013));
 
             var m = tt.GetModelBytm(1030000010);
             m.xm = "新甲改";
