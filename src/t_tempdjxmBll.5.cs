@@ -60,6 +60,7 @@ namespace RENRABEX.BLL
                     return result;
                 }
                 temp.ztz = ztz;
+                var trans = entity.DataAccessor.CreateTransaction();
                 // Status 2 records the cancellation and moves results; any other status only
                 // removes the t_fq row.
                 if (ztz == 2)
@@ -93,16 +94,18 @@ namespace RENRABEX.BLL
 
 
                 // Only this update is guarded; exceptions from the SQL above propagate to the
-                // caller.
+                // caller. Nothing above is kept unless the update succeeds too.
                 try
                 {
                     entity.t_tempdjxms.OrmAccessor.Update(temp);
+                    trans.Commit();
 
                     result.State = 1;
                     result.Message = "保存成功";
                 }
                 catch (Exception)
                 {
+                    trans.Rollback();
                     result.State = 0;
                     result.Message = "保存失败";
                 }
