@@ -40,7 +40,7 @@ namespace RENRABEX.BLL
                                  };
                 // Distinct compares ksmc, ksbm and ztz together, so a department whose items have
                 // two different ztz values is listed twice, once per value.
-                return JsonConvert.SerializeObject(arr2.Distinct());
+                return JsonConvert.SerializeObject(arr2.AsEnumerable().Distinct());
             }
         }
 
@@ -72,7 +72,7 @@ namespace RENRABEX.BLL
                                      t.ztz
 
                                  };
-                return JsonConvert.SerializeObject(arr2.Distinct());
+                return JsonConvert.SerializeObject(arr2.AsEnumerable().Distinct());
             }
         }
 
