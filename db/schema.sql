@@ -108,7 +108,7 @@ CREATE TABLE jy_sqd (
 
 DROP TABLE IF EXISTS jy_sqd_jg;
 CREATE TABLE jy_sqd_jg (
-  id INT NOT NULL,
+  id INT NULL DEFAULT 0,
   sqdh TEXT NULL,
   xmmc TEXT NULL,
   time DATETIME NULL,
@@ -129,8 +129,7 @@ CREATE TABLE jy_sqd_jg (
   wcxm INT NULL DEFAULT 0,
   gjqx INT NULL DEFAULT 0,
   jytm TEXT NULL,
-  jcyc TEXT NULL,
-  PRIMARY KEY (id)
+  jcyc TEXT NULL
 );
 
 DROP TABLE IF EXISTS jy_sqd_mx;

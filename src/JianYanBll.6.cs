@@ -694,6 +694,7 @@ namespace RENRABEX.BLL
                                     }
 
                                 });
+                                sqdjg.ForEach(d => db.OrmAccessor.Insert(d));
                             }
                             catch (Exception e)
                             {
@@ -1252,6 +1253,7 @@ namespace RENRABEX.BLL
                                         zhxm = db.t_zhxmmx.FirstOrDefault(t => t.xmbm.ToString() == jyxm)?.zhbm.ToString();
                                     }
                                 });
+                                sqdjg.ForEach(d => db.OrmAccessor.Insert(d));
                             }
                             catch (Exception e)
                             {

@@ -24,7 +24,7 @@ namespace RENRABEX.Tests
         {
             Db.Run("delete from sys_identity", "delete from jy_yiqi", "delete from jy_yiqi_xm", "delete from jy_yiqi_xm_calc",
                    "delete from jy_yhxx", "delete from jy_yssj", "delete from jy_sqd", "delete from jy_sqd_mx", "delete from jy_ltnr",
-                   "delete from jy_bmzd_b", "delete from t_jcxm", "delete from t_zhxm", "delete from t_zhxmmx", "delete from t_ttgzb",
+                   "delete from jy_bmzd_b", "delete from jy_sqd_jg", "delete from t_jcxm", "delete from t_zhxm", "delete from t_zhxmmx", "delete from t_ttgzb",
                    "delete from t_grgzb", "delete from t_tempdjxm", "delete from t_tjjd", "delete from lis_jydl", "delete from t_czygl",
                    "delete from t_ygzd", "delete from QC_Object", "delete from QC_Items", "delete from QC_Value", "delete from QC_DELObject",
                    "insert into jy_yiqi(yq,yqmc,dnname,zhuxiao) values ('XN1000','血球仪','PC1',0)",
@@ -204,6 +204,8 @@ namespace RENRABEX.Tests
             var s = jy.getjyyhxxbytm(tm1);
             Assert.Equal(1, s.state);
             Assert.Equal("doc", s.shyy);
+            // results without a code-table entry or a finding of that date become report rows
+            Assert.Equal("RBC 4,WBC 5,WR 125.0000", Db.Scalar("select group_concat(concat(xmmc,' ',result) order by xmmc) from jy_sqd_jg where sqdh='" + tm1 + "'"));
             // 比值 is the last item of 血常规: the finding is named by the group, in its department
             Assert.Equal("白细胞偏高|血常规|5", Db.Scalar("select concat(zdjg,'|',jcxm,'|',zxks) from t_tjjd where tm=1030000001 and ksbm=705"));
             Assert.Equal("当前用户数据已经上传不能重复上传！", jy.shenhe(tm1, "XN1000", "张三", "doc", 0).Message);
@@ -221,6 +223,15 @@ namespace RENRABEX.Tests
                 Assert.Equal("上传成功！", jy.shenhe(tm1, "AU680", "张三", "doc", 0).Message);
             }
             Assert.Equal("U1,U2,U3", Db.Scalar("select group_concat(distinct unit order by unit) from jy_ltnr"));
+            // a female review with pending items keeps its stamp, and its report rows (female ranges)
+            // stand beside those of the first review
+            Db.Run("update jy_yhxx set state=0,xb='女'", "delete from t_tjjd",
+                   "insert into t_tempdjxm(tm,zhbm,ztz,sqxm,jg,ksbm,xmdm,jyrq,shysgh,unit) values (1030000001,22,0,'比值','白细胞偏高',705,'00005385','" + today + "','D9','U1')");
+            Assert.Equal("上传成功！", jy.shenhe(tm1, "AU680", "张三", "doc2", 0).Message);
+            s = jy.getjyyhxxbytm(tm1);
+            Assert.Equal("1 doc2", s.state + " " + s.shyy);
+            Assert.Equal(5, Convert.ToInt32(Db.Scalar("select count(*) from jy_sqd_jg where sqdh='" + tm1 + "'")));
+            Assert.Equal("10,9.5", Db.Scalar("select group_concat(cksx order by cksx) from jy_sqd_jg where xmmc='WBC'"));
         }
 
         [Fact]

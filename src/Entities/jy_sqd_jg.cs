@@ -7,7 +7,7 @@ namespace RENRABEX.Entities
     [Table("jy_sqd_jg")]
     public class jy_sqd_jg : DataEntity
     {
-        [PrimaryKey] public int id { get; set; }
+        public int id { get; set; }
         public string sqdh { get; set; }
         public string xmmc { get; set; }
         public DateTime time { get; set; }
