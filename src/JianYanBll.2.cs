@@ -72,9 +72,9 @@ namespace RENRABEX.BLL
                     // every item of the instrument is returned.
                     if (csg.Any())
                     {
-                        // This is an inner join on lis. A lis appearing in two ordered combos
-                        // yields the item twice.
-                        xmList = (from t in xmList join p in csg on t.xmdm equals p.lis select t).ToList();
+                        // Each item whose code is the lis of an ordered test is kept once, even when
+                        // two ordered combos share that test.
+                        xmList = (from t in xmList where csg.Any(p => t.xmdm == p.lis) select t).ToList();
                     }
 
                     // This is a left join. Items without a result get an empty jg, and two results
@@ -110,7 +110,7 @@ namespace RENRABEX.BLL
 
                     if (csh.Any())
                     {
-                        xmList = (from t in xmList join p in csh on t.xmdm equals p.lis select t).ToList();
+                        xmList = (from t in xmList where csh.Any(p => t.xmdm == p.lis) select t).ToList();
                     }
 
                     var ss1 = from xm in xmList

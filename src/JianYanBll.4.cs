@@ -148,14 +148,13 @@ namespace RENRABEX.BLL
                     }
                     dt.Rows.Add(dr);
                     List<jy_yssjnew> jy_yssjList1 = new List<jy_yssjnew>();
-                    try
-                    {
-                        // One try surrounds all the formulas. The first formula that throws stops
-                        // the remaining ones, whether from an unknown column, no t_jcxm row for
-                        // the target or a non-numeric result. Results already computed are still
-                        // written back below.
-                        jisuan.ForEach(
-                            t =>
+                    // Each formula has its own try. A formula that throws, from an unknown column,
+                    // no t_jcxm row for the target or a non-numeric result, is skipped and the
+                    // other formulas are still computed and written back below.
+                    jisuan.ForEach(
+                        t =>
+                        {
+                            try
                             {
                                 jy_yssjnew yssjs = new jy_yssjnew();
                                 string sourcexm = t.jsgs;
@@ -195,9 +194,9 @@ namespace RENRABEX.BLL
                                 yssjs.jg = (double.Parse(dt.Compute(targetxm, "1=1").ToString()).ToString("0.00"));
                                 jy_yssjList1.Add(yssjs);
                             }
-                        );
-                    }
-                    catch (Exception) { }
+                            catch (Exception) { }
+                        }
+                    );
                     // Each computed value overwrites zcjg in every input row whose jcbm equals the
                     // target item's code. The same table is returned, changed in place.
                     for ( int i = 0; i < jglrList.Rows.Count; i++)

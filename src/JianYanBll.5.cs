@@ -43,7 +43,7 @@ namespace RENRABEX.BLL
         Regex twoDot = new Regex(@"[0-9]*[.][0-9]*[.][0-9]*");
         Regex twoMinus = new Regex(@"[0-9]*[-][0-9]*[-][0-9]*");
         string realNumberString = @"^([-]|[.]|[-.]|[0-9])[0-9]*[.]*[0-9]+$";
-        string intNumberString = @"^([-]|[0-9])[0-9]*$";
+        string intNumberString = @"^[-]?[0-9]+$";
         Regex numberRegex = new Regex("(" + realNumberString + ")|(" + intNumberString + ")");
         // All four tests must agree, e.g. "1.2.3" fails twoDot.
         return !notNumberRegex.IsMatch(strNumber)

@@ -114,15 +114,16 @@ namespace RENRABEX.BLL
 
                 List<RENRABEX.Entities.jy_sqd_mx> list = db.jy_sqd_mxs.Where(t => t.jytm == jytm).ToList();
 
-                //体检人总条码信息
-                RENRABEX.Entities.jy_sqd sqd = db.jy_sqds.Where(t => t.jytm == jytm).First();
-
                 //开启事务，批量更新总条码明细信息
                 DbTransaction trans = db.CreateTransaction();
-                // Every detail row needs a matching t_tempdjxm row. If one is missing, First
-                // throws and the catch rolls back all updates made so far.
+                // The request header and, for every detail row, a matching t_tempdjxm row must
+                // exist. If one is missing, First throws and the catch rolls back all updates
+                // made so far.
                 try
                 {
+                    //体检人总条码信息
+                    RENRABEX.Entities.jy_sqd sqd = db.jy_sqds.Where(t => t.jytm == jytm).First();
+
                     //逐条更改t_tempdjxm表的状态
                     list.ForEach(t =>
                     {
@@ -249,7 +250,7 @@ namespace RENRABEX.BLL
             {
            
                 // These are inner joins, so tests with no instrument mapping for yqbm are dropped.
-                // A test that appears in several group items comes back once per item.
+                // A test that appears in several group items comes back once.
                 var list = (from mm in db.jy_sqd_mxs
                             where (mm.jytm == tm)
                             join g in db.t_zhxms
@@ -263,7 +264,7 @@ namespace RENRABEX.BLL
                             
                             join x in db.jy_yiqi_xms.Where(xm=>xm.yq==yqbm)
                             on t.lis equals x.xmdm
-                            select x).ToList();
+                            select x).Distinct().ToList();
 
 
                 return list;
