@@ -803,11 +803,11 @@ namespace RENRABEX.BLL
                                         if (b1 > 1)
                                         {
                                             var h1 = (float)(image.Height / b1);
-                                            g.DrawImage(image, new RectangleF((5), ((height - h1) / 2) + height, width, h1));
+                                            g.DrawImage(image, new RectangleF((10 + width), ((height - h1) / 2) + height, width, h1));
                                         }
                                         else
                                         {
-                                            g.DrawImage(image, ((width - image.Width) / 2) + 5, ((height - image.Height) / 2) + height);
+                                            g.DrawImage(image, ((width - image.Width) / 2) + 10 + width, ((height - image.Height) / 2) + height);
                                         }
 
                                     }
@@ -949,10 +949,9 @@ namespace RENRABEX.BLL
                                         }
                                         else
                                         {
-                                            // This overload also passes width and height, so the
-                                            // image is stretched to the full 229 x 202 cell
-                                            // instead of keeping its own size.
-                                            g.DrawImage(image, ((width - image.Width) / 2) + 5 + width / 2, ((height - image.Height) / 2)+5+height,width,height);
+                                            // Like the other images that fit their cell, this
+                                            // one keeps its own size, centred in its cell.
+                                            g.DrawImage(image, ((width - image.Width) / 2) + 5 + width / 2, ((height - image.Height) / 2)+5+height);
                                         }
 
                                     }
@@ -966,7 +965,7 @@ namespace RENRABEX.BLL
                                         }
                                         else
                                         {
-                                            g.DrawImage(image, ((width - image.Width) / 2) + 5 + width / 2, ((height - image.Height) / 2),width,height);
+                                            g.DrawImage(image, ((width - image.Width) / 2) + 5 + width / 2, ((height - image.Height) / 2)+5+height);
                                         }
 
                                     }
@@ -999,7 +998,7 @@ namespace RENRABEX.BLL
                                         }
                                         else
                                         {
-                                            g.DrawImage(image, ((width - image.Width) / 2) + 10 + width + width/2, ((height - image.Height) / 2));
+                                            g.DrawImage(image, ((width - image.Width) / 2) + 10 + width + width/2, ((height - image.Height) / 2) + 5 + height);
                                         }
 
                                     }
@@ -1126,9 +1125,9 @@ namespace RENRABEX.BLL
                                         }
                                         else
                                         {
-                                            // Like the five-image case, passing width and height
-                                            // stretches this image to the whole cell.
-                                            g.DrawImage(image, ((width - image.Width) / 2) + 5, ((height - image.Height) / 2) + 5 + height, width, height);
+                                            // Like the five-image case, this image keeps its own
+                                            // size, centred in its cell.
+                                            g.DrawImage(image, ((width - image.Width) / 2) + 5, ((height - image.Height) / 2) + 5 + height);
                                         }
 
                                     }
@@ -1142,7 +1141,7 @@ namespace RENRABEX.BLL
                                         }
                                         else
                                         {
-                                            g.DrawImage(image, ((width - image.Width) / 2) + 5, ((height - image.Height) / 2), width, height);
+                                            g.DrawImage(image, ((width - image.Width) / 2) + 5, ((height - image.Height) / 2) + 5 + height);
                                         }
 
                                     }
@@ -1175,7 +1174,7 @@ namespace RENRABEX.BLL
                                         }
                                         else
                                         {
-                                            g.DrawImage(image, ((width - image.Width) / 2) + 10 + width, ((height - image.Height) / 2));
+                                            g.DrawImage(image, ((width - image.Width) / 2) + 10 + width, ((height - image.Height) / 2) + 5 + height);
                                         }
 
                                     }
@@ -1208,7 +1207,7 @@ namespace RENRABEX.BLL
                                         }
                                         else
                                         {
-                                            g.DrawImage(image, ((width - image.Width) / 2) + 15 + width + width, ((height - image.Height) / 2));
+                                            g.DrawImage(image, ((width - image.Width) / 2) + 15 + width + width, ((height - image.Height) / 2) + 5 + height);
                                         }
 
                                     }
@@ -1380,16 +1379,15 @@ namespace RENRABEX.BLL
                                 // cksx, including an empty one, goes into the numeric branch.
                                 if (!dr["cksx"].ToString().Trim().Equals("-1") && !dr["cksx"].ToString().Trim().Equals("-2"))
                                 {
-                                    double lve;
+                                    double lve, lxx, lsx;
                                     if (Double.TryParse(dr["jg"].ToString().Trim(), out lve))
                                     {
                                         // A trailing "@" is added unless the value lies strictly
                                         // between ckxx and cksx, so a value equal to either bound
                                         // is marked. With ckxx 3.5 and cksx 5.5, "4.2" stays as it
-                                        // is and "5.5" becomes "5.5@". Both bounds go through
-                                        // double.Parse, so a bound that is not a number throws
-                                        // here and the outer catch drops the whole report.
-                                        if ((double.Parse(dr["ckxx"].ToString().Trim()) < double.Parse(dr["jg"].ToString().Trim())) && double.Parse(dr["cksx"].ToString().Trim()) > double.Parse(dr["jg"].ToString().Trim()))
+                                        // is and "5.5" becomes "5.5@". A bound that is empty or
+                                        // not a number sets no limit on its side.
+                                        if ((!double.TryParse(dr["ckxx"].ToString().Trim(), out lxx) || lxx < lve) && (!double.TryParse(dr["cksx"].ToString().Trim(), out lsx) || lsx > lve))
                                         {
 
                                         }

@@ -7,6 +7,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using EAS.Services;
 using Newtonsoft.Json.Linq;
@@ -347,6 +348,15 @@ namespace RENRABEX.Tests
             var ms = new MemoryStream();
             bmp.Save(ms, ImageFormat.Jpeg);
             ServiceContainer.GetService<It_tjjd>().setccbg(new List<t_ccbg> { new t_ccbg { tmh = 30000002, ksbm = 21, image = ms.ToArray() } }, 0, 21);
+            // more departments with findings and 4, 5 or 6 red images each, all wide or all tall
+            // and smaller than their cells; a heart rate with only an upper bound
+            Db.Run("insert into t_ks(ksbm,ksmc,xssx,lx,zhuxiao,fxsx,bglk,zdmc,ccks,bgbt) values (31,'外科',7,0,0,7,'','',0,''),(32,'眼科',8,0,0,8,'','',0,''),(33,'耳鼻喉科',9,0,0,9,'','',0,'')",
+                "insert into t_tjjd(tm,ksbm,zdjg,zdys,czy,czys,djsj) values (30000002,29,'未见异常','王医生','wang','',''),(30000002,31,'未见异常','王医生','wang','',''),(30000002,32,'未见异常','王医生','wang','',''),(30000002,33,'未见异常','王医生','wang','','')",
+                "insert into t_jcxm(jcxmbm,jcxmmc,dw,zcjg,cksx,ckxx,cksx1,ckxx1,lis,ksbm,lx,xb,xssx) values (502,'心率','次/分','',100,null,100,null,'HR',30,0,2,2)",
+                "insert into t_tjjg(tm,xmbm,jg,czy) values (30000002,502,'120','wang')");
+            Func<int, int, byte[]> red = (w, h) => { var b = new Bitmap(w, h); using (var gr = Graphics.FromImage(b)) gr.Clear(Color.Red); var m = new MemoryStream(); b.Save(m, ImageFormat.Jpeg); return m.ToArray(); };
+            foreach (var k in new[] { new[] { 30, 4, 100, 50 }, new[] { 29, 5, 60, 150 }, new[] { 31, 5, 100, 50 }, new[] { 32, 6, 60, 150 }, new[] { 33, 6, 100, 50 } })
+                ServiceContainer.GetService<It_tjjd>().setccbg(Enumerable.Range(0, k[1]).Select(i => new t_ccbg { tmh = 30000002, ksbm = k[0], image = red(k[2], k[3]) }).ToList(), 0, k[0]);
             var folder = Path.GetFullPath(ConfigurationManager.AppSettings["ReportPlatformFolder"]);
             if (Directory.Exists(folder)) Directory.Delete(folder, true);
             Assert.Equal(1, zj.Insert(new t_hzfx { tm = 30000002, fx = "血压偏高", fddm = 1, czy = "wang" }, new List<t_jbtj1>(), "30000002", true).State);
@@ -359,6 +369,16 @@ namespace RENRABEX.Tests
             Assert.Contains("jg=150@", text);
             Assert.Contains("jg=11.2; zcjg=; bz=↑", text);
             Assert.Contains("bt=心电图报告; sj=\r\n窦性心律;", text);
+            Assert.Contains("jg=120@", text);
+            // each department's picture: cells of 349 x 202 (four images) or 229 x 202 (five, six)
+            // in two rows, each image at its own size in the middle of its cell
+            Func<int, Bitmap> pic = k => new Bitmap(new MemoryStream(Convert.FromBase64String(Regex.Match(text, "img=([^;]+); ksbm=" + k + "\\b").Groups[1].Value)));
+            Func<Bitmap, int, int, bool> isRed = (b, x, y) => { var c = b.GetPixel(x, y); return c.R > 200 && c.G < 80 && c.B < 80; };
+            Assert.True(isRed(pic(30), 533, 303));
+            Assert.True(isRed(pic(29), 233, 308) && isRed(pic(29), 467, 308));
+            Assert.True(isRed(pic(31), 233, 308) && !isRed(pic(31), 350, 400));
+            Assert.True(isRed(pic(32), 119, 308) && isRed(pic(32), 353, 308) && isRed(pic(32), 587, 308));
+            Assert.True(isRed(pic(33), 119, 308) && !isRed(pic(33), 250, 400));
             Assert.Contains("李四", File.ReadAllText(Path.Combine(folder, "huiyuan.json")));
         }
     }

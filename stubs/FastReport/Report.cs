@@ -1,7 +1,7 @@
 // Stand-in for FastReport (FastReport.Report, FastReport.PageRange, FastReport.Export.Pdf.PDFExport),
 // the report designer and renderer that no package registry serves. The report keeps its
 // template's name, the parameter values and the registered tables; Export writes them to the
-// file as plain text instead of a rendered document.
+// file as plain text instead of a rendered document (a picture as its bytes in Base64).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -54,7 +54,7 @@ namespace FastReport
                 sb.AppendLine("[" + d.Key + "] " + d.Value.Rows.Count + " rows");
                 foreach (DataRow row in d.Value.Rows)
                     sb.AppendLine(string.Join("; ", d.Value.Columns.Cast<DataColumn>().Select(c =>
-                        c.ColumnName + "=" + (row[c] is byte[] b ? "(" + b.Length + " bytes)" : row[c].ToString()))));
+                        c.ColumnName + "=" + (row[c] is byte[] b ? Convert.ToBase64String(b) : row[c].ToString()))));
             }
             File.WriteAllText(fileName, sb.ToString());
         }
