@@ -1219,6 +1219,8 @@ namespace RENRABEX.BLL
                                 MemoryStream ms2 = new MemoryStream();
                                 bitmap.Save(ms2, ImageFormat.Jpeg);
                                 row["img"] = ms2.ToArray();
+                                g.Dispose();
+                                bitmap.Dispose();
                                 ccTable.Rows.Add(row);
                     
                             }
@@ -1783,6 +1785,7 @@ namespace RENRABEX.BLL
                         }
 
                     }
+                    client.Close();
 
                 }
 

@@ -106,5 +106,8 @@ namespace RENRABEX.BLL.ZalteLor
                 return new FuWuResult { State = 1, Message = name };
             }
         }
+
+        /// <summary>Closes the client; the stand-in holds no connection.</summary>
+        public void Close() { }
     }
 }
