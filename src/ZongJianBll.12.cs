@@ -263,6 +263,7 @@ namespace RENRABEX.BLL
                 catch (Exception e)
                 {
                     result.Message = e.ToString();
+                    return result;
                 }
             }
             result.State = 1;
@@ -285,6 +286,7 @@ namespace RENRABEX.BLL
                 catch (Exception e)
                 {
                     result.Message = e.ToString();
+                    return result;
                 }
             }
             result.State = 1;
@@ -305,6 +307,7 @@ namespace RENRABEX.BLL
                 catch (Exception e)
                 {
                     result.Message = e.ToString();
+                    return result;
                 }
             }
             result.State = 1;

@@ -195,9 +195,9 @@ namespace RENRABEX.BLL
                             if (dtResult2.Rows.Count != 0)
                             {
                                 // Every entry starts with "●", so the phrase can never sit at
-                                // index 0 and "> 0" finds it anywhere. Once it is present, every
-                                // later row is skipped, not only repeats of it.
-                                if (strResult.IndexOf("什么是窦性心律不齐") > 0)
+                                // index 0 and "> 0" finds it anywhere. Once it is present, only
+                                // later sinus arrhythmia rows are skipped.
+                                if (dtResult2.Rows[0]["name"].ToString().StartsWith("窦性心律不齐") && strResult.IndexOf("什么是窦性心律不齐") > 0)
                                     continue;//如果已经存在窦性心律不齐，跳过
                                 // An advice linked to Explain row X with description D adds
                                 // "●什么是X?\r\nD\r\n\r\n". Matches on the same Explain row are

@@ -135,10 +135,10 @@ namespace RENRABEX.BLL
                 // given.
                 if (dt1 != null)
                 {
-                    // Both bounds are exclusive, so a row whose exam date equals dt1 or dt2 is
-                    // dropped.
-                    d = d.Where(t => t.dttjrq > Convert.ToDateTime(dt1) && t.dttjrq < Convert.ToDateTime(dt2));
-                    e = e.Where(t => t.dttjrq > Convert.ToDateTime(dt1) && t.dttjrq < Convert.ToDateTime(dt2));
+                    // Both bounds are inclusive, so a row whose exam date equals dt1 or dt2 is
+                    // kept.
+                    d = d.Where(t => t.dttjrq >= Convert.ToDateTime(dt1) && t.dttjrq <= Convert.ToDateTime(dt2));
+                    e = e.Where(t => t.dttjrq >= Convert.ToDateTime(dt1) && t.dttjrq <= Convert.ToDateTime(dt2));
                 }
                 // The branch filter always applies, even when no date range is given.
                 d = d.Where(t => t.fddm == Convert.ToInt16(yydm));

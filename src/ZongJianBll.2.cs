@@ -42,7 +42,7 @@ namespace RENRABEX.BLL
                     gzb.xb = ttgzbObj.xb;
                     gzb.hyh = ttgzbObj.hyh;
                     gzb.sfzh = ttgzbObj.sfzh;
-                    gzb.dwmc = dwObj.khmc;
+                    gzb.dwmc = dwObj?.khmc;
                     gzb.xm = ttgzbObj.xm;
                     gzb.nl = ttgzbObj.nl;
                     gzb.csrq = ttgzbObj.csrq;

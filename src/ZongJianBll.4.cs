@@ -173,10 +173,10 @@ namespace RENRABEX.BLL
                         {
                             foreach (t_jbtj1 jb1 in jbtj1)
                             {
-                                // A conclusion is inserted only if no t_jbtj1 row with the same
-                                // jbbm exists, whatever its barcode. Duplicates of an existing
-                                // jbbm are skipped silently.
-                                var zd= db.t_jbtj1s.Where(j1 => j1.jbbm == jb1.jbbm);
+                                // A conclusion is inserted only if this barcode has no t_jbtj1
+                                // row with the same jbbm yet. Duplicates of an existing jbbm are
+                                // skipped silently.
+                                var zd= db.t_jbtj1s.Where(j1 => j1.tm == jb1.tm && j1.jbbm == jb1.jbbm);
                                 if (!zd.Any())
                                 {
                                     db.t_jbtj1s.Insert(jb1);

@@ -93,7 +93,7 @@ namespace RENRABEX.BLL
                                 zhbm = t.zhbm,
                                 jcbm = t.jcbm,
                                 zcjg = (from pp in db.t_tjjgs where pp.tm == Convert.ToInt32(tm) && pp.xmbm == t.jcbm select pp).Count() > 0 ? (from pp in db.t_tjjgs where pp.tm == Convert.ToInt32(tm) && pp.xmbm == t.jcbm select pp).First().jg : t.zcjg,
-                                dw = t.zcjg,
+                                dw = t.dw,
                                 flag = 1,
                                 cksx = t.cksx == -1 ? "" : t.cksx.ToString(),
                                 ckxx = t.ckxx == -1 ? "" : t.ckxx.ToString(),
@@ -198,7 +198,7 @@ namespace RENRABEX.BLL
                                     zhbm = t.zhbm,
                                     jcbm = t.jcxmbm,
                                     zcjg = (from pp in db.t_tjjgs where pp.tm == Convert.ToInt32(tm) && pp.xmbm == t.jcxmbm select pp).Count() > 0 ? (from pp in db.t_tjjgs where pp.tm == Convert.ToInt32(tm) && pp.xmbm == t.jcxmbm select pp).First().jg : t.zcjg,
-                                    dw = t.zcjg,
+                                    dw = t.dw,
                                     flag = 1,
                                     cksx = t.cksx == -1 ? "" : t.cksx.ToString(),
                                     ckxx = t.ckxx == -1 ? "" : t.ckxx.ToString()

@@ -136,7 +136,7 @@ namespace RENRABEX.BLL
                     dto1.xb = temp.xb;
                     dto1.hyh = temp.hyh;
                     // Only the first client of the contract is used.
-                    dto1.dwmc = temp1.FirstOrDefault().khmc;//从客户机构中获取单位名称
+                    dto1.dwmc = temp1.FirstOrDefault()?.khmc;//从客户机构中获取单位名称
                     dto1.xm = temp.xm;
                     dto1.nl = temp.nl;
                     dto1.csrq = temp.csrq;
@@ -190,7 +190,7 @@ namespace RENRABEX.BLL
                         return null;
                     dto1.xb = temp.xb;
                     dto1.hyh = temp.hyh;
-                    dto1.dwmc = temp1.FirstOrDefault().khmc;//从客户机构中获取单位名称
+                    dto1.dwmc = temp1.FirstOrDefault()?.khmc;//从客户机构中获取单位名称
                     dto1.xm = temp.xm;
                     dto1.nl = temp.nl;
                     dto1.csrq = temp.csrq;

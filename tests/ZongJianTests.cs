@@ -112,6 +112,9 @@ namespace RENRABEX.Tests
             Assert.Equal("基础套餐", zj.GetTcByTcbm(1, "11"));
             Assert.Equal("基础套餐", zj.GetTcByTcbm(2, "200"));
             Assert.Equal("", zj.GetTcByTcbm(2, "11"));
+            // a contract whose client is gone leaves the unit name empty
+            Db.Run("update t_ht set khbm=99", "insert into jy_sqd(jytm,tm) values ('J002',1030000001)");
+            Assert.Equal(new string[] { "张三", null, null, null }, new[] { zj.getGzbByTm(1030000001).xm, zj.getGzbByTm(1030000001).dwmc, zj.getGzbByTms(1030000001).dwmc, zj.getGzbByTmss(1030000001).dwmc });
         }
 
         [Fact]
@@ -146,6 +149,7 @@ namespace RENRABEX.Tests
             Assert.Equal(new[] { 2, 1, 3, 4 }, rows.Select(r => r.flag));
             Assert.Equal(new[] { -1, 500, -2 }, rows.Take(3).Select(r => r.jcbm));
             Assert.Equal(new[] { "150", "130", "80" }, new[] { rows[1].zcjg, rows[1].cksx, rows[1].ckxx });
+            Assert.Equal(new[] { "mmHg", "mmHg" }, new[] { rows[1].dw, zj.getjcjgs(30000002, new List<int> { 30 }, 0)[1].dw });
             Assert.Equal(new[] { "血压偏高", "王医生" }, new[] { rows[2].zcjg, rows[3].zcjg });
             var w = zj.getjcjgs(1030000001, new List<int> { 21 }, 0);
             Assert.Equal(new[] { "窦性心律", "", "", "" }, new[] { w[1].zcjg, w[1].cksx, w[2].zcjg, w[3].zcjg });
@@ -188,6 +192,7 @@ namespace RENRABEX.Tests
         public void Diagnosis_records_and_their_templates()
         {
             Assert.Equal("1,", zj.fanhuiJbtj(30000002, 30));
+            Db.Run("insert into t_jbtj1(tm,jbbm) values (30000001,9)");
             var r = zj.JgGengXin(30000002, 500, new List<t_jbtj> { new t_jbtj { tm = 30000002, jbbm = 1, upflag = 500, fddm = 30 }, new t_jbtj { tm = 30000002, jbbm = 3, upflag = 500, fddm = 30 } },
                                  new List<t_jbtj1> { new t_jbtj1 { tm = 30000002, jbbm = 9 }, new t_jbtj1 { tm = 30000002, jbbm = 7 } });
             Assert.Equal(1, r.State);
@@ -207,6 +212,10 @@ namespace RENRABEX.Tests
             Assert.Equal(1, zj.GetZdjymbByCt1(30000002, 2).Rows.Count);
             Assert.Equal(0, zj.GetZdjymbByCt1(30000002, 1).Rows.Count);
             Assert.Equal("●什么是窦性心律不齐?\r\n窦性心律不齐是指心跳快慢不均。\r\n\r\n", zj.GetExplain(30000002, 1));
+            // an advice after the sinus arrhythmia one still gets its explanation
+            Db.Run("insert into Advice(ID,Name,Description,PY) values (3,'高血脂','少油饮食','gxz')", "insert into ItemIndexResultTemplet(ID,ItemIndexID,AdviceID,Description) values (3,500,3,'血脂偏高')",
+                   "insert into `Explain`(name,Description) values ('高血脂','高血脂是血脂高于正常。')", "insert into t_jbtj(tm,jbbm,upflag,fddm) values (30000002,3,500,30)");
+            Assert.Equal("●什么是窦性心律不齐?\r\n窦性心律不齐是指心跳快慢不均。\r\n\r\n●什么是高血脂?\r\n高血脂是血脂高于正常。\r\n\r\n", zj.GetExplain(30000002, 1));
         }
 
         [Fact]
@@ -284,6 +293,8 @@ namespace RENRABEX.Tests
             Assert.Equal("删除成功", zj.DelIirt(it).Message);
             zj.DelAdvice(ad);
             zj.DelFd(fd);
+            // updating a record that is gone does not report success
+            Assert.Equal(new byte[] { 0, 0, 0 }, new[] { zj.UpdateAdvice(ad).State, zj.UpdateIirt(it).State, zj.UpdateFd(fd).State });
             Assert.Throws<EAS.Data.DataConcurrencyException>(() => zj.DelFd(fd));
             Assert.Single(zj.GeitemIndexResultTempletByItemindexId(500).Rows);
         }
@@ -313,6 +324,8 @@ namespace RENRABEX.Tests
             Assert.Equal(0, zj.GetTTHZJG("8").Rows.Count);
             var all = J(zj.selectTjztAll(d1, d2, 3));
             Assert.Equal("某公司", (string)all.Single()["khmc"]);
+            Db.Run("update t_ttgzb set tjrq=curdate()");
+            Assert.Single(J(zj.selectTjztAll(DateTime.Today, DateTime.Today, 3)));
             Assert.Equal(2, J(zj.selectTjztAll(null, null, 1)).Count);
             Assert.Equal("待打印", (string)J(zj.selectTjztAll(null, null, 1)).First(t => (int)t["tm"] == 30000001)["tmztz1"]);
             Assert.Equal(2, J(zj.SelMeiRiShouFei(d1, d2, 0)).Count);
