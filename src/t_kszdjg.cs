@@ -67,6 +67,7 @@ namespace RENRABEX.BLL
                 catch (Exception ex)
                 {
                     result.Message = ex.ToString();
+                    return result;
                 }
 
             }
@@ -88,6 +89,7 @@ namespace RENRABEX.BLL
                 catch (Exception ex)
                 {
                     result.Message = ex.ToString();
+                    return result;
                 }
 
             }
@@ -108,6 +110,7 @@ namespace RENRABEX.BLL
                 catch (Exception ex)
                 {
                     result.Message = ex.ToString();
+                    return result;
                 }
 
             }

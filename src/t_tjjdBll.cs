@@ -66,7 +66,7 @@ namespace RENRABEX.BLL
                     {
                         if (tmpjb[i] == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -140,7 +140,7 @@ namespace RENRABEX.BLL
                         dto_gz.xb = gz.xb;
                         dto_gz.hyh = gz.hyh;
                         dto_gz.sfzh = gz.sfzh;
-                        dto_gz.dwmc = instance.FirstOrDefault().khmc;
+                        dto_gz.dwmc = instance.FirstOrDefault()?.khmc;
                         dto_gz.xm = gz.xm;
                         dto_gz.nl = gz.nl;
                         dto_gz.csrq = gz.csrq;
@@ -167,8 +167,8 @@ namespace RENRABEX.BLL
                         dto_gz.tjrq = gz.tjrq;
                     }
                 }
+                return JsonConvert.SerializeObject(dto_gz);
             }
-            return "";
         }
 
         /// <summary>

@@ -62,6 +62,10 @@ namespace RENRABEX.Tests
             Assert.Equal((short)2, Status(1030000001));
             tjjd.Update(new t_tjjd { tm = 1030000001, ksbm = 30, zdjg = "正常" }, true, 1);
             Assert.Equal((short)5, Status(1030000001));
+            // a text without a disease (code 0) does not stop the diseases after it
+            Db.Run("insert into t_kszdjg(jcxmbm,ksbm,zdjg,jbbm,xssx) values (400,30,'未见异常',0,1)");
+            tjjd.Update(new t_tjjd { tm = 30000004, ksbm = 30, zdjg = "未见异常，高血压" }, true, 1);
+            Assert.Equal(1, Db.Scalar("select count(*) from t_jbtj where tm=30000004 and jbbm=7"));
         }
 
         [Fact]
@@ -76,7 +80,8 @@ namespace RENRABEX.Tests
             var others = JArray.Parse(tjjd.getAllTjjd("30000002", 21));
             Assert.Equal("内科", (string)others.Single()["key"]);
             Assert.Equal("高血压1级", (string)others.Single()["value"]);
-            Assert.Equal("", tjjd.getLsjl(30000002, 30));
+            Assert.Equal(new[] { "李四", "个人体检" }, new[] { "xm", "dwmc" }.Select(c => (string)JObject.Parse(tjjd.getLsjl(30000002, 30))[c]));
+            Assert.Equal("张三", (string)JObject.Parse(tjjd.getLsjl(1030000001, 30))["xm"]);
         }
 
         [Fact]
@@ -99,12 +104,14 @@ namespace RENRABEX.Tests
             Assert.Equal("[{\"jcjg\":\"高血压\"},{\"jcjg\":\"心律不齐\"}]", kszdjg.GetzdjgStrByKs(500));
             var jg = new RENRABEX.Entities.t_kszdjg { jcxmbm = 501, ksbm = 21, zdjg = "窦性心动过速", jbbm = 10, xssx = 2 };
             Assert.Equal("添加成功！", kszdjg.Insert(jg).Message);
+            Assert.Equal(0, kszdjg.Insert(jg).State);
             jg.xssx = 0;
             Assert.Equal("更新成功！", kszdjg.Update(jg).Message);
             Assert.Equal("窦性心动过速", kszdjg.GetzdjgByjcxmID(501)[0].zdjg);
             Assert.Equal(1, kszdjg.Updatejbbm(kszdjg.GetzdjgByjcxmID(501), 12).State);
             Assert.Equal(2, kszdjg.GetzdjgByjbbm(12).Count);
             Assert.Equal("删除成功！", kszdjg.Del(jg).Message);
+            Assert.Equal(new byte[] { 0, 0 }, new[] { kszdjg.Del(jg).State, kszdjg.Update(jg).State });
             Assert.Single(kszdjg.GetzdjgByjbbm(12));
             Assert.Equal(2, kszdjg.GetzdjgByjbbmNew(7).Count);
             Assert.Equal(1, kszdjg.UpdatejbbmByNewJB(kszdjg.GetzdjgByjbbmNew(7), 5).State);
