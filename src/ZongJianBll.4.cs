@@ -133,6 +133,7 @@ namespace RENRABEX.BLL
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
                 return brqAll;

@@ -58,7 +58,7 @@ namespace RENRABEX.BLL
                         ksbm = t.ksbm,
                         ztz = t.ztz,
                         xssx = t.xssx
-                    }).Distinct();
+                    }).Distinct().OrderBy(t => t.xssx);
 
 
                     // Serializing runs the deferred query, so it has to stay inside the using

@@ -231,9 +231,10 @@ namespace RENRABEX.BLL
                         {
                             //存在，则删除旧文件，重新保存
                             File.Delete(bg.image_path);
-                            FileStream fs = new FileStream(bg.image_path, FileMode.Create);
-                            fs.Write(bg.image, 0, bg.image.Length);
-                            fs.Close();
+                            using (FileStream fs = new FileStream(bg.image_path, FileMode.Create))
+                            {
+                                fs.Write(bg.image, 0, bg.image.Length);
+                            }
                         }
                     }
                     else
@@ -251,9 +252,10 @@ namespace RENRABEX.BLL
                             Directory.CreateDirectory(rootDirectory);
                         }
                         string fileName = rootDirectory + bg.tmh.ToString() + "-" + Guid.NewGuid().ToString("N") + ".jpeg";
-                        FileStream fs = new FileStream(fileName, FileMode.Create);
-                        fs.Write(bg.image, 0, bg.image.Length);
-                        fs.Close();
+                        using (FileStream fs = new FileStream(fileName, FileMode.Create))
+                        {
+                            fs.Write(bg.image, 0, bg.image.Length);
+                        }
                         bg.image_path = fileName;
                         dbEntities.CCBG.OrmAccessor.Insert(bg);
                     }
