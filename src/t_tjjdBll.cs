@@ -66,7 +66,7 @@ namespace RENRABEX.BLL
                     {
                         if (tmpjb[i] == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -140,7 +140,7 @@ namespace RENRABEX.BLL
                         dto_gz.xb = gz.xb;
                         dto_gz.hyh = gz.hyh;
                         dto_gz.sfzh = gz.sfzh;
-                        dto_gz.dwmc = instance.FirstOrDefault().khmc;
+                        dto_gz.dwmc = instance.FirstOrDefault()?.khmc;
                         dto_gz.xm = gz.xm;
                         dto_gz.nl = gz.nl;
                         dto_gz.csrq = gz.csrq;
@@ -167,8 +167,8 @@ namespace RENRABEX.BLL
                         dto_gz.tjrq = gz.tjrq;
                     }
                 }
+                return JsonConvert.SerializeObject(dto_gz);
             }
-            return "";
         }
 
         /// <summary>
@@ -231,9 +231,10 @@ namespace RENRABEX.BLL
                         {
                             //存在，则删除旧文件，重新保存
                             File.Delete(bg.image_path);
-                            FileStream fs = new FileStream(bg.image_path, FileMode.Create);
-                            fs.Write(bg.image, 0, bg.image.Length);
-                            fs.Close();
+                            using (FileStream fs = new FileStream(bg.image_path, FileMode.Create))
+                            {
+                                fs.Write(bg.image, 0, bg.image.Length);
+                            }
                         }
                     }
                     else
@@ -251,9 +252,10 @@ namespace RENRABEX.BLL
                             Directory.CreateDirectory(rootDirectory);
                         }
                         string fileName = rootDirectory + bg.tmh.ToString() + "-" + Guid.NewGuid().ToString("N") + ".jpeg";
-                        FileStream fs = new FileStream(fileName, FileMode.Create);
-                        fs.Write(bg.image, 0, bg.image.Length);
-                        fs.Close();
+                        using (FileStream fs = new FileStream(fileName, FileMode.Create))
+                        {
+                            fs.Write(bg.image, 0, bg.image.Length);
+                        }
                         bg.image_path = fileName;
                         dbEntities.CCBG.OrmAccessor.Insert(bg);
                     }
