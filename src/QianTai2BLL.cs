@@ -432,8 +432,15 @@ namespace RENRABEX.BLL
                     result.Message = "登记成功";
                     if (isOpen == "1")
                     {
-                        string caller = PaiDuiJiaoHaoBLL.sendPaiduixinxi(tm);
-                        if (!string.IsNullOrEmpty(caller)) result.Message += "\r\n请到" + caller + "体检";
+                        try
+                        {
+                            string caller = PaiDuiJiaoHaoBLL.sendPaiduixinxi(tm);
+                            if (!string.IsNullOrEmpty(caller)) result.Message += "\r\n请到" + caller + "体检";
+                        }
+                        catch (Exception e)
+                        {
+                            result.Message += "\r\n排队信息发送失败：" + (e.InnerException ?? e).Message;
+                        }
                     }
                     return result;
                     //插入个人登记临时表 结束

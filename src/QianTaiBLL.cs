@@ -29,7 +29,6 @@ namespace RENRABEX.BLL
             public short bm { get; set; }
             public string ztz { get; set; }
         }
-        private List<zt> zts = new List<zt>();
 
         /// <summary>
         /// 体检手册回收，根据条码回收
@@ -146,6 +145,7 @@ namespace RENRABEX.BLL
         public string gettjxmbytm(string tm)
         {
             // Status code to display text for 0 to 4, joined in memory at 152.
+            List<zt> zts = new List<zt>();
             zts.Add(new zt() { bm = 0, ztz = "未检查" });//未检查
             zts.Add(new zt() { bm = 1, ztz = "临时保存" });
             zts.Add(new zt() { bm = 2, ztz = "放弃" });
@@ -623,12 +623,18 @@ namespace RENRABEX.BLL
                             res.Message = "临时加项成功！";
                             if (isOpen == "1")
                             {
-
-                                string paiduihaoxx = PaiDuiJiaoHaoBLL.sendPaiduixinxi(tm);
-
-                                if (!string.IsNullOrEmpty(paiduihaoxx))
+                                try
                                 {
-                                    res.Message += "\r\n请到" + paiduihaoxx + "体检";
+                                    string paiduihaoxx = PaiDuiJiaoHaoBLL.sendPaiduixinxi(tm);
+
+                                    if (!string.IsNullOrEmpty(paiduihaoxx))
+                                    {
+                                        res.Message += "\r\n请到" + paiduihaoxx + "体检";
+                                    }
+                                }
+                                catch (Exception e)
+                                {
+                                    res.Message += "\r\n排队信息发送失败：" + (e.InnerException ?? e).Message;
                                 }
                             }
                             return res;
@@ -785,9 +791,9 @@ namespace RENRABEX.BLL
                 var ttgzb = db.t_ttgzbs.Where(t => true);
                 if (tm == "")
                 {
-                    // Both bounds are strict, so a record stamped exactly at tjrq, or exactly one
-                    // day later, is not listed.
-                    ttgzb = ttgzb.Where(t => t.tjrq > tjrq && t.tjrq < tjrq.AddDays(1));
+                    // A record stamped exactly at tjrq is listed; one stamped exactly one day
+                    // later is not.
+                    ttgzb = ttgzb.Where(t => t.tjrq >= tjrq && t.tjrq < tjrq.AddDays(1));
                 }
                 else
                 {
@@ -796,7 +802,7 @@ namespace RENRABEX.BLL
                 var grgzb = db.t_grgzbs.Where(t => true);
                 if (tm == "")
                 {
-                    grgzb = grgzb.Where(t => t.tjrq > tjrq && t.tjrq < tjrq.AddDays(1));
+                    grgzb = grgzb.Where(t => t.tjrq >= tjrq && t.tjrq < tjrq.AddDays(1));
                 }
                 else
                 {
@@ -808,7 +814,7 @@ namespace RENRABEX.BLL
                     csrq = t.csrq,
                     xm = t.xm,
                     xb = t.xb,
-                    lx = 1,
+                    lx = 2,
                     tjrq = t.tjrq,
                     nl = t.nl,
                     hyzk = t.hyzk,
@@ -820,7 +826,7 @@ namespace RENRABEX.BLL
                     csrq = t.csrq,
                     xm = t.xm,
                     xb = t.xb,
-                    lx = 2,
+                    lx = 1,
                     tjrq = t.tjrq,
                     nl = t.nl,
                     hyzk = t.hyzk,
@@ -894,7 +900,7 @@ namespace RENRABEX.BLL
                     }
                     else
                     {
-                        odr.State = 1;
+                        odr.State = 0;
                         odr.Message = "授权失败：客人进入汇总阶段，禁止修改体检结果，请与管理员联系。";
                         return odr;
                     }

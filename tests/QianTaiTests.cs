@@ -115,12 +115,17 @@ namespace RENRABEX.Tests
             var items = JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(qt.gettjxmbytm("1030000001"));
             Assert.Equal(new[] { "内科检查", "血常规" }, items.ConvertAll(i => (string)i["zhmc"]).OrderBy(n => -n.Length));
             Assert.All(items, i => Assert.Equal("未检查", i["ztz_v"]));
+            // asked again on the same service, each item is listed once
+            Assert.Equal(2, JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(qt.gettjxmbytm("1030000001")).Count);
+            // a record stamped at midnight belongs to that day; team rows are lx 2, personal rows lx 1
+            Db.Run("update t_grgzb set tjrq=curdate()");
             var byDay = JsonConvert.DeserializeObject<List<dto_gzb>>(qt.gettjxx(DateTime.Today, ""));
             Assert.Equal(4, byDay.Count);
-            Assert.Equal(1, byDay[0].lx);
+            Assert.Equal(2, byDay[0].lx);
+            Assert.Equal(1, byDay[3].lx);
             var one = JsonConvert.DeserializeObject<List<dto_gzb>>(qt.gettjxx(DateTime.Today, "30000001"));
             Assert.Equal("李四", one[0].xm);
-            Assert.Equal(2, one[0].lx);
+            Assert.Equal(1, one[0].lx);
             Assert.Empty(JsonConvert.DeserializeObject<List<dto_gzb>>(qt.gettjxx(DateTime.Today.AddDays(1), "")));
         }
 
@@ -171,6 +176,13 @@ namespace RENRABEX.Tests
             Assert.Equal(1, qt.LSJX(new List<dto_lsjx>(), 1030000001, 1, 2, 3, "前台", "1").State);
             Assert.Equal(3, FrontDesk.N("select tmztz from t_ttgzb where tm=1030000001"));
             Assert.Equal("没有加项信息", qt.LSJX(null, 1030000001, 0, 2, 3, "前台", "1").Message);
+            // a queue that cannot be told leaves the saved add-on a success
+            Db.Run("rename table pd_rylb to pd_rylb_off");
+            try { r = qt.LSJX(new List<dto_lsjx> { new dto_lsjx { zhbm = 15, zl = 100, jg = 1000, zhj = 10, ksbm = 1 } }, 1030000001, 0, 2, 3, "前台", "1"); }
+            finally { Db.Run("rename table pd_rylb_off to pd_rylb"); }
+            Assert.Equal(1, r.State);
+            Assert.StartsWith("临时加项成功！\r\n排队信息发送失败：", r.Message);
+            Assert.Equal(1140, FrontDesk.N("select tjzje from t_ttgzb where tm=1030000001"));
             // the same pay-later add-on again is accepted
             Assert.Equal(1, qt.LSJX(later, 30000001, 1, 1, 3, "前台", "1").State);
             Assert.Equal(2, FrontDesk.N("select count(*) from t_jxysjl where tm=30000001 and zhbm=13"));
@@ -205,7 +217,9 @@ namespace RENRABEX.Tests
             Assert.Equal(1, qt.sqxg(30000001, 2).State);
             Assert.Equal(1, FrontDesk.N("select ztz from t_tempdjxm where tm=30000001 and zhbm=11"));
             Db.Run("update t_grgzb set tmztz=6");
-            Assert.StartsWith("授权失败", qt.sqxg(30000001, 1).Message);
+            var refused = qt.sqxg(30000001, 1);
+            Assert.StartsWith("授权失败", refused.Message);
+            Assert.Equal(0, refused.State);
             Assert.Equal(0, qt.sqxg(1039999999, 1).State);
         }
     }
@@ -298,6 +312,12 @@ namespace RENRABEX.Tests
             Db.Run("update t_tempdjxm set ztz=0", "update t_ttgzb set hyh=30000001 where tm=1030000002");
             Assert.Equal("登记成功", qt.Tjdj_CK(new t_ttgzb { tm = 1030000002, fddm = 3, xm = "王五", sfzh = "", tel = "", tjrq = DateTime.Now }, "0").Message);
             Assert.Equal(30000101, FrontDesk.N("select hyh from t_ttgzb where tm=1030000002"));
+            // a queue that cannot be told leaves the saved check-in a success
+            Db.Run("update t_tempdjxm set ztz=0", "rename table pd_rylb to pd_rylb_off");
+            try { r = qt.Tjdj_CK(new t_ttgzb { tm = 1030000002, fddm = 3, xm = "王五", sfzh = "", tel = "", tjrq = DateTime.Now }, "1"); }
+            finally { Db.Run("rename table pd_rylb_off to pd_rylb"); }
+            Assert.Equal(1, r.State);
+            Assert.StartsWith("登记成功\r\n排队信息发送失败：", r.Message);
             Assert.Equal("未能找到此客人对应的体检分组", qt.Tjdj_CK(new t_ttgzb { tm = 1030000003, fddm = 3, sfzh = "", tel = "" }, "1").Message);
             Assert.Equal("赵六", FrontDesk.S("select xm from t_ttgzb where tm=1030000003"));
             Assert.Equal(0, qt.Tjdj_CK(new t_ttgzb { tm = 1039999999, sfzh = "" }, "1").State);
