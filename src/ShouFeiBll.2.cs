@@ -93,6 +93,7 @@ namespace RENRABEX.BLL
                     // A barcode not found among individual registrations is looked up as a group
                     // registration.
                     var gggz = dbcontext.t_ttgzbs.FirstOrDefault(t => t.tm == tm);
+                    if (gggz == null) return "[]";
                     if (v == 1) gggz.tmztz = 1;
 
 

@@ -89,7 +89,7 @@ namespace RENRABEX.BLL
                 int[] ztz = { 0, 1,3 };
                 t_ttgzb ttgzb = db.t_ttgzbs.Where(t => t.tm == tm).FirstOrDefault();
                 // Both branches run the same t_tempdjxms query. The t_ttgzbs row only decides
-                // where the returned tm comes from and whether ztz is copied.
+                // where the returned tm comes from.
                 if (ttgzb != null)
                 {
 
@@ -100,6 +100,7 @@ namespace RENRABEX.BLL
                                          zhbm = t.zhbm,
                                          zhmc = p.zhmc,
                                          jclb = p.jclb,
+                                         ztz = t.ztz,
                                          cqxm = ((p.cqxm == 0) ? "餐后检查项目" : "餐前检查项目"),
                                          quyu = p.quyu,
                                          wlks = p.wlks
@@ -146,10 +147,10 @@ namespace RENRABEX.BLL
                 // Only individual rows with tmztz 2 are searched. text must not be null, because
                 // Trim is called on it.
                 var data = db.t_grgzbs.Where(t => t.tmztz == 2);
-                if (text.Trim() != null)
+                if (text.Trim() != "")
                 {
                     // The name match uses Contains, so any part of xm can match.
-                    data = data.Where(t => t.xm.Contains(text));
+                    data = data.Where(t => t.xm.Contains(text.Trim()));
                 }
                 if (data.Any())
                 {
@@ -188,9 +189,9 @@ namespace RENRABEX.BLL
                 // This is the group counterpart of findgrbd, also limited to tmztz 2. tcbm is
                 // filled from htfzbm and ygdh from tel.
                 var data = db.t_ttgzbs.Where(t => t.tmztz == 2);
-                if (text.Trim() != null)
+                if (text.Trim() != "")
                 {
-                    data = data.Where(t => t.xm.Contains(text));
+                    data = data.Where(t => t.xm.Contains(text.Trim()));
                 }
                 if (data.Any())
                 {

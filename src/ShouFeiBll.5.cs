@@ -122,7 +122,6 @@ namespace RENRABEX.BLL
                             tms.Add(x.tag[0]);
                             sqdi++;
                         });
-                        tran.Commit();
 
                         if (ttgzb != null && ttgzb.tmztz == 0)
                         {
@@ -134,6 +133,7 @@ namespace RENRABEX.BLL
                                 new RisAdapter { Info = "(收费)新增" }.RisYyysqSave(t.Key.jytm, 1, 1, db, tran);
                             });
                         }
+                        tran.Commit();
 
                         // Non-lab items (jclb != 1) get labels only when dytmsl > 0. These labels
                         // use the bare 10-digit visit barcode with no sequence suffix, and bs
@@ -225,9 +225,8 @@ namespace RENRABEX.BLL
                             xms.GroupBy(t => new { t.jytm, t.color }).ToList().ForEach(t =>
                             {
                                 // Each item name appears once per label with a copy count of 1,
-                                // not its dytmsl. Two items with the same zhmc on one barcode and
-                                // colour would make ToDictionary throw.
-                                var txm = t.ToDictionary(tt => tt.zhmc, tt => 1);
+                                // not its dytmsl, also when it stands on the barcode more than once.
+                                var txm = t.Select(tt => tt.zhmc).Distinct().ToDictionary(tt => tt, tt => 1);
 
                         var x = new dto_json
                         {
@@ -247,7 +246,7 @@ namespace RENRABEX.BLL
                                     bv="0",
                                     bx="0",
                                     caoshouyisheng="",
-                                    dytm=t.Key.jytm.Substring(t.Key.jytm.Length-8,8).TrimStart('0'),
+                                    dytm=tm.ToString(),
                                     fbzms=0,
                                     groupCode="0",
                                     jjhp="0",

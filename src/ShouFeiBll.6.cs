@@ -145,11 +145,11 @@ namespace RENRABEX.BLL
                                 tms.Add(mdy);
                             }
                             db.jy_sqds.AddObject(sqd);
+                            // Each item of the tube is a detail row of the new request.
+                            t.ToList().ForEach(p => db.jy_sqd_mxs.AddObject(new jy_sqd_mx { jytm = jytm, zhxmbm = p.zhbm, zhxmmc = p.zhmc, tm = p.tm }));
                             sqdi++;
                         });//生成对应的标本条码
 
-
-                        transaction.Commit();//提交事务
 
                         if (ttgzb != null && ttgzb.tmztz == 0)
                         {
@@ -160,9 +160,12 @@ namespace RENRABEX.BLL
                                 sqd_mx.zhxmbm = t.FirstOrDefault().zhbm;
                                 sqd_mx.zhxmmc = t.FirstOrDefault().zhmc;
                                 sqd_mx.tm = t.FirstOrDefault().tm;
-                                db.jy_sqd_mxs.AddObject(sqd_mx);
+                                // A request keeps one detail row per item.
+                                if (!db.jy_sqd_mxs.Any(v => v.jytm == sqd_mx.jytm && v.zhxmbm == sqd_mx.zhxmbm))
+                                    db.jy_sqd_mxs.AddObject(sqd_mx);
                             });
                         }
+                        transaction.Commit();//提交事务
                         // Non-lab items with dytmsl > 0 print that many labels carrying the exam
                         // barcode itself, not a request barcode. For example, dytmsl 3 gives
                         // batches 1 to 3.

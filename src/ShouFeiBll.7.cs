@@ -82,7 +82,7 @@ namespace RENRABEX.BLL
             DateTime dt2 = DateTime.Parse(dt.ToString("yyyy-MM-dd") + " 23:59:59");
             using (DbEntities db = new DbEntities())
             {
-                var result = db.t_sfmxbs.Where(a => a.fddm == fddm && a.tjrq > dt1 && a.tjrq < dt2);
+                var result = db.t_sfmxbs.Where(a => a.fddm == fddm && a.tjrq >= dt1 && a.tjrq <= dt2);
                 if (result.Any())
                 {
                     return result.ToList();

@@ -129,7 +129,7 @@ namespace RENRABEX.BLL
                      }
                      count = db.DataAccessor.Execute("update t_jjxb set ysfbz=1,upflag=1 where jjx=0 and ysfbz=0 and tm="+ gzb.tm);
                      //收费完成
-                     db.DataAccessor.Execute("update t_grgzb set jxqrzt=null,upflag=1 where tm=0");
+                     db.DataAccessor.Execute("update t_grgzb set jxqrzt=null,upflag=1 where tm=" + gzb.tm);
                      #endregion 
 
                      T_drxpjl drxpjl = new T_drxpjl();
@@ -146,7 +146,10 @@ namespace RENRABEX.BLL
                              drxpjl.age = gzbEntity.doctor;
                              string tcSql = "select tcmc from t_tc where tcbm=" + gzb.tcbm;
                              DataTable dataTable = db.DataAccessor.QueryDataTable(tcSql);
-                             drxpjl.tcorfzname = dataTable.Rows[0][0].ToString().Trim();
+                             if (dataTable.Rows.Count > 0)
+                             {
+                                 drxpjl.tcorfzname = dataTable.Rows[0][0].ToString().Trim();
+                             }
                          }
                          else
                          {
@@ -235,18 +238,25 @@ namespace RENRABEX.BLL
                      db.DataAccessor.Execute("update t_tempdjxm set ztz=4,upflag=1 from t_tempdjxm,t_zhxm where t_tempdjxm.zhbm=t_zhxm.zhbm and t_zhxm.jclb=2 and tm=" + gzb.tm);
                      if (gzb.lx==1)
                      {
-                         db.DataAccessor.Execute("update t_grgzb set jxqrzt=null,upflag=1 where tm=0");
+                         db.DataAccessor.Execute("update t_grgzb set jxqrzt=null,upflag=1 where tm=" + gzb.tm);
                      }
                      dbt.Commit();
                      if (isOpen == "1")
                      {
-                         var message = PaiDuiJiaoHaoBLL.sendPaiduixinxi(gzb.tm);
                          result.Tag = drxpjl.xh.ToString();
                          result.State = (byte)ResultCode.Success;
                          result.Message = "收费成功！";
-                         if (!string.IsNullOrEmpty(message))
+                         try
                          {
-                             result.Message += "\r\n请到" + message + "体检";
+                             var message = PaiDuiJiaoHaoBLL.sendPaiduixinxi(gzb.tm);
+                             if (!string.IsNullOrEmpty(message))
+                             {
+                                 result.Message += "\r\n请到" + message + "体检";
+                             }
+                         }
+                         catch (Exception e)
+                         {
+                             result.Message += "\r\n排队信息发送失败：" + (e.InnerException ?? e).Message;
                          }
                      }
                      else

@@ -6,6 +6,7 @@ using RENRABEX.Data;
 using RENRABEX.Entities;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace RENRABEX.BLL
@@ -24,6 +25,7 @@ namespace RENRABEX.BLL
                 {
                     if (ltt == null || ltt.Count == 0 || lts == null || lts.Count == 0 || string.IsNullOrEmpty(lts[0].czy))
                     {
+                        transaction.Rollback();
                         or.State = 0;
                         or.Message = "请求的参数不完整";
                         return or;
@@ -37,7 +39,7 @@ namespace RENRABEX.BLL
                     for (int i = 0; i < lts.Count; i++)
                     {
                         t_sfmxb item = lts[i];
-                        string sql = "insert into t_sfmxb (xh,tm,sffs,je,czy,tjrq,sffx) values (" + sfmxbmax.ToString() + "," + tm.ToString() + "," + item.sffs.ToString() + "," + item.je.ToString() + ",'" + czy + "','" + now.ToString() + "',1)";
+                        string sql = "insert into t_sfmxb (xh,tm,sffs,je,czy,tjrq,sffx) values (" + sfmxbmax.ToString() + "," + tm.ToString() + "," + item.sffs.ToString() + "," + item.je.ToString() + ",'" + czy + "','" + now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "',1)";
                         ctx.DataAccessor.Execute(sql);
                         sfmxbmax++;
                     }
@@ -47,7 +49,7 @@ namespace RENRABEX.BLL
                         tfje += ltt[i].tfje;
                        
                         t_tfb item = ltt[i];
-                        string sql = "insert t_tfb (xh,tm,zhbm,tfje,czy,tjrq) values (" + tfbmax.ToString() + "," + tm.ToString() + "," + item.zhbm.ToString() + "," + item.tfje.ToString() + ",'" + czy + "','" + now.ToString() + "')";
+                        string sql = "insert t_tfb (xh,tm,zhbm,tfje,czy,tjrq) values (" + tfbmax.ToString() + "," + tm.ToString() + "," + item.zhbm.ToString() + "," + item.tfje.ToString() + ",'" + czy + "','" + now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "')";
                         ctx.DataAccessor.Execute(sql);
 
                         tfbmax++;

@@ -62,9 +62,13 @@ namespace RENRABEX.Tests
         [Fact]
         public void ShouFei_pays_once_with_lines_items_and_receipt()
         {
+            Db.Run("update t_grgzb set jxqrzt=1");
             var r = Pay(30000003, 1, 1, "[{je:50,lx:0},{je:30,lx:3}]", 80);
             Assert.Equal(1, r.State);
             Assert.Equal("收费成功！", r.Message);
+            // the charged barcode's add-on confirmation is cleared, no other
+            Assert.Equal("", Q("select jxqrzt from t_grgzb where tm=30000003"));
+            Assert.Equal("1", Q("select jxqrzt from t_grgzb where tm=30000001"));
             Assert.Equal("2,8000", Q("select concat(tmztz,',',tjzje) from t_grgzb where tm=30000003"));
             Assert.Equal("1:0:50.0000:小李,2:3:30.0000:小李", Q("select group_concat(concat(xh,':',sffs,':',je,':',hsname) order by xh) from t_sfmxb where tm=30000003"));
             Assert.Equal("101:0:2000,102:0:5000,103:0:3000,105:4:0", Q("select group_concat(concat(zhbm,':',ztz,':',zhjg) order by zhbm) from t_tempdjxm where tm=30000003"));
@@ -102,13 +106,20 @@ namespace RENRABEX.Tests
             Assert.Equal("代表甲", x.age);
             Assert.Equal("胸片\r\n", x.tcorfzname);
 
-            // a failure inside the payment (a package that does not exist) undoes all of it
+            // a personal examinee whose package has no row is charged, the receipt without a package name
             r = Pay(30000004, 1, 1, "[{je:50,lx:0}]", 50, 2);
+            Assert.Equal(1, r.State);
+            Assert.Null(sf.getXpjl(int.Parse(r.Tag)).tcorfzname);
+            Assert.Equal("2,5000", Q("select concat(tmztz,',',tjzje) from t_grgzb where tm=30000004"));
+
+            // a failure inside the payment (a group examinee whose contract is gone) undoes all of it
+            Db.Run("insert into t_ttgzb(tm,xm,tmztz,htbm,htfzbm,tjzje) values (1030000004,'孙一',1,8,11,0)");
+            r = Pay(1030000004, 2, 1, "[{je:50,lx:0}]", 50);
             Assert.Equal(0, r.State);
             Assert.Equal("", r.Tag);
-            Assert.Equal("1,0", Q("select concat(tmztz,',',tjzje) from t_grgzb where tm=30000004"));
-            Assert.Equal("0", Q("select count(*) from t_sfmxb where tm=30000004"));
-            Assert.Equal("0", Q("select count(*) from t_tempdjxm where tm=30000004"));
+            Assert.Equal("1,0", Q("select concat(tmztz,',',tjzje) from t_ttgzb where tm=1030000004"));
+            Assert.Equal("0", Q("select count(*) from t_sfmxb where tm=1030000004"));
+            Assert.Equal("0", Q("select count(*) from t_tempdjxm where tm=1030000004"));
         }
 
         [Fact]
@@ -121,6 +132,8 @@ namespace RENRABEX.Tests
             Assert.Null(sf.getdjxmbytm(99));
             Assert.Equal(new[] { 101, 102, 103, 106 }, sf.getdjxmbytm2(30000001).Select(t => t.zhbm).OrderBy(t => t));
             Assert.Null(sf.getdjxmbytm2(1030000001));
+            Db.Run("insert into t_tempdjxm(tm,zhbm,ztz) values (1030000001,102,3)");
+            Assert.Equal(3, sf.getdjxmbytm2(1030000001).Single().ztz);
 
             var g = Assert.Single(sf.findgrbd("王"));
             Assert.Equal(30000001, g.tm);
@@ -151,9 +164,12 @@ namespace RENRABEX.Tests
 
             l = Labels(sf.gettm(30000001, 1, 0));
             Assert.Equal(new[] { "003000000100000004", "0030000001", "0030000001" }, l.Select(t => t.jytm));
-            Assert.Equal("4", l[0].dytm);
+            Assert.Equal("30000001", l[0].dytm);
             Assert.Equal("血常规", l[0].jymx[0].xmlist.Single().zhmc);
             Assert.Single(Labels(sf.gettm(30000001, 1, 103)));
+            // an item that stands twice on its request is named once
+            Db.Run("insert into jy_sqd_mx(jytm,zhxmbm,zhxmmc,tm) values ('003000000100000004',101,'血常规',30000001)");
+            Assert.Equal("血常规", Labels(sf.gettm(30000001, 1, 0))[0].jymx[0].xmlist.Single().zhmc);
 
             // a group examinee not yet confirmed: the contract's items; its request goes to the RIS
             l = Labels(sf.gettm(1030000002, 0, 0));
@@ -169,11 +185,15 @@ namespace RENRABEX.Tests
             Assert.Equal(new[] { "", "心电纸[1]", "心电纸[2]" }, l.Select(t => t.sj));
             Assert.Equal("0,紫", Q("select concat(bc,',',color) from jy_sqd where jytm='0030000001005'"));
             Assert.Equal("7,肝功能", Q("select concat(wc,',',hth) from t_bqbd where tm=30000001"));
+            Assert.Equal("102:肝功能", Q("select group_concat(concat(zhxmbm,':',zhxmmc)) from jy_sqd_mx where jytm='0030000001005'"));
+            // a second first print numbers no item again
+            Assert.Equal(new[] { "30000001", "30000001" }, Labels(sf.gettm2(30000001, 0, 0)).Select(t => t.tm));
+            Assert.Equal("2", Q("select count(*) from jy_sqd where tm=30000001"));
 
             l = Labels(sf.gettm2(30000001, 1, 0));
-            Assert.Equal(new[] { "003000000100000004", "30000001", "30000001", "30000001" }, l.Select(t => t.tm));
-            Assert.Equal(new[] { 4, 3, 3, 3 }, l.Select(t => t.jllx));
-            Assert.Equal("[1]", l[3].sj);
+            Assert.Equal(new[] { "003000000100000004", "0030000001005", "30000001", "30000001", "30000001" }, l.Select(t => t.tm));
+            Assert.Equal(new[] { 4, 4, 3, 3, 3 }, l.Select(t => t.jllx));
+            Assert.Equal("[1]", l[4].sj);
 
             Assert.True(sf.checktmprint("30000001", 103));
             Assert.False(sf.checktmprint("30000001", 104));
@@ -181,9 +201,9 @@ namespace RENRABEX.Tests
             Assert.Equal(new[] { "心电图", "骨密度" }, sf.getycztm(30000001).Select(t => t.jymx[0].xmlist[0].zhmc).OrderBy(t => t));
             Assert.Equal("1030000002", sf.getycztm2(1030000002).Single().jytm);
             Assert.Empty(sf.getycztm2(30000001));
-            // a group examinee not yet confirmed whose item has its request: the detail is written again
+            // a group examinee not yet confirmed whose item has its request: the detail is not written again
             Assert.Equal(1, sf.gettm2(1030000002, 0, 0).State);
-            Assert.Equal("2", Q("select count(*) from jy_sqd_mx where jytm='103000000200000001'"));
+            Assert.Equal("1", Q("select count(*) from jy_sqd_mx where jytm='103000000200000001'"));
         }
 
         [Fact]
