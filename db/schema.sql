@@ -1,5 +1,5 @@
--- The health-check centre's database on MariaDB: one table a entity (columns as the entity's
--- members), the tables that only the given SQL names, and the stored procedures the code calls.
+-- The health-check centre's database on MariaDB: one table an entity (columns as the entity's
+-- members), the tables that only the services' SQL names, and the stored procedures the code calls.
 SET NAMES utf8mb4;
 SET FOREIGN_KEY_CHECKS = 0;
 
@@ -1098,23 +1098,23 @@ CREATE TABLE ris_yyysq (
   rq DATETIME NULL
 );
 
--- t_deltjjg: named only by the given SQL; an archive: the same columns, no key (an item may be given up again)
+-- t_deltjjg: named only by the services' SQL; an archive: the same columns, no key (an item may be given up again)
 DROP TABLE IF EXISTS t_deltjjg;
 CREATE TABLE t_deltjjg LIKE t_tjjg;
 ALTER TABLE t_deltjjg DROP PRIMARY KEY;
 
--- t_deltjjd: named only by the given SQL; an archive: the same columns, no key (an item may be given up again)
+-- t_deltjjd: named only by the services' SQL; an archive: the same columns, no key (an item may be given up again)
 DROP TABLE IF EXISTS t_deltjjd;
 CREATE TABLE t_deltjjd LIKE t_tjjd;
 ALTER TABLE t_deltjjd DROP PRIMARY KEY;
 
--- t_jjdtx: named only by the given SQL
+-- t_jjdtx: named only by the services' SQL
 DROP TABLE IF EXISTS t_jjdtx;
 CREATE TABLE t_jjdtx (
   tm INT NOT NULL
 );
 
--- pd_yssj: named only by the given SQL (and the queue, PaiDuiJiaoHaoBLL): the examinee, one row a barcode
+-- pd_yssj: named only by the services' SQL (the queue, PaiDuiJiaoHaoBLL, fills it): the examinee, one row a barcode
 DROP TABLE IF EXISTS pd_yssj;
 CREATE TABLE pd_yssj (
   qtxtid INT NOT NULL PRIMARY KEY,
@@ -1122,7 +1122,7 @@ CREATE TABLE pd_yssj (
   txm TEXT NULL
 );
 
--- pd_rylb: named only by the given SQL (and the queue, PaiDuiJiaoHaoBLL): the department a barcode is queued for
+-- pd_rylb: named only by the services' SQL (the queue, PaiDuiJiaoHaoBLL, fills it): the department a barcode is queued for
 DROP TABLE IF EXISTS pd_rylb;
 CREATE TABLE pd_rylb (
   qtxtid INT NOT NULL PRIMARY KEY,
@@ -1132,7 +1132,7 @@ CREATE TABLE pd_rylb (
   pdsj DATETIME NULL
 );
 
--- t_czrz: named only by the given SQL
+-- t_czrz: named only by the services' SQL
 DROP TABLE IF EXISTS t_czrz;
 CREATE TABLE t_czrz (
   czy VARCHAR(100) NULL,
@@ -1142,31 +1142,31 @@ CREATE TABLE t_czrz (
   tm INT NULL
 );
 
--- t_delttgzb: named only by the given SQL
+-- t_delttgzb: named only by the services' SQL
 DROP TABLE IF EXISTS t_delttgzb;
 CREATE TABLE t_delttgzb LIKE t_ttgzb;
 
--- t_delgrgzb: named only by the given SQL
+-- t_delgrgzb: named only by the services' SQL
 DROP TABLE IF EXISTS t_delgrgzb;
 CREATE TABLE t_delgrgzb LIKE t_grgzb;
 
--- t_deljjxb: named only by the given SQL
+-- t_deljjxb: named only by the services' SQL
 DROP TABLE IF EXISTS t_deljjxb;
 CREATE TABLE t_deljjxb LIKE t_jjxb;
 
--- t_delsfmxb: named only by the given SQL
+-- t_delsfmxb: named only by the services' SQL
 DROP TABLE IF EXISTS t_delsfmxb;
 CREATE TABLE t_delsfmxb LIKE t_sfmxb;
 
--- t_deltfb: named only by the given SQL
+-- t_deltfb: named only by the services' SQL
 DROP TABLE IF EXISTS t_deltfb;
 CREATE TABLE t_deltfb LIKE t_tfb;
 
--- T_deldrxpjl: named only by the given SQL
+-- T_deldrxpjl: named only by the services' SQL
 DROP TABLE IF EXISTS T_deldrxpjl;
 CREATE TABLE T_deldrxpjl LIKE T_drxpjl;
 
--- IllnessSort: named only by the given SQL
+-- IllnessSort: named only by the services' SQL
 DROP TABLE IF EXISTS IllnessSort;
 CREATE TABLE IllnessSort (
   ID INT NOT NULL,
@@ -1174,7 +1174,7 @@ CREATE TABLE IllnessSort (
   PRIMARY KEY (ID)
 );
 
--- Explain: named only by the given SQL
+-- Explain: named only by the services' SQL
 DROP TABLE IF EXISTS `Explain`;
 CREATE TABLE `Explain` (
   name VARCHAR(100) NOT NULL,

@@ -3,7 +3,7 @@ using EAS.Data.Linq;
 namespace RENRABEX.Entities
 {
     /// <summary>
-    /// The database of the health-check centre: one queryable table a entity.
+    /// The database of the health-check centre: one queryable table an entity.
     /// </summary>
     public class DbEntities : DataContext
     {

@@ -1,5 +1,5 @@
 // Stand-in for EAS.Data.Access: raw SQL on the data context's own connection and transaction.
-// The given SQL was written for SQL Server; MariaDB runs it after SqlDialect turns its few
+// The services' SQL was written for SQL Server; MariaDB runs it after SqlDialect turns its few
 // SQL Server-only forms into MariaDB's.
 using System;
 using System.Collections.Generic;
@@ -131,7 +131,7 @@ namespace EAS.Data.Access
         }
     }
 
-    /// <summary>Turns the SQL Server-only forms of the given SQL into MariaDB's.</summary>
+    /// <summary>Turns the SQL Server-only forms of the services' SQL into MariaDB's.</summary>
     public static class SqlDialect
     {
         public static bool HasMarkers(string sql)
