@@ -25,7 +25,7 @@ namespace EAS.Data.Linq
             return f.Replace("yyyy", "%Y").Replace("MM", "%m").Replace("dd", "%d").Replace("HH", "%H").Replace("mm", "%i").Replace("ss", "%s");
         }
 
-        public DataContext() : base(o => o.UseConnectionString(ProviderName.MariaDB10MySqlConnector, ConnectionString())) { }
+        public DataContext() : base(o => o.UseConnectionString(ProviderName.MariaDB10MySqlConnector, ConfiguredConnectionString())) { }
 
         // The EAS provider translated DateTime.CompareTo and AddMilliseconds inside queries;
         // linq2db is taught them here (its MariaDB form of AddMilliseconds names no valid unit).
@@ -41,7 +41,7 @@ namespace EAS.Data.Linq
 
         /// <summary>The connection string named "DbEntities" in the program's config file; the
         /// environment variable RENRABEX_DBNAME, where set, names another database (as db/up does).</summary>
-        public static string ConnectionString()
+        static string ConfiguredConnectionString()
         {
             var cs = ConfigurationManager.ConnectionStrings["DbEntities"];
             if (cs == null) throw new ConfigurationErrorsException("connection string DbEntities is missing");
