@@ -61,12 +61,12 @@ namespace RENRABEX.BLL
                         if (djxm.dytmsl == 0)
                         {
                             djxm.dytmsl = (short)bbll.GetMax("C14SN" + djxm.djrq.ToString("yyyyMMdd"), 1);
-                            result.tczl = (int)djxm.dytmsl;
+                            result.tczl = djxm.dytmsl;
                             dbe.t_tempdjxms.Update(djxm);
                         }
                         else
                         {
-                            result.tczl = (int)djxm.dytmsl;
+                            result.tczl = djxm.dytmsl;
                         }
                     }
                 }
@@ -95,12 +95,12 @@ namespace RENRABEX.BLL
                         if (djxm.dytmsl == 0)
                         {
                             djxm.dytmsl = (short)bbll.GetMax("C14SN" + djxm.djrq.ToString("yyyyMMdd"), 1);
-                            result.tczl = (int)djxm.dytmsl;
+                            result.tczl = djxm.dytmsl;
                             dbe.t_tempdjxms.Update(djxm);
                         }
                         else
                         {
-                            result.tczl = (int)djxm.dytmsl;
+                            result.tczl = djxm.dytmsl;
                         }
                     }
                 }

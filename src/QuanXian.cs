@@ -118,7 +118,7 @@ namespace RENRABEX.BLL
                              {
                                  mid=t.id,mname=t.menuname,mkid=p.guid,mkname=p.typename,
                                  pid=t.pid
-                                 ,opentype=(((byte)t.opentype)==0?"窗口":"对话框")
+                                 ,opentype=(t.opentype==0?"窗口":"对话框")
                                  ,assid=a.guid,assname=a.assname
                                  ,px = t.px
                              };

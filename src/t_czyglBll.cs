@@ -16,7 +16,7 @@ namespace RENRABEX.BLL
         {
             using (var ctx = new DbEntities())
             {
-                int yydm = Convert.ToInt32(fd);
+                int yydm = fd;
                 var czygls = ctx.t_czygls.Where(t => t.czym == username  && t.zhuxiao == 0 && t.czymm==userpass);
                 t_czygl czygl = null;
                 if (czygls.Any())
@@ -38,7 +38,7 @@ namespace RENRABEX.BLL
         {
             using (var ctx = new DbEntities())
             {
-                int yydm = Convert.ToInt32(fd);
+                int yydm = fd;
                 var czygls = ctx.t_czygls.Where(t => t.czym == username &&   t.zhuxiao == 0);
                 t_czygl czygl = null;
                 if (czygls.Any())

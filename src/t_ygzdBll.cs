@@ -126,9 +126,8 @@ namespace RENRABEX.BLL
                 if (ygl.Any())
                 {
                     List<t_czygl> lgl = ygl.ToList();
-                    // Only the first matching operator row is used. Convert.ToInt16 throws if its
-                    // ygbm does not fit a short.
-                    short bm = Convert.ToInt16(lgl[0].ygbm);
+                    // Only the first matching operator row is used.
+                    short bm = lgl[0].ygbm;
                     var yg = db.t_ygzds.Where(g => g.bm == bm);
                     if (yg.Any())
                     {

@@ -31,7 +31,7 @@ namespace RENRABEX.BLL
                         {
                             t_zhxmmx insertzhxmmx = new t_zhxmmx();
                             insertzhxmmx.zhbm = zhbm;
-                            insertzhxmmx.xmbm = Convert.ToInt32(xmbm[i]);
+                            insertzhxmmx.xmbm = xmbm[i];
                             db.t_zhxmmxs.Insert(insertzhxmmx);
                         }
 
