@@ -58,7 +58,7 @@ namespace RENRABEX.BLL
             o.State = 1;
             o.Message = "添加成功";
             o.Tag = JsonConvert.SerializeObject(rl);
-            return o; ;
+            return o;
 
         }
     }

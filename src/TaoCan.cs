@@ -175,8 +175,7 @@ namespace RENRABEX.BLL
                 // Returns null when no package has this code.
                 if (tcsql.Any())
                 {
-                    var tjje = tcsql.First();
-                    return tjje;
+                    return tcsql.First();
                 }
                 return null;
             }

@@ -41,8 +41,7 @@ namespace RENRABEX.BLL
                              select d;
                 // The role with the smallest tczl is taken. First throws InvalidOperationException
                 // when the operator has no roles.
-                Role role = result.OrderBy(t => t.tczl).First();
-                return role;
+                return result.OrderBy(t => t.tczl).First();
             }
         }
         /// <summary>

@@ -179,8 +179,7 @@ namespace RENRABEX.BLL
                 // Returns null rather than an empty list when the table has no rows.
                 if (query.Any())
                 {
-                    List<FamiliarDiagnose> list = query.ToList();
-                    return list;
+                    return query.ToList();
                 }
                 return null;
             }

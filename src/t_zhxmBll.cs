@@ -120,8 +120,7 @@ namespace RENRABEX.BLL
                         join ddxm in db.ts_ddxmbs on d.zhbm equals ddxm.zhbm
                         where ddxm.ddfzbm == ddfzbm
                         select d;
-                var list = q.OrderBy(t => t.xssx).ToList();
-                return list;
+                return q.OrderBy(t => t.xssx).ToList();
             }
         }
         /// <summary>
@@ -152,8 +151,7 @@ namespace RENRABEX.BLL
                         join htxm in db.t_htxmbs on d.zhbm equals htxm.zhbm
                         where htxm.htfzbm == htfzbm
                         select d;
-                var list = q.OrderBy(t => t.xssx).ToList();
-                return list;
+                return q.OrderBy(t => t.xssx).ToList();
             }
         }
 
