@@ -18,7 +18,7 @@ namespace RENRABEX.BLL
         {
             using (var ctx = new DbEntities())
             {
-                var t_bwwhs =ctx.t_bwwhs.Where(db1 => db1.jcxm == jcxm);
+                var t_bwwhs =ctx.t_bwwhs.Where(t => t.jcxm == jcxm);
                 return t_bwwhs.OrderBy(t => t.xssx).ToList();
             }
         }
@@ -27,7 +27,7 @@ namespace RENRABEX.BLL
         {
             using (var ctx = new DbEntities())
             {
-                var t_bwwhs = ctx.t_bwwhs.Where(db1 => jcxm.Contains(db1.jcxm));
+                var t_bwwhs = ctx.t_bwwhs.Where(t => jcxm.Contains(t.jcxm));
                 return t_bwwhs.OrderBy(t => t.xssx).ToList();
             }
         }

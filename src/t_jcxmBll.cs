@@ -22,7 +22,7 @@ namespace RENRABEX.BLL
             {
                 // Includes every zhuxiao value. Returns an empty list when the department has no
                 // items.
-                return db.t_jcxms.Where(db1 => db1.ksbm == ksbm).OrderBy(y=>y.xssx).ToList();
+                return db.t_jcxms.Where(t => t.ksbm == ksbm).OrderBy(y=>y.xssx).ToList();
             }
         }
         public List<t_jcxm> GetAllJcxm(int ksbm, short zx)
@@ -78,10 +78,10 @@ namespace RENRABEX.BLL
             {
                 // Inner join: only items with a t_zhxmmxs row whose zhbm equals the argument are
                 // returned, once per such row.
-                var query = from db1 in db.t_jcxms
-                            join xs in db.t_zhxmmxs on db1.jcxmbm equals xs.xmbm
+                var query = from t in db.t_jcxms
+                            join xs in db.t_zhxmmxs on t.jcxmbm equals xs.xmbm
                             where xs.zhbm == jcxmbm
-                            select db1; 
+                            select t; 
                 return query.OrderBy(t=>t.xssx).ToList();
             }
         }
@@ -93,9 +93,9 @@ namespace RENRABEX.BLL
             using (DbEntities db = new DbEntities())
             {
                 // Every item whose name contains jcxmmc, once each, in or out of combinations.
-                var query = from db1 in db.t_jcxms
-                            where db1.jcxmmc.Contains(jcxmmc)
-                            select db1;
+                var query = from t in db.t_jcxms
+                            where t.jcxmmc.Contains(jcxmmc)
+                            select t;
                 return query.OrderBy(t => t.xssx).ToList();
             }
         }
@@ -134,8 +134,8 @@ namespace RENRABEX.BLL
                 // Only zhuxiao 0 rows, reduced to name and code, e.g. [{"jcxmmc":"…","jcxmbm":5}].
                 // Serialized inside the using block so the deferred query runs while the context
                 // is open.
-                var querya = db.t_jcxms.Where(t => t.ksbm == ksbm && t.zhuxiao == 0).OrderBy(t => t.xssx).Select(t => new { jcxmmc = t.jcxmmc, jcxmbm = t.jcxmbm });
-                return Newtonsoft.Json.JsonConvert.SerializeObject(querya);
+                var query = db.t_jcxms.Where(t => t.ksbm == ksbm && t.zhuxiao == 0).OrderBy(t => t.xssx).Select(t => new { jcxmmc = t.jcxmmc, jcxmbm = t.jcxmbm });
+                return Newtonsoft.Json.JsonConvert.SerializeObject(query);
             }
         }
 

@@ -31,8 +31,8 @@ namespace RENRABEX.BLL
             { 
                 // Serialized inside the using block so the deferred query runs while the context
                 // is open. The output holds only jcjg in xssx order, e.g. [{"jcjg":"…"}].
-                var qury = db.t_jgwhs.Where(t => t.zdxh == zdxh).OrderBy(t => t.xssx).Select(t=>new {jcjg=t.jcjg});
-                return Newtonsoft.Json.JsonConvert.SerializeObject(qury);
+                var query = db.t_jgwhs.Where(t => t.zdxh == zdxh).OrderBy(t => t.xssx).Select(t=>new {jcjg=t.jcjg});
+                return Newtonsoft.Json.JsonConvert.SerializeObject(query);
             }
         }
         /// <summary>

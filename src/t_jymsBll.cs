@@ -14,46 +14,46 @@ namespace RENRABEX.BLL
 
         public List<t_jyms> GetjymsList(string zyzd, string zjm)
         {
-            List<t_jyms> temp;
+            List<t_jyms> list;
             // ToList runs the query before the context is disposed at the end of the using block.
             using (DbEntities db = new DbEntities())
             {
                 // The whole table is returned only when both arguments are empty strings.
                 if (zyzd == "" && zjm == "")
                 {
-                    temp = db.t_jymss.ToList();
+                    list = db.t_jymss.ToList();
 
                 }
                 else
                 {
                     // Both conditions must hold, so a row is returned only if zyzd contains the
                     // first argument and zjm contains the second.
-                    temp = db.t_jymss.Where(t => t.zyzd.Contains(zyzd) && t.zjm.Contains(zjm)).ToList();
+                    list = db.t_jymss.Where(t => t.zyzd.Contains(zyzd) && t.zjm.Contains(zjm)).ToList();
 
                 }
 
             }
-            return temp;
+            return list;
         }
         public List<t_jyms> GetjymsListByKsbm(short ksbm)
         {
-            List<t_jyms> temp;
+            List<t_jyms> list;
             using (DbEntities db = new DbEntities())
             {
                 // A ksbm of 0 means every department.
                 if (ksbm == 0)
                 {
-                    temp = db.t_jymss.ToList();
+                    list = db.t_jymss.ToList();
 
                 }
                 else
                 {
-                    temp = db.t_jymss.Where(t => t.ksbm == ksbm).ToList();
+                    list = db.t_jymss.Where(t => t.ksbm == ksbm).ToList();
 
                 }
 
             }
-            return temp;
+            return list;
         }
 
         public OperationResult Del(t_jyms ms)

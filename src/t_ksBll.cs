@@ -151,8 +151,8 @@ namespace RENRABEX.BLL
                 // Joining to t_zhxms gives one row per test item, so the GroupBy collapses them to
                 // one row per department with live (zhuxiao "0") outsourced (wsbj 1) items. The
                 // operator field is emitted as cczy, not czy.
-                var query2 = db.t_kss.Where(t => t.bgbt == "化验室" && t.zhuxiao == 0).Join(db.t_czylrqxs, t => t.ksbm, p => p.ksbm, (t, p) => new { ksbm = t.ksbm, ksmc = t.ksmc, czy = p.czy, zdjg = t.kszdjg }).Where(t => t.czy == czy).Join(db.t_zhxms, t => t.ksbm, p => p.ksbm, (t, p) => new { ksbm = t.ksbm, ksmc = t.ksmc, czy = t.czy, zdjg = t.zdjg, zhuxiao = p.zhuxiao, wsbj = p.wsbj }).Where(t => t.zhuxiao == "0" && t.wsbj==1).GroupBy(t => new { ksbm = t.ksbm, ksmc = t.ksmc, czy = t.czy, zdjg = t.zdjg, zhuxiao = t.zhuxiao, wsbj = t.wsbj }).Select(t => new { ksbm = t.Key.ksbm, ksmc = t.Key.ksmc, cczy = t.Key.czy, zdjg = t.Key.zdjg, zhuxiao = t.Key.zhuxiao, wsbj = t.Key.wsbj });
-                return JsonConvert.SerializeObject(query2);
+                var query = db.t_kss.Where(t => t.bgbt == "化验室" && t.zhuxiao == 0).Join(db.t_czylrqxs, t => t.ksbm, p => p.ksbm, (t, p) => new { ksbm = t.ksbm, ksmc = t.ksmc, czy = p.czy, zdjg = t.kszdjg }).Where(t => t.czy == czy).Join(db.t_zhxms, t => t.ksbm, p => p.ksbm, (t, p) => new { ksbm = t.ksbm, ksmc = t.ksmc, czy = t.czy, zdjg = t.zdjg, zhuxiao = p.zhuxiao, wsbj = p.wsbj }).Where(t => t.zhuxiao == "0" && t.wsbj==1).GroupBy(t => new { ksbm = t.ksbm, ksmc = t.ksmc, czy = t.czy, zdjg = t.zdjg, zhuxiao = t.zhuxiao, wsbj = t.wsbj }).Select(t => new { ksbm = t.Key.ksbm, ksmc = t.Key.ksmc, cczy = t.Key.czy, zdjg = t.Key.zdjg, zhuxiao = t.Key.zhuxiao, wsbj = t.Key.wsbj });
+                return JsonConvert.SerializeObject(query);
             }
         }
         /// <summary>
