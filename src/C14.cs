@@ -115,8 +115,8 @@ namespace RENRABEX.BLL
                 OperationResult result = new OperationResult();
                 // Only a zhbm 29 registration whose djrq is later than midnight of the test day
                 // matches.
-                t_tempdjxm x = dbe.t_tempdjxms.FirstOrDefault(t => t.tm == sampleno&&t.zhbm==29&&t.djrq>jydate.Date);
-                if (x == null)
+                t_tempdjxm djxm = dbe.t_tempdjxms.FirstOrDefault(t => t.tm == sampleno&&t.zhbm==29&&t.djrq>jydate.Date);
+                if (djxm == null)
                 {
                     result.State = 0;
                     result.Message = "没有找到C14登记信息";
@@ -124,14 +124,14 @@ namespace RENRABEX.BLL
                 }
                 // ztz acts as a one-time guard. The first upload sets it to 1, and every later
                 // upload returns State 0 without touching any results.
-                if (x.ztz == 0)
+                if (djxm.ztz == 0)
                 {
-                    x.ztz = 1;
-                    x.lissuccess = (short)sampleno;
-                    x.djsj = DateTime.Now.ToString("HH:mm:ss");
-                    dbe.t_tempdjxms.Update(x);
+                    djxm.ztz = 1;
+                    djxm.lissuccess = (short)sampleno;
+                    djxm.djsj = DateTime.Now.ToString("HH:mm:ss");
+                    dbe.t_tempdjxms.Update(djxm);
 
-                    int tm = x.tm;
+                    int tm = djxm.tm;
                     t_tjjg tjjg = dbe.t_tjjgs.FirstOrDefault(t => t.tm == tm&&t.xmbm==5866);
                     if (tjjg == null)
                     {

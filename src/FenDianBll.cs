@@ -32,12 +32,12 @@ namespace RENRABEX.BLL
             using (DbEntities dbe = new DbEntities())
             {
                 var fd = dbe.FenDians.Where(f=>f.fddm==fdid);
-                FenDian fian = null;
+                FenDian fenDian = null;
                 if (fd.Any())
                 {
-                    fian = fd.First();
+                    fenDian = fd.First();
                 }
-                return fian;
+                return fenDian;
             }
         }
 

@@ -352,11 +352,11 @@ namespace RENRABEX.BLL
                     // full set. An empty list leaves the operator with no departments. The cast to
                     // short is unchecked by default, so a code above 32767 wraps instead of
                     // throwing.
-                    ksbms.ForEach(t =>
+                    ksbms.ForEach(ksbm =>
                         {
                             t_czylrqx p = new t_czylrqx();
                             p.czy = _czy;
-                            p.ksbm = (short)t;
+                            p.ksbm = (short)ksbm;
                             db.t_czylrqxs.Insert(p);
                         });
                     trans.Commit();

@@ -35,8 +35,8 @@ namespace RENRABEX.BLL
                         // The delete and the inserts share one transaction, so the role's menu set
                         // is replaced as a whole. An empty list leaves the role with no menus.
                         em.RoleCDs.Delete(t => t.roleid == roleid);
-                        foreach (RoleCD al1 in al)
-                            em.RoleCDs.Insert(al1);
+                        foreach (RoleCD item in al)
+                            em.RoleCDs.Insert(item);
 
                         // Reached only if every delete and insert succeeded.
                         tran.Commit();

@@ -88,11 +88,11 @@ namespace RENRABEX.BLL
                         // The delete runs before the inserts inside one transaction, and Commit is
                         // reached only if every insert succeeds.
                         dbe.czyroles.Delete(t => t.czyid == czyid);
-                        foreach (var temp in al)
+                        foreach (var item in al)
                         {
                             // Each item is inserted as given; its czyid is neither checked against
                             // nor set from the czyid parameter.
-                            dbe.czyroles.Insert(temp);
+                            dbe.czyroles.Insert(item);
                         }
                         trans.Commit();
                         result.Message = "设置成功！";

@@ -151,8 +151,8 @@ namespace RENRABEX.BLL
             OperationResult or = new OperationResult();
             using (var ctx = new DbEntities())
             {
-                var czy1 = ctx.t_czygls.Where(t => t.czym == czy.czym);
-                if (czy1.Any())
+                var existing = ctx.t_czygls.Where(t => t.czym == czy.czym);
+                if (existing.Any())
                 {
                     or.State = 2;
                     or.Message = "账号已存在";

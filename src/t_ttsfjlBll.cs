@@ -27,10 +27,10 @@ namespace RENRABEX.BLL
             using (DbEntities db = new DbEntities())
             {
                 // Returns null rather than an empty list when the contract has no payment records.
-                var slElements = db.t_ttsfjls.Where(t => t.htbm == htbm);
-                if (slElements.Any())
+                var records = db.t_ttsfjls.Where(t => t.htbm == htbm);
+                if (records.Any())
                 {
-                    return slElements.ToList();
+                    return records.ToList();
                 }
             }
             return null;
