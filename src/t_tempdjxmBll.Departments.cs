@@ -19,17 +19,15 @@ namespace RENRABEX.BLL
         //根据体检号查询科室
         public string getAllKs(string tm, string username)
         {
-            string name = username;
             using (DbEntities dao = new DbEntities())
             {
-                var dao1 = dao;
                 List<t_czylrqx> list = dao.t_czylrqxs.ToList();
 
                 // Inner join, so an item whose ksbm has no row in t_kss is left out of the result.
-                var temp = dao1.t_tempdjxms.Join(dao1.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { ksmc = p.ksmc, ksbm = t.ksbm, tm = t.tm, ztz = t.ztz });
+                var temp = dao.t_tempdjxms.Join(dao.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { ksmc = p.ksmc, ksbm = t.ksbm, tm = t.tm, ztz = t.ztz });
                 // The second join on t_kss only adds xssx, the order in which departments are
                 // listed.
-                var _ksbmList = temp.Join(dao1.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { t.ksmc, t.tm, t.ksbm, t.ztz, p.xssx }).OrderBy(t => t.xssx).Where(t => t.tm == Convert.ToInt32(tm));
+                var _ksbmList = temp.Join(dao.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { t.ksmc, t.tm, t.ksbm, t.ztz, p.xssx }).OrderBy(t => t.xssx).Where(t => t.tm == Convert.ToInt32(tm));
 
                 var arr2 = from t in _ksbmList
                                  select new
@@ -49,12 +47,10 @@ namespace RENRABEX.BLL
         /// </summary>
         public string getQiTaKeShi(string tm, string username)
         {
-            string name = username;
             using (DbEntities dao = new DbEntities())
             {
-                var dao1 = dao;
-                var djxm = dao1.t_tempdjxms.Join(dao1.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { ksmc = p.ksmc, ksbm = t.ksbm, tm = t.tm, ztz = t.ztz, lx = p.lx });
-                var temp = djxm.Join(dao1.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { t.ksmc, t.tm, t.ksbm, t.ztz, p.xssx, t.lx });
+                var djxm = dao.t_tempdjxms.Join(dao.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { ksmc = p.ksmc, ksbm = t.ksbm, tm = t.tm, ztz = t.ztz, lx = p.lx });
+                var temp = djxm.Join(dao.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { t.ksmc, t.tm, t.ksbm, t.ztz, p.xssx, t.lx });
                 // tm is matched as text here, so "0123" does not match exam 123; the other two
                 // methods convert tm to an int instead.
                 var ksbmlist = from t in temp
@@ -81,12 +77,10 @@ namespace RENRABEX.BLL
         /// </summary>
         public string getHuaYanQiTaKeShi(string tm, int ksbm, short yydm)
         {
-            short yk = yydm;
             using (DbEntities dao = new DbEntities())
             {
-                var dao1 = dao;
-                var dao2 = dao.t_tempdjxms.Where(t => t.ksbm != ksbm && t.tm == Convert.ToInt32(tm));
-                var temp = dao2.Join(dao1.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { ksmc = p.ksmc, ksbm = t.ksbm, tm = t.tm, ztz = t.ztz});
+                var otherItems = dao.t_tempdjxms.Where(t => t.ksbm != ksbm && t.tm == Convert.ToInt32(tm));
+                var temp = otherItems.Join(dao.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { ksmc = p.ksmc, ksbm = t.ksbm, tm = t.tm, ztz = t.ztz});
 
                 var arr2 = from t in temp
                            select new

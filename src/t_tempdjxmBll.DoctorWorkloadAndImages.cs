@@ -30,11 +30,11 @@ namespace RENRABEX.BLL
                     dates.Add(startTime.ToString("yyyy-MM-dd"));
                     startTime = startTime.AddDays(1);
                 }
-                var ksbm = db.t_czylrqxs.Where(p => p.czy.Equals(czym)).Select(p => p.ksbm.ToString()).ToList();
+                var kss = db.t_czylrqxs.Where(p => p.czy.Equals(czym)).Select(p => p.ksbm.ToString()).ToList();
                 // djsj is matched as text, so it must hold dates in yyyy-MM-dd form. The first
                 // grouping counts a barcode once per doctor and department. Departments without a
                 // t_kss row drop out.
-                var data = db.t_tjjds.Where(t=>dates.Contains(t.djsj)&&ksbm.Contains(t.ksbm.ToString())).Select(t => new 
+                var data = db.t_tjjds.Where(t=>dates.Contains(t.djsj)&&kss.Contains(t.ksbm.ToString())).Select(t => new 
                 {
                     tm = t.tm,
                     zdys = t.zdys,

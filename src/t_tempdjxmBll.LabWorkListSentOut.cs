@@ -43,10 +43,10 @@ namespace RENRABEX.BLL
                             where t.ksbm == ksbm
                             select t;
 
-                var teach = from t in query
+                var team = from t in query
                             join p in db.t_ttgzbs on t.tm equals p.tm
                             select new { tm = t.tm, djrq = t.djrq, xm = p.xm, ksmc = ksmc, xb = p.sex1, nl = p.nl, zjm = p.zjm, ksbm = ksbm, tmztz = p.tmztz, lxdh = p.tel, tjlx = "团检", tjrq = p.tjrq };
-                var tTemp = from t in teach
+                var tTemp = from t in team
                             join p in tempQuery on t.tm equals p.tm
                             select new { tm = t.tm, djrq = t.djrq, xm = t.xm, ksmc = ksmc, xb = t.xb, nl = t.nl, zjm = t.zjm, ztz = p.ztz, ztz1 = p.v_ztz, bbh = p.lissuccess, tmztz = t.tmztz, lxdh = t.lxdh, tjlx = t.tjlx, tjrq = t.tjrq };
                 var tTempArray = tTemp.ToArray();

@@ -33,7 +33,7 @@ namespace RENRABEX.BLL
                     var zhxmdataArray = (from t in db.t_tempdjxms
                                         join p in db.t_zhxms on t.zhbm equals p.zhbm
                                         orderby p.xssx
-                                        where t.tm == Convert.ToInt32(tm) && t.ksbm == ksbm
+                                        where t.tm == tm && t.ksbm == ksbm
                                         select new t_jglr(){
                                             jcbm = t.zhbm,                                         
                                             dw = "",
@@ -50,14 +50,14 @@ namespace RENRABEX.BLL
                             var zhmxdataArray1 = from t in db.t_tempdjxms
                                                  join p in db.t_zhxmmxs on t.zhbm equals p.zhbm
                                                  join p1 in db.t_jcxms on p.xmbm equals p1.jcxmbm
-                                                 where t.tm == Convert.ToInt32(tm) && t.ksbm == ksbm && t.zhbm == zhxmdataArray[j].jcbm
+                                                 where t.tm == tm && t.ksbm == ksbm && t.zhbm == zhxmdataArray[j].jcbm
                                                  select new t_jglr()
                                                    {
                                                        xmmc = p1.jcxmmc,
                                                        zhbm = t.zhbm,
                                                        jcbm = p1.jcxmbm,
                                                        dw = p1.dw,
-                                                       zcjg = db.t_tjjgs.Where(r => r.tm == Convert.ToInt32(tm) && r.xmbm == p1.jcxmbm).Count() > 0 ? db.t_tjjgs.Where(r => r.tm == Convert.ToInt32(tm) && r.xmbm == p1.jcxmbm).First().jg : p1.zcjg,
+                                                       zcjg = db.t_tjjgs.Where(r => r.tm == tm && r.xmbm == p1.jcxmbm).Count() > 0 ? db.t_tjjgs.Where(r => r.tm == tm && r.xmbm == p1.jcxmbm).First().jg : p1.zcjg,
                                                        flag = 1,
                                                        cksx = p1.cksx == -1 ? "" : p1.cksx.ToString(),
                                                        ckxx = p1.ckxx == -1 ? "" : p1.ckxx.ToString()
@@ -76,17 +76,17 @@ namespace RENRABEX.BLL
                             var zhmxdataArray1 = from t in db.t_tempdjxms
                                                  join p in db.t_zhxmmxs on t.zhbm equals p.zhbm
                                                  join p1 in db.t_jcxms on p.xmbm equals p1.jcxmbm
-                                                 where t.tm == Convert.ToInt32(tm) && t.ksbm == ksbm && t.zhbm == zhxmdataArray[j].jcbm
+                                                 where t.tm == tm && t.ksbm == ksbm && t.zhbm == zhxmdataArray[j].jcbm
                                                  select new t_jglr()
                                                  {
                                                      xmmc = p1.jcxmmc,
                                                      zhbm = t.zhbm,
                                                      jcbm = p1.jcxmbm,
                                                      dw = p1.dw,
-                                                     zcjg = db.t_tjjgs.Where(r => r.tm == Convert.ToInt32(tm) && r.xmbm == p1.jcxmbm).Count() > 0 ? db.t_tjjgs.Where(r => r.tm == Convert.ToInt32(tm) && r.xmbm == p1.jcxmbm).First().jg : p1.zcjg,
+                                                     zcjg = db.t_tjjgs.Where(r => r.tm == tm && r.xmbm == p1.jcxmbm).Count() > 0 ? db.t_tjjgs.Where(r => r.tm == tm && r.xmbm == p1.jcxmbm).First().jg : p1.zcjg,
                                                      flag = 1,
-                                                     cksx = (double)p1.cksx1 == -1 ? "" : p1.cksx1.ToString(),
-                                                     ckxx = (double)p1.ckxx1 == -1 ? "" : p1.ckxx1.ToString()
+                                                     cksx = p1.cksx1 == -1 ? "" : p1.cksx1.ToString(),
+                                                     ckxx = p1.ckxx1 == -1 ? "" : p1.ckxx1.ToString()
                                                  };
                             List<t_jglr> zhmxdata1 = zhmxdataArray1.ToList();
                             t_jglr model0 = zhxmdataArray[j];

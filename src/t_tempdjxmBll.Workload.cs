@@ -26,8 +26,7 @@ namespace RENRABEX.BLL
                 var tempdj = db.t_tempdjxms.Where(t => kss.Contains(t.ksbm.ToString()) && t.djrq > djrq && t.djrq < djrq.AddDays(1));
                 // A barcode counts as finished only when its items' ztz values sum to exactly 4,
                 // e.g. 1+1+2.
-                int num = tempdj.Select(t => new { t.tm, t.ztz }).GroupBy(t => t.tm).Select(t => new { t.Key, ztzsum = t.Sum(p => p.ztz) }).Where(t => t.ztzsum == 4).Count();
-                return num;
+                return tempdj.Select(t => new { t.tm, t.ztz }).GroupBy(t => t.tm).Select(t => new { t.Key, ztzsum = t.Sum(p => p.ztz) }).Where(t => t.ztzsum == 4).Count();
             }
         }
         public Int32 getWait(DateTime djrq, string czym)
@@ -38,8 +37,7 @@ namespace RENRABEX.BLL
                 var tempdj = db.t_tempdjxms.Where(t => kss.Contains(t.ksbm.ToString()) && t.djrq > djrq && t.djrq < djrq.AddDays(1));
                 // Any other sum counts as waiting, so getFinish plus getWait gives every barcode
                 // of the day.
-                int num = tempdj.Select(t => new { t.tm, t.ztz }).GroupBy(t => t.tm).Select(t => new { t.Key, ztzsum = t.Sum(p => p.ztz) }).Where(t => t.ztzsum != 4).Count();
-                return num;
+                return tempdj.Select(t => new { t.tm, t.ztz }).GroupBy(t => t.tm).Select(t => new { t.Key, ztzsum = t.Sum(p => p.ztz) }).Where(t => t.ztzsum != 4).Count();
             }
         }
 

@@ -85,8 +85,8 @@ namespace RENRABEX.BLL
                             // Pads to 10 digits before testing the first digit. For example,
                             // 1234567890 goes to t_ttgzbs, and 123 becomes "0000000123" and goes
                             // to t_grgzbs.
-                            bool logo = tm.ToString("0000000000").StartsWith("1");
-                            if (!logo)
+                            bool isGroup = tm.ToString("0000000000").StartsWith("1");
+                            if (!isGroup)
                             {
                                 var model = db.t_grgzbs.Where(t => t.tm == tm).FirstOrDefault();
                                 // If no record matches tm, model is null. The exception is caught
@@ -113,7 +113,7 @@ namespace RENRABEX.BLL
                         }
 
                         transaction.Commit();
-                        result.State = (byte)OperationState.Success;
+                        result.State = OperationState.Success;
                         result.Message = "操作成功！";
                     }
                     catch (Exception)
@@ -121,7 +121,7 @@ namespace RENRABEX.BLL
                         // Any exception undoes the item updates as well, so items and barcode
                         // record change together or not at all.
                         transaction.Rollback();
-                        result.State = (byte)OperationState.Failure;
+                        result.State = OperationState.Failure;
                         result.Message = "操作失败！";
                     }
                 }
