@@ -223,7 +223,7 @@ namespace RENRABEX.BLL
             {
                 // Status 0 or -1 counts as not yet examined. The inner join leaves out examinees
                 // whose htfzbm has no row in t_htfzbs, so they are not counted.
-                var entity = from a in db.t_ttgzbs
+                var pending = from a in db.t_ttgzbs
                              join b in db.t_htfzbs
                              on a.htfzbm equals b.htfzbm
                              where a.htbm == htbm && (a.tmztz == 0 || a.tmztz == -1)//接到通知单中
@@ -233,11 +233,11 @@ namespace RENRABEX.BLL
                                  b.htfzbm,
                                  b.htfzmc
                              };
-                if (entity.Any())
+                if (pending.Any())
                 {
                     // Each group gives one row with its pending count. For example, three pending
                     // examinees in group 2 and one in group 5 give two rows, with wjrs 3 and 1.
-                    return entity.GroupBy(
+                    return pending.GroupBy(
                         t => new
                         {
                             t.htfzbm,

@@ -64,8 +64,8 @@ namespace RENRABEX.BLL {
         }
 
         public t_ttgzb GetModelBytm(int tm) {
-            using (var p = new DbEntities()) {
-                var query = p.t_ttgzbs.Where(t => t.tm == tm);
+            using (var db = new DbEntities()) {
+                var query = db.t_ttgzbs.Where(t => t.tm == tm);
                 // With duplicate barcodes, the first row is returned. There is no ordering, so
                 // which row comes first is not fixed.
                 if (query.Any()) {
@@ -75,8 +75,8 @@ namespace RENRABEX.BLL {
             }
         }
         public List<t_ttgzb> GetModelListBytm(int tm) {
-            using (var p = new DbEntities()) {
-                var query = p.t_ttgzbs.Where(t => t.tm == tm);
+            using (var db = new DbEntities()) {
+                var query = db.t_ttgzbs.Where(t => t.tm == tm);
                 if (query.Any()) {
                     return query.ToList();
                 }

@@ -13,7 +13,7 @@ using Newtonsoft.Json;
 namespace RENRABEX.BLL
 {
     /// <summary>
-    /// File:t_ttgzbBll.cs
+    /// File:t_ttgzbBll.Maintenance.cs
     /// Summary:团体管理Bll
     /// </summary>
     public partial class t_ttgzbBll : It_ttgzb
@@ -34,7 +34,7 @@ namespace RENRABEX.BLL
                     // Both joins are inner joins, so a row whose htfzbm has no contract group, or
                     // whose group's tcbm has no package, is dropped, and the result can be "[]"
                     // even though Any() was true.
-                    var data = c.Join(db.t_htfzbs, t => t.htfzbm, p => p.htfzbm, (t,  p) => new { t.hyh, t.xm, t.tjrq, tjlb = p.htfzmc, xz = "团体", p.tcbm }).Join(db.t_tcs, p => p.tcbm, t => t.tcbm, (t, p) => new { t.hyh, t.xm, t.tjrq, t.tjlb, xz = "团体", p.tcmc }).ToList();
+                    var data = c.Join(db.t_htfzbs, t => t.htfzbm, p => p.htfzbm, (t,  p) => new { t.hyh, t.xm, t.tjrq, tjlb = p.htfzmc, xz = "团体", p.tcbm }).Join(db.t_tcs, t => t.tcbm, p => p.tcbm, (t, p) => new { t.hyh, t.xm, t.tjrq, t.tjlb, xz = "团体", p.tcmc }).ToList();
                     result = JsonConvert.SerializeObject(data);
                 }
                 else
@@ -104,7 +104,7 @@ namespace RENRABEX.BLL
                         // Only an exact empty string gets a fresh member number without a lookup.
                         if (p.sfzh == "")
                         {
-                            p.hyh = new BasicBll().gethyh(Convert.ToInt32(yydm), 1);
+                            p.hyh = new BasicBll().gethyh(yydm, 1);
                         }
                         else
                         {
@@ -113,7 +113,7 @@ namespace RENRABEX.BLL
                         var info = db.t_hybs.Where(t => t.sfz == p.sfzh).FirstOrDefault();
                         if (info == null)
                         {
-                            p.hyh = new BasicBll().gethyh(Convert.ToInt32(yydm), 1);
+                            p.hyh = new BasicBll().gethyh(yydm, 1);
                         }
                         else
                         {
@@ -153,7 +153,6 @@ namespace RENRABEX.BLL
         /// <returns></returns>
         public int GetMaxxh(int htbm)
         {
-            OperationResult result = new OperationResult();
             using (var db = new DbEntities())
             {
                 return db.t_ttgzbs.Where(t => t.htbm == htbm).Max(t => (int?)t.xh) ?? 0;

@@ -19,17 +19,15 @@ namespace RENRABEX.BLL
         {
             using (DbEntities db = new DbEntities())
             {
-                // In the result selector p is the t_tempdjxms row and t the t_zhxms row, so only
-                // mc comes from t_zhxms and every other field from t_tempdjxms.
-                var query = from t in db.t_tempdjxms.Join(db.t_zhxms, t => t.zhbm, p => p.zhbm, (p, t) => new
+                var query = from t in db.t_tempdjxms.Join(db.t_zhxms, t => t.zhbm, p => p.zhbm, (t, p) => new
                 {
-                    mc=t.zhmc,
-                    ksbm=p.ksbm,
-                    ztz=p.ztz,
-                    tjzt=p.v_ztz,
-                    tjrq=p.djrq,
-                    tm=p.tm,
-                    zhbm=p.zhbm
+                    mc=p.zhmc,
+                    ksbm=t.ksbm,
+                    ztz=t.ztz,
+                    tjzt=t.v_ztz,
+                    tjrq=t.djrq,
+                    tm=t.tm,
+                    zhbm=t.zhbm
                 })
                 join p in db.t_kss on t.ksbm equals p.ksbm
                 select new

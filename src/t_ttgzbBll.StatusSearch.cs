@@ -230,8 +230,8 @@ namespace RENRABEX.BLL
                     RESULT2 = RESULT2.Where(t => t.vip == 1);
                 }
                 // The branch filter is always applied, so one call never spans branches.
-                RESULT = RESULT.Where(t => t.fddm == Convert.ToInt16(yydm));
-                RESULT2 = RESULT2.Where(t => t.fddm == Convert.ToInt16(yydm));
+                RESULT = RESULT.Where(t => t.fddm == yydm);
+                RESULT2 = RESULT2.Where(t => t.fddm == yydm);
                 // Nothing reaches the database before this point. Each set runs as its own query,
                 // carrying every filter added above.
                 var arr1 = RESULT.ToArray();

@@ -169,8 +169,8 @@ namespace RENRABEX.BLL
                 ret3 = ret3.Where(t => t.tmztz > 0);
                 // Group records are matched on the branch of their contract (p.fddm), and
                 // individual records on their own fddm.
-                ret2 = ret2.Where(t=>t.fddm==Convert.ToInt16(yydm));
-                ret3 = ret3.Where(t => t.fddm == Convert.ToInt16(yydm));
+                ret2 = ret2.Where(t=>t.fddm==yydm);
+                ret3 = ret3.Where(t => t.fddm == yydm);
                 // The two anonymous types declare their members in a different order, so they are
                 // distinct types and cannot be concatenated. Both queries run here, and their rows
                 // are merged as plain objects.
