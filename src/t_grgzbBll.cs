@@ -242,7 +242,7 @@ namespace RENRABEX.BLL
         }
         public t_grgzb GetGrgzbByTm(int tm)
         {
-            t_grgzb result = new t_grgzb();
+            t_grgzb result;
             using (DbEntities db = new DbEntities())
             {
                 // Returns null when tm is absent. If several rows share the tm, only the first one

@@ -28,11 +28,10 @@ namespace RENRABEX.BLL
         {
             using (RENRABEX.Entities.DbEntities db = new RENRABEX.Entities.DbEntities())
             {
-                var tmp = (from t in db.t_khs
+                return (from t in db.t_khs
                            where t.zjm.Contains(param) || t.khmc.Contains(param)
                            join p in db.t_hts on t.khbm equals p.khbm
                            select p).ToList();
-                return tmp;
             }
         }
         public List<RENRABEX.Entities.t_ht> GetListByxsy(string xsy, string param)

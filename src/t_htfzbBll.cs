@@ -143,8 +143,8 @@ namespace RENRABEX.BLL
                 {
                     try
                     {
-                        // The group, its items and its rule rows in t_ttgzb are all removed by the
-                        // same htfzbm inside one transaction. On success, no item or rule row is
+                        // The group, its items and its examinee rows in t_ttgzb are all removed by the
+                        // same htfzbm inside one transaction. On success, no item or examinee row is
                         // left for the deleted group.
                         dBEntity.t_htfzbs.Delete(b);
                         xmb = dBEntity.t_htxmbs.Where(x => x.htfzbm == b.htfzbm).ToList();
@@ -230,10 +230,10 @@ namespace RENRABEX.BLL
             {
                 // If several groups in one contract share this name, the first one returned is
                 // used. Returns null when none match.
-                var htfzbQuertable = dBEntity.t_htfzbs.Where(t => t.htbm == htbm && t.htfzmc == htfzmc).ToList();
-                if (htfzbQuertable.Any())
+                var groups = dBEntity.t_htfzbs.Where(t => t.htbm == htbm && t.htfzmc == htfzmc).ToList();
+                if (groups.Any())
                 {
-                    return htfzbQuertable.First();
+                    return groups.First();
                 }
                 return null;
             }
