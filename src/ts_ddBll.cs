@@ -15,27 +15,27 @@ namespace RENRABEX.BLL
     {
       public List<ts_dd>  Getwshdd(string p)
       { 
-          using (var dd=new DbEntities())
+          using (var db=new DbEntities())
           {
-              var wsh1=from t in dd.ts_dds where t.ddzt == 1 && t.khbianma.khmc.Contains(p) select t;
+              var wsh1=from t in db.ts_dds where t.ddzt == 1 && t.khbianma.khmc.Contains(p) select t;
               return wsh1.ToList();
           
           }
       }
       public List<ts_dd> Getwshdd2(string p)
       {
-          using (var dd = new DbEntities())
+          using (var db = new DbEntities())
           {
-              var wsh1 = from t in dd.ts_dds where t.ddzt == 1  select t;
+              var wsh1 = from t in db.ts_dds where t.ddzt == 1  select t;
               return wsh1.ToList();
               
           }
       }
       public List<ts_dd> Getcwsh()
       {
-          using (var dd = new DbEntities())
+          using (var db = new DbEntities())
           {
-              var cwsh1 = from t in dd.ts_dds where t.ddzt == 2 && t.xsshtg == 1 select t;
+              var cwsh1 = from t in db.ts_dds where t.ddzt == 2 && t.xsshtg == 1 select t;
               return cwsh1.ToList();
 
           }
@@ -94,11 +94,10 @@ namespace RENRABEX.BLL
 
       public List<ts_dd> GetList(string param, string tj)
       {
-          using (var dd = new DbEntities())
+          using (var db = new DbEntities())
           {
-              var ct = from t in dd.ts_dds where t.khbianma.khmc.Contains(param) select t;
-              var ht = ct.ToList();
-              return ht.ToList();
+              var orders = from t in db.ts_dds where t.khbianma.khmc.Contains(param) select t;
+              return orders.ToList();
           }
       }
 
@@ -193,33 +192,33 @@ namespace RENRABEX.BLL
                   modeltyh.zjm=modelyhd.zjm;
                   _context.t_khs.Update(modeltyh);
                 }
-                var equery1=from t in _context.ts_dds where t.ddbm==ddbm&&t.ddzt==3&&t.cwshtg==1 select t;
-                if(equery1.Any())
+                var approvedOrders=from t in _context.ts_dds where t.ddbm==ddbm&&t.ddzt==3&&t.cwshtg==1 select t;
+                if(approvedOrders.Any())
                 {
-                   var model=equery1.First();
-                        var th1=new t_ht();
-                        th1.htbm=model.ddbm;
-                        th1.khbm=model.khbm;
-                        th1.nd=model.nd;
-                        th1.htbj=model.ddbj;
-                        th1.yjtjrs=(int)model.yjtjrs;
-                        th1.htqsrq=model.qsrq;
-                        th1.htjzrq=model.jzrq;
-                        th1.khhtlxr="未通过";
-                        th1.khlxrdh=model.khbianma.khdh;
-                        th1.ywdbdm=model.xsczymc.yonggong.xm;
-                        th1.htzt=1;
-                        th1.fddm=model.fddm;
+                   var model=approvedOrders.First();
+                        var contract=new t_ht();
+                        contract.htbm=model.ddbm;
+                        contract.khbm=model.khbm;
+                        contract.nd=model.nd;
+                        contract.htbj=model.ddbj;
+                        contract.yjtjrs=model.yjtjrs;
+                        contract.htqsrq=model.qsrq;
+                        contract.htjzrq=model.jzrq;
+                        contract.khhtlxr="未通过";
+                        contract.khlxrdh=model.khbianma.khdh;
+                        contract.ywdbdm=model.xsczymc.yonggong.xm;
+                        contract.htzt=1;
+                        contract.fddm=model.fddm;
                         model.ddzt=4;
                         _context.ts_dds.Update(model);
                         var hw=from t in _context.t_hts where t.htbm==ddbm select t;
                         if(hw.Any())
                         {
-                           _context.t_hts.Update(th1);
+                           _context.t_hts.Update(contract);
                         }
                         else
                         {
-                           _context.t_hts.Insert(th1);  
+                           _context.t_hts.Insert(contract);  
                         }
                         
                         var mfz=from t in _context.ts_ddfzbs where t.ddbm==ddbm select t;
@@ -228,35 +227,35 @@ namespace RENRABEX.BLL
                            var mfz1=mfz.ToList();
                            foreach (var t in mfz1)
                             {
-                              var dd1=new t_htfzb();
-                              dd1.htfzbm=t.ddfzbm;
-                              dd1.htbm=t.ddbm;
-                              dd1.htfzmc=t.ddfzmc;
-                              dd1.xb=t.xb;
-                              dd1.nlsx=t.nlsx;
-                              dd1.nlxx=t.nlxx;
-                              dd1.hyzk=t.hyzk;
-                              dd1.sfzj=t.sfzj;
-                              dd1.gzfbj=t.gzfbj;
-                              dd1.jxgzfbj=t.jxgzfbj;
-                              dd1.tcbm=t.tcbm;
-                              dd1.jjx=t.jjx;
-                              dd1.fzjg=t.fzjg;
-                              dd1.ssjg=t.ssjg;
-                              dd1.fzzl=t.fzzl;
-                              dd1.jxzl=t.jxzl;
-                              dd1.tjlb=t.tjlb;
-                              dd1.mm=t.mm;
-                              dd1.qbfs=t.qbfs;
+                              var contractGroup=new t_htfzb();
+                              contractGroup.htfzbm=t.ddfzbm;
+                              contractGroup.htbm=t.ddbm;
+                              contractGroup.htfzmc=t.ddfzmc;
+                              contractGroup.xb=t.xb;
+                              contractGroup.nlsx=t.nlsx;
+                              contractGroup.nlxx=t.nlxx;
+                              contractGroup.hyzk=t.hyzk;
+                              contractGroup.sfzj=t.sfzj;
+                              contractGroup.gzfbj=t.gzfbj;
+                              contractGroup.jxgzfbj=t.jxgzfbj;
+                              contractGroup.tcbm=t.tcbm;
+                              contractGroup.jjx=t.jjx;
+                              contractGroup.fzjg=t.fzjg;
+                              contractGroup.ssjg=t.ssjg;
+                              contractGroup.fzzl=t.fzzl;
+                              contractGroup.jxzl=t.jxzl;
+                              contractGroup.tjlb=t.tjlb;
+                              contractGroup.mm=t.mm;
+                              contractGroup.qbfs=t.qbfs;
                               t.fzzl=1;
                               var gf=from r in _context.t_htfzbs where r.htfzbm==t.ddfzbm select r;
                               if(gf.Any())
                                {
-                                   _context.t_htfzbs.Update(dd1);
+                                   _context.t_htfzbs.Update(contractGroup);
                                }
                                else
                                {
-                                   _context.t_htfzbs.Insert(dd1);
+                                   _context.t_htfzbs.Insert(contractGroup);
                                }
                                _context.ts_ddfzbs.Update(t);
                                var mxz=from r in _context.ts_ddxmbs where r.ddfzbm==t.ddfzbm select r;
@@ -308,20 +307,20 @@ namespace RENRABEX.BLL
       
       public List<ts_dd> GetListBykhbm(int khbm)
         { 
-            using (var dd=new DbEntities())
+            using (var db=new DbEntities())
             {
-                var wsh1=from t in dd.ts_dds where t.khbm==khbm  select t;
-                return wsh1.ToList();
+                var orders=from t in db.ts_dds where t.khbm==khbm  select t;
+                return orders.ToList();
           
             }
       }
 
       public List<ts_dd> GetListByddbm(int ddbm)
         {
-            using (var dd = new DbEntities())
+            using (var db = new DbEntities())
             {
-                var wsh1 = from t in dd.ts_dds where t.ddbm == ddbm select t;
-                return wsh1.ToList();
+                var orders = from t in db.ts_dds where t.ddbm == ddbm select t;
+                return orders.ToList();
 
             }
         }

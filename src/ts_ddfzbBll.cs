@@ -54,8 +54,8 @@ namespace RENRABEX.BLL
             using (var ctx = new DbEntities())
             {
                 ctx.ts_ddfzbs.OrmAccessor.Delete(o);
-                List<ts_ddxmb> lm = ctx.ts_ddxmbs.Where(t => t.ddfzbm == o.ddfzbm).ToList();
-                foreach (var item in lm)
+                List<ts_ddxmb> items = ctx.ts_ddxmbs.Where(t => t.ddfzbm == o.ddfzbm).ToList();
+                foreach (var item in items)
                 {
                     ctx.ts_ddxmbs.OrmAccessor.Delete(item);
                 }

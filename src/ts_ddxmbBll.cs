@@ -15,25 +15,25 @@ namespace RENRABEX.BLL
         public OperationResult Saveddxb(List<t_zhxm> al, int ddfzbm)
         {
             OperationResult operation = new OperationResult();
-            using (DbEntities g = new DbEntities())
+            using (DbEntities db = new DbEntities())
             {
-                using (DbTransaction dbTransaction = g.DataAccessor.CreateTransaction())
+                using (DbTransaction dbTransaction = db.DataAccessor.CreateTransaction())
                 {
                     try
                     {
                         // Existing rows for this group are removed first, so the saved set
                         // replaces the old one; an empty list leaves the group with no items.
-                        g.ts_ddxmbs.Delete(t => t.ddfzbm == ddfzbm);
+                        db.ts_ddxmbs.Delete(t => t.ddfzbm == ddfzbm);
                     
                         // One row per list entry with no de-duplication, so a repeated zhbm is
                         // inserted twice.
                         foreach (var item in al)
                         {
-                            ts_ddxmb q = new ts_ddxmb();
-                            q.ddfzbm = ddfzbm;
-                            q.zhbm = item.zhbm;
-                            q.upflag = 1;
-                            g.ts_ddxmbs.Insert(q);
+                            ts_ddxmb row = new ts_ddxmb();
+                            row.ddfzbm = ddfzbm;
+                            row.zhbm = item.zhbm;
+                            row.upflag = 1;
+                            db.ts_ddxmbs.Insert(row);
                         }
                         // Reached only when the delete and every insert succeed.
                         dbTransaction.Commit();

@@ -56,8 +56,7 @@ namespace RENRABEX.BLL
             using (var ctx = new DbEntities())
             {
                 string sql = @"select czy.czym,ygzd.xm from t_ygzd ygzd left join t_czygl czy on ygzd.bm = czy.ygbm left join czyrole czyrole on czy.czym = czyrole.czyid left join Role ro on czyrole.roleid = ro.id where ro.RoleNmae like '%销售%'  and ygzd.zhuxiao=0group by czy.czym,ygzd.xm";//获取销售员
-                var dt = ctx.DataAccessor.QueryDataTable(sql);
-                return dt;
+                return ctx.DataAccessor.QueryDataTable(sql);
             }
 
         }
