@@ -31,7 +31,7 @@ namespace RENRABEX.BLL
                    {
                        jyxm = db.jy_yiqi_xms.FirstOrDefault(t => t.yq == yq && t.xmdm == itemno);
                        if (jyxm == null)
-                           return (int)JYRES.XMERROR;
+                           return JYRES.XMERROR;
                    }
                    var sampleBh = 0;
                    // A string longer than ten characters is treated as a barcode. An unknown
@@ -40,7 +40,7 @@ namespace RENRABEX.BLL
                    {
                        jy_yhxx jytminfo =db.jy_yhxxs.FirstOrDefault(t=>t.jytm==sampleno);
                        if (jytminfo == null)
-                           return (int)JYRES.XMERROR;
+                           return JYRES.XMERROR;
                        sampleBh = jytminfo.bbh;
                    }
                    else
@@ -62,7 +62,7 @@ namespace RENRABEX.BLL
                        m.jyrq = sampledate;
                        m.yqbh = yq;
                        db.jy_yssjs.Insert(m);
-                       return (int)JYRES.INSERT;
+                       return JYRES.INSERT;
 
                    }
                    else
@@ -71,12 +71,12 @@ namespace RENRABEX.BLL
                        m.jssj = DateTime.Now;
                        db.jy_yssjs.Update(m);
 
-                       return (int)JYRES.UPDATE;
+                       return JYRES.UPDATE;
                    }
                }
                catch(Exception)
                {
-                   return (int)JYRES.XMERROR;
+                   return JYRES.XMERROR;
                }
            }
        }
@@ -372,11 +372,11 @@ namespace RENRABEX.BLL
                    m.jyrq = rq;
                    m.yqbh = yq;
                    m.bbh = sampleno;
-                   m.state =(byte)STATEUSER.USABLE;
+                   m.state = STATEUSER.USABLE;
                    db.jy_yhxxs.Insert(m);
                    return true;
                }
-               if (m.state == (byte)STATEUSER.USABLE)
+               if (m.state == STATEUSER.USABLE)
                {
                    return true;
                }
@@ -402,7 +402,7 @@ namespace RENRABEX.BLL
                {
                    return false;
                }
-               if (m.state == (byte)STATEUSER.USABLE)
+               if (m.state == STATEUSER.USABLE)
                {
                    return true;
                }
@@ -427,11 +427,11 @@ namespace RENRABEX.BLL
                }
                catch (Exception ex)
                {
-                   res.State = (byte)EXERESULT.ERROR;
+                   res.State = EXERESULT.ERROR;
                    res.Message = ex.Message;
                    return res;
                }
-               res.State = (byte)EXERESULT.SUCCESS;
+               res.State = EXERESULT.SUCCESS;
                res.Message = "操作成功！";
                return res;
            }
@@ -498,7 +498,7 @@ namespace RENRABEX.BLL
                           // earlier marks and their sample number as they are.
                           if(itempMst.ztz == 0)
                           {
-                              itempMst.ztz = (short)EXERESULT.SUCCESS;
+                              itempMst.ztz = EXERESULT.SUCCESS;
                               itempMst.lissuccess = (short)yhxx.bbh;
                               db.t_tempdjxms.Update(itempMst);
                           }
@@ -507,13 +507,13 @@ namespace RENRABEX.BLL
                 
 
                    trans.Commit();
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "操作成功!";
                }
                catch (Exception ex)
                {
                    trans.Rollback();
-                   res.State = (byte)EXERESULT.ERROR;
+                   res.State = EXERESULT.ERROR;
                    res.Message = ex.Message;
                    return res;
                }
@@ -538,11 +538,11 @@ namespace RENRABEX.BLL
                }
                catch (Exception ex)
                {
-                   res.State = (byte)EXERESULT.ERROR;
+                   res.State = EXERESULT.ERROR;
                    res.Message = ex.Message;
                    return res;
                }
-               res.State = (byte)EXERESULT.SUCCESS;
+               res.State = EXERESULT.SUCCESS;
                res.Message = "删除成功!";
                return res;
            }     
@@ -569,11 +569,11 @@ namespace RENRABEX.BLL
                    catch (Exception ex)
                    {
                
-                       res.State = (byte)EXERESULT.ERROR;
+                       res.State = EXERESULT.ERROR;
                        res.Message = ex.Message;
                        return res;
                    }
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "更新成功！";
                    return res;
                }
@@ -585,11 +585,11 @@ namespace RENRABEX.BLL
                    }
                    catch (Exception ex)
                    {
-                       res.State = (byte)EXERESULT.ERROR;
+                       res.State = EXERESULT.ERROR;
                        res.Message = ex.Message;
                        return res;
                    }
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "添加成功！";
                    return res;
                }
@@ -622,11 +622,11 @@ namespace RENRABEX.BLL
                    catch (Exception ex)
                    {
 
-                       res.State = (byte)EXERESULT.ERROR;
+                       res.State = EXERESULT.ERROR;
                        res.Message = ex.Message;
                        return res;
                    }
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "更新成功！";
                    return res;
                }
@@ -638,11 +638,11 @@ namespace RENRABEX.BLL
                    }
                    catch (Exception ex)
                    {
-                       res.State = (byte)EXERESULT.ERROR;
+                       res.State = EXERESULT.ERROR;
                        res.Message = ex.Message;
                        return res;
                    }
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "添加成功！";
                    return res;
                }

@@ -283,7 +283,7 @@ or
 				}
 				// Stores jg with four decimals, e.g. "1.5" becomes "1.5000". Text that is not a
 				// number throws.
-				dl.jg = Convert.ToDouble(jg).ToString("F4").ToString();
+				dl.jg = Convert.ToDouble(jg).ToString("F4");
 				dl.SD = (float)SD;
 				db.QC_Values.Update(dl);
 			}
