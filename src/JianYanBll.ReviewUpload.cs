@@ -738,8 +738,7 @@ namespace RENRABEX.BLL
                                     {
                                         tjjd.jcxm = t.sqxm;
                                         tjjd.zdjg = t.jg;
-                                        var sj = t.scsj;
-                                        tjjd.scsj = sj;
+                                        tjjd.scsj = t.scsj;
                                         tjjd.brlb = t.brlb;
                                         tjjd.checkpoint = t.checkpoint;
                                         tjjd.isling = t.isling;
@@ -784,8 +783,7 @@ namespace RENRABEX.BLL
                                         var tjjd1 = new t_tjjd();
                                         tjjd1.jcxm = t.sqxm;
                                         tjjd1.zdjg = t.jg;
-                                        var sj = t.scsj;
-                                        tjjd1.scsj = sj;
+                                        tjjd1.scsj = t.scsj;
                                         tjjd1.zxks = t.zxks;
                                         tjjd1.brlb = t.brlb;
                                         tjjd1.checkpoint = t.checkpoint;
@@ -1291,8 +1289,7 @@ namespace RENRABEX.BLL
                                     {
                                         tjjd.jcxm = t.sqxm;
                                         tjjd.zdjg = t.jg;
-                                        var sj = t.scsj;
-                                        tjjd.scsj = sj;
+                                        tjjd.scsj = t.scsj;
                                         tjjd.brlb = t.brlb;
                                         tjjd.checkpoint = t.checkpoint;
                                         tjjd.isling = t.isling;
@@ -1333,8 +1330,7 @@ namespace RENRABEX.BLL
                                         var tjjd1 = new t_tjjd();
                                         tjjd1.jcxm = t.sqxm;
                                         tjjd1.zdjg = t.jg;
-                                        var sj = t.scsj;
-                                        tjjd1.scsj = sj;
+                                        tjjd1.scsj = t.scsj;
                                         tjjd1.zxks = t.zxks;
                                         tjjd1.brlb = t.brlb;
                                         tjjd1.checkpoint = t.checkpoint;

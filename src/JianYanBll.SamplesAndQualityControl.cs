@@ -205,13 +205,11 @@ or
 							list.jssdVar = "";
 							db.QC_Itemss.Insert(list);
 						});
-					var tempqcitems = db.QC_Itemss.Where(t => t.yqbh == yqbh && t.QCOID == qcoid).ToList();
-					return tempqcitems;
+					return db.QC_Itemss.Where(t => t.yqbh == yqbh && t.QCOID == qcoid).ToList();
 				}
 				else
 				{
-					var tempqcitems = db.QC_Itemss.Where(t => t.yqbh == yqbh && t.QCOID == qcoid).ToList();
-					return tempqcitems;
+					return db.QC_Itemss.Where(t => t.yqbh == yqbh && t.QCOID == qcoid).ToList();
 				}
 			}
 		}

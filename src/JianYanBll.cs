@@ -70,8 +70,7 @@ namespace RENRABEX.BLL
             using (var db = new DbEntities())
             {
                 string sql = "select * from t_jcxm where jcxmbm in (select xmbm from t_zhxmmx where zhbm="+zhbmValue.ToString()+")";
-                DataTable dataTable = db.DataAccessor.QueryDataTable(sql);
-                return dataTable;
+                return db.DataAccessor.QueryDataTable(sql);
             }
 
            
@@ -251,23 +250,20 @@ namespace RENRABEX.BLL
            
                 // These are inner joins, so tests with no instrument mapping for yqbm are dropped.
                 // A test that appears in several group items comes back once.
-                var list = (from mm in db.jy_sqd_mxs
-                            where (mm.jytm == tm)
-                            join g in db.t_zhxms
-                            on mm.zhxmbm equals g.zhbm
+                return (from mm in db.jy_sqd_mxs
+                         where (mm.jytm == tm)
+                         join g in db.t_zhxms
+                         on mm.zhxmbm equals g.zhbm
 
-                            join h in db.t_zhxmmxs
-                            on g.zhbm equals h.zhbm
+                         join h in db.t_zhxmmxs
+                         on g.zhbm equals h.zhbm
 
-                            join t in db.t_jcxms
-                            on h.xmbm equals t.jcxmbm
+                         join t in db.t_jcxms
+                         on h.xmbm equals t.jcxmbm
                             
-                            join x in db.jy_yiqi_xms.Where(xm=>xm.yq==yqbm)
-                            on t.lis equals x.xmdm
-                            select x).Distinct().ToList();
-
-
-                return list;
+                         join x in db.jy_yiqi_xms.Where(xm=>xm.yq==yqbm)
+                         on t.lis equals x.xmdm
+                         select x).Distinct().ToList();
             }
          }
 
