@@ -29,8 +29,8 @@ namespace RENRABEX.BLL
             {
                 // An existing row with the same yq and tdh is left unchanged and the new one is
                 // not inserted.
-                var xx = db.jy_yiqi_xms.FirstOrDefault(t => t.yq == xm.yq && t.tdh == xm.tdh);
-                if(xx==null)
+                var existing = db.jy_yiqi_xms.FirstOrDefault(t => t.yq == xm.yq && t.tdh == xm.tdh);
+                if(existing==null)
                 {
                     db.jy_yiqi_xms.Insert(xm);
                 }
@@ -46,8 +46,8 @@ namespace RENRABEX.BLL
             using (var db = new DbEntities())
             {
                 // Same rule, keyed on yq and jsxm.
-                var xx = db.jy_yiqi_xm_calcs.FirstOrDefault(t => t.yq == jsxm.yq && t.jsxm == jsxm.jsxm);
-                if (xx == null)
+                var existing = db.jy_yiqi_xm_calcs.FirstOrDefault(t => t.yq == jsxm.yq && t.jsxm == jsxm.jsxm);
+                if (existing == null)
                 {
                     db.jy_yiqi_xm_calcs.Insert(jsxm);
                 }
@@ -216,18 +216,18 @@ namespace RENRABEX.BLL
                 else
                 {
 
-                    var tt = db.t_grgzbs.Where(t => t.tm == tm).FirstOrDefault();
+                    var gr = db.t_grgzbs.Where(t => t.tm == tm).FirstOrDefault();
 
 
-                    if (tt == null)
+                    if (gr == null)
                         return null;
 
-                    gzb.xb = tt.xb;
-                    gzb.xm = tt.xm;
-                    gzb.nl = tt.nl;
-                    gzb.csrq = tt.csrq;
-                    gzb.tm = tt.tm;
-                    gzb.image = tt.image;
+                    gzb.xb = gr.xb;
+                    gzb.xm = gr.xm;
+                    gzb.nl = gr.nl;
+                    gzb.csrq = gr.csrq;
+                    gzb.tm = gr.tm;
+                    gzb.image = gr.image;
 
                 }
 
