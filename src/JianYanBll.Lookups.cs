@@ -62,8 +62,8 @@ namespace RENRABEX.BLL
                 // carries a time part never matches.
                 jyrq = new DateTime(jyrq.Year, jyrq.Month, jyrq.Day);
                 // Only the row with the highest bbh is read for this analyser and day.
-                var dd= db.jy_yhxxs.Where(t=>t.yqbh==v&&t.jyrq==jyrq).OrderByDescending(t=>t.bbh).FirstOrDefault();
-                if (dd==null)
+                var last= db.jy_yhxxs.Where(t=>t.yqbh==v&&t.jyrq==jyrq).OrderByDescending(t=>t.bbh).FirstOrDefault();
+                if (last==null)
                 {
                     // When the analyser has no sample for that day, numbering starts at 1.
                     return 1;
@@ -72,7 +72,7 @@ namespace RENRABEX.BLL
                 {
                     // Nothing is reserved here. With 17 as the highest number this returns 18, and
                     // repeated calls keep returning 18 until a row with it exists.
-                    return dd.bbh+1;
+                    return last.bbh+1;
                 }
             }
         }
@@ -112,7 +112,7 @@ namespace RENRABEX.BLL
             {
                 // Direct items come first with lx 1, then calculated items with lx 2. Each group
                 // is ordered by dysx on its own, so the two groups are never interleaved.
-                var xmc= (from t in db.jy_yiqi_xms
+                var measured= (from t in db.jy_yiqi_xms
                         where t.yq == yqbm
                         orderby t.dysx
                         select new RENRABEX.Entities.DTO.dto_jyxm { 
@@ -132,7 +132,7 @@ namespace RENRABEX.BLL
                         }).ToList();
                 // Calculated items leave id and tdh unset. They put jsxm in xmdm and carry the
                 // formula in jsgs.
-                var xmd = (from t in db.jy_yiqi_xm_calcs
+                var calculated = (from t in db.jy_yiqi_xm_calcs
                          where t.yq == yqbm
                          orderby t.dysx
                          select new RENRABEX.Entities.DTO.dto_jyxm
@@ -150,7 +150,7 @@ namespace RENRABEX.BLL
                              lx=2,
                              jsgs=t.jsgs
                          }).ToList();
-                return xmc.Concat(xmd).ToList();
+                return measured.Concat(calculated).ToList();
             }
         }
         

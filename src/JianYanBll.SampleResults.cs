@@ -44,7 +44,7 @@ namespace RENRABEX.BLL
                 }
                 if (sex == 0)
                 {
-                    System.Collections.Generic.List<t_jcxm> csg =
+                    System.Collections.Generic.List<t_jcxm> orderedTests =
                        (from t in context.jy_sqd_mxs
                         where t.jytm == yhxx.jytm
                         join p in context.t_zhxms on t.zhxmbm equals p.zhbm
@@ -61,34 +61,34 @@ namespace RENRABEX.BLL
 
                     var calcQuery = from p in context.jy_yiqi_xm_calcs where p.yq == text orderby p.dysx select p;
 
-                    var xm1 = (from p in calcQuery select new { xmdm = p.jsxm, cksx = p.cksx, ckxx = p.ckxx, dysx = p.dysx, zt = 2, xmmc = p.xmmc, dw = p.dw }).ToList();
+                    var calcList = (from p in calcQuery select new { xmdm = p.jsxm, cksx = p.cksx, ckxx = p.ckxx, dysx = p.dysx, zt = 2, xmmc = p.xmmc, dw = p.dw }).ToList();
 
                     // Measured items (zt 1) come first, then calculated ones (zt 2), each sorted
                     // by dysx. Concat needs both anonymous types to have identical property names,
                     // types and order.
-                    xmList = xmList.Concat(xm1).ToList();
+                    xmList = xmList.Concat(calcList).ToList();
 
                     // The ordered-items filter applies only when the order has items. With none,
                     // every item of the instrument is returned.
-                    if (csg.Any())
+                    if (orderedTests.Any())
                     {
                         // Each item whose code is the lis of an ordered test is kept once, even when
                         // two ordered combos share that test.
-                        xmList = (from t in xmList where csg.Any(p => t.xmdm == p.lis) select t).ToList();
+                        xmList = (from t in xmList where orderedTests.Any(p => t.xmdm == p.lis) select t).ToList();
                     }
 
                     // This is a left join. Items without a result get an empty jg, and two results
                     // with the same xmbm give two rows.
-                    var ss = from xm in xmList
-                             join l in list on xm.xmdm equals l.xmbm into temp
-                             from tt in temp.DefaultIfEmpty()
-                             select new { xmdm = xm.xmdm, jg = tt == null ? "" : tt.jg, cksx = xm.cksx, ckxx = xm.ckxx, dysx = xm.dysx, zt = xm.zt, xmmc = xm.xmmc, dw = xm.dw, yq = text, jyrq = jyrq, bbh = bbh };
+                    var rows = from xm in xmList
+                               join l in list on xm.xmdm equals l.xmbm into temp
+                               from tt in temp.DefaultIfEmpty()
+                               select new { xmdm = xm.xmdm, jg = tt == null ? "" : tt.jg, cksx = xm.cksx, ckxx = xm.ckxx, dysx = xm.dysx, zt = xm.zt, xmmc = xm.xmmc, dw = xm.dw, yq = text, jyrq = jyrq, bbh = bbh };
                     // bbh is echoed as passed in, not as the parsed integer.
-                    json = JsonConvert.SerializeObject(ss.ToList());
+                    json = JsonConvert.SerializeObject(rows.ToList());
                 }
                 else
                 {
-                    System.Collections.Generic.List<t_jcxm> csh =
+                    System.Collections.Generic.List<t_jcxm> orderedTests =
                         (from t in context.jy_sqd_mxs
                          where t.jytm == yhxx.jytm
                          join p in context.t_zhxms on t.zhxmbm equals p.zhbm
@@ -104,21 +104,21 @@ namespace RENRABEX.BLL
                     var xmList = (from p in xmQuery select new { xmdm = p.xmdm, cksx = p.cksx1, ckxx = p.ckxx1, dysx = p.dysx, zt = 1, xmmc = p.xmmc, dw = p.dw }).ToList();
 
                     var calcQuery = from p in context.jy_yiqi_xm_calcs where p.yq == text orderby p.dysx select p;
-                    var xm1 = (from p in calcQuery select new { xmdm = p.jsxm, cksx = p.cksx1, ckxx = p.ckxx1, dysx = p.dysx, zt = 2, xmmc = p.xmmc, dw = p.dw }).ToList();
+                    var calcList = (from p in calcQuery select new { xmdm = p.jsxm, cksx = p.cksx1, ckxx = p.ckxx1, dysx = p.dysx, zt = 2, xmmc = p.xmmc, dw = p.dw }).ToList();
 
-                    xmList = xmList.Concat(xm1).ToList();
+                    xmList = xmList.Concat(calcList).ToList();
 
-                    if (csh.Any())
+                    if (orderedTests.Any())
                     {
-                        xmList = (from t in xmList where csh.Any(p => t.xmdm == p.lis) select t).ToList();
+                        xmList = (from t in xmList where orderedTests.Any(p => t.xmdm == p.lis) select t).ToList();
                     }
 
-                    var ss1 = from xm in xmList
-                              join l in list on xm.xmdm equals l.xmbm into temp
-                              from tt in temp.DefaultIfEmpty()
-                              select new { xmdm = xm.xmdm, jg = tt == null ? "" : tt.jg, cksx = xm.cksx, ckxx = xm.ckxx, dysx = xm.dysx, zt = xm.zt, xmmc = xm.xmmc, dw = xm.dw, yq = text, jyrq = jyrq, bbh = bbh };
+                    var rows = from xm in xmList
+                               join l in list on xm.xmdm equals l.xmbm into temp
+                               from tt in temp.DefaultIfEmpty()
+                               select new { xmdm = xm.xmdm, jg = tt == null ? "" : tt.jg, cksx = xm.cksx, ckxx = xm.ckxx, dysx = xm.dysx, zt = xm.zt, xmmc = xm.xmmc, dw = xm.dw, yq = text, jyrq = jyrq, bbh = bbh };
 
-                    json = JsonConvert.SerializeObject(ss1.ToList());
+                    json = JsonConvert.SerializeObject(rows.ToList());
                 }
             }
             return json;
