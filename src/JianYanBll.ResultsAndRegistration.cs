@@ -112,8 +112,8 @@ namespace RENRABEX.BLL
                     for ( int i = 0; i < jglrList.Rows.Count; i++)
                     {
                         jy_yssjnew yssjs = new jy_yssjnew();
-                        var xmdm = db.t_zhxmmxs.Where(z => z.zhbm == 22).Join(db.t_jcxms, z => z.xmbm, p => p.jcxmbm, (z, p) => p).ToList();
-                        xmdm.ForEach(
+                        var jcxms = db.t_zhxmmxs.Where(z => z.zhbm == 22).Join(db.t_jcxms, z => z.xmbm, p => p.jcxmbm, (z, p) => p).ToList();
+                        jcxms.ForEach(
                             f =>
                             {
                                 // Convert.ToInt32 throws on a non-numeric jcbm. This lies outside
@@ -482,25 +482,25 @@ namespace RENRABEX.BLL
                    {
                        db.jy_yhxxs.Insert(yhxx);
                    }
-                   var yqyhxx = db.jy_sqd_mxs.Where(t => t.jytm == yhxx.jytm).ToList();
+                   var sqdmxs = db.jy_sqd_mxs.Where(t => t.jytm == yhxx.jytm).ToList();
                    // First throws when no request carries this barcode, which rolls back the
                    // record saved above.
-                   var tmDao = db.jy_sqds.Where(t => t.jytm == yhxx.jytm).First();
-                   if (db.t_tempdjxms.Any(t=>t.tm==tmDao.tm))
+                   var sqd = db.jy_sqds.Where(t => t.jytm == yhxx.jytm).First();
+                   if (db.t_tempdjxms.Any(t=>t.tm==sqd.tm))
                    {
-                       yqyhxx.ForEach(
+                       sqdmxs.ForEach(
                       t =>
                       {
                           // Every group item of the request needs a matching row for the barcode.
                           // Otherwise First throws and the whole registration is rolled back.
-                          var itempMst = db.t_tempdjxms.Where(p => p.tm == tmDao.tm && p.zhbm == t.zhxmbm).First();
+                          var tdjxm = db.t_tempdjxms.Where(p => p.tm == sqd.tm && p.zhbm == t.zhxmbm).First();
                           // Only rows still at 0 are marked, so a repeated registration leaves
                           // earlier marks and their sample number as they are.
-                          if(itempMst.ztz == 0)
+                          if(tdjxm.ztz == 0)
                           {
-                              itempMst.ztz = EXERESULT.SUCCESS;
-                              itempMst.lissuccess = (short)yhxx.bbh;
-                              db.t_tempdjxms.Update(itempMst);
+                              tdjxm.ztz = EXERESULT.SUCCESS;
+                              tdjxm.lissuccess = (short)yhxx.bbh;
+                              db.t_tempdjxms.Update(tdjxm);
                           }
                       });
                    }

@@ -20,9 +20,9 @@ namespace RENRABEX.BLL
                 {
                     // First throws when no instrument matches yq; the catch reports that as State
                     // 0 with the exception message.
-                    var temp = dc.jy_yiqis.First(t => t.yq == yq);
-                    temp.zhuxiao = 1;
-                    dc.jy_yiqis.Update(temp);
+                    var yiqi = dc.jy_yiqis.First(t => t.yq == yq);
+                    yiqi.zhuxiao = 1;
+                    dc.jy_yiqis.Update(yiqi);
                 }
                 catch (Exception ex)
                 {
