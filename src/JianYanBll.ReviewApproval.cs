@@ -94,16 +94,16 @@ namespace RENRABEX.BLL
                             if (dt.Rows.Count > 0)
                             {
                                 //有项目未完成
-                                string zt = "";
+                                string message = "";
                                 foreach (DataRow item in dt.Rows)
                                 {
                                     // Names are joined with a trailing comma, so two unfinished
                                     // items show as "A,C," inside the brackets.
-                                    zt += item["jcxmmc"].ToString() + ",";
+                                    message += item["jcxmmc"].ToString() + ",";
                                 }
-                                zt = "标本号：" + yhxx.bbh + " 姓名：" + yhxx.xm + " 【" + zt + "】项目结果未完成，无法上传数据。";
+                                message = "标本号：" + yhxx.bbh + " 姓名：" + yhxx.xm + " 【" + message + "】项目结果未完成，无法上传数据。";
                                 or.State = OperationState.Error;
-                                or.Message = zt;
+                                or.Message = message;
                                 // Returns before any write, so nothing has to be rolled back here.
                                 return or;
                             }
@@ -204,28 +204,28 @@ namespace RENRABEX.BLL
                                     // Keeps one tally per barcode. jcxm counts processed results,
                                     // wcxm those with a result, and gjqx those flagged 偏高, 阳性, 异常
                                     // or 偏低, which is counted only when yydm is 1.
-                                    jy_sqd_jg A = sqdjg.Find(t => t.jytm == y.jytm);
-                                    if (A == null)
+                                    jy_sqd_jg tally = sqdjg.Find(t => t.jytm == y.jytm);
+                                    if (tally == null)
                                     {
-                                        A = new jy_sqd_jg();
-                                        A.djxm = 0;
-                                        A.jcxm = 0;
-                                        A.wcxm = 0;
-                                        A.gjqx = 0;
-                                        A.jytm = y.jytm;
-                                        A.jcyc = yhxx.jcyc;
-                                        sqdjg.Add(A);
+                                        tally = new jy_sqd_jg();
+                                        tally.djxm = 0;
+                                        tally.jcxm = 0;
+                                        tally.wcxm = 0;
+                                        tally.gjqx = 0;
+                                        tally.jytm = y.jytm;
+                                        tally.jcyc = yhxx.jcyc;
+                                        sqdjg.Add(tally);
                                     }
-                                    A.jcxm += 1;
+                                    tally.jcxm += 1;
                                     if (!string.IsNullOrEmpty(y.jg))
                                     {
-                                        A.wcxm += 1;
+                                        tally.wcxm += 1;
                                     }
                                     if(yydm==1)
                                     {
                                         if(y.bgqbz=="偏高"||y.bgqbz=="阳性"||y.bgqbz=="异常"||y.bgqbz=="偏低")
                                         {
-                                            A.gjqx += 1;
+                                            tally.gjqx += 1;
                                         }
                                     }
 
@@ -620,28 +620,28 @@ namespace RENRABEX.BLL
                                     db.jy_yssjs.Update(y);
                                     // Per-barcode tally, built the same way as in the other
                                     // branch.
-                                    jy_sqd_jg A = sqdjg.Find(t => t.jytm == y.jytm);
-                                    if (A == null)
+                                    jy_sqd_jg tally = sqdjg.Find(t => t.jytm == y.jytm);
+                                    if (tally == null)
                                     {
-                                        A = new jy_sqd_jg();
-                                        A.djxm = 0;
-                                        A.jcxm = 0;
-                                        A.wcxm = 0;
-                                        A.gjqx = 0;
-                                        A.jytm = y.jytm;
-                                        A.jcyc = yhxx.jcyc;
-                                        sqdjg.Add(A);
+                                        tally = new jy_sqd_jg();
+                                        tally.djxm = 0;
+                                        tally.jcxm = 0;
+                                        tally.wcxm = 0;
+                                        tally.gjqx = 0;
+                                        tally.jytm = y.jytm;
+                                        tally.jcyc = yhxx.jcyc;
+                                        sqdjg.Add(tally);
                                     }
-                                    A.jcxm += 1;
+                                    tally.jcxm += 1;
                                     if (!string.IsNullOrEmpty(y.jg))
                                     {
-                                        A.wcxm += 1;
+                                        tally.wcxm += 1;
                                     }
                                     if (yydm == 1)
                                     {
                                         if (y.bgqbz == "偏高" || y.bgqbz == "阳性" || y.bgqbz == "异常" || y.bgqbz == "偏低")
                                         {
-                                            A.gjqx += 1;
+                                            tally.gjqx += 1;
                                         }
                                     }
 

@@ -111,20 +111,20 @@ namespace RENRABEX.BLL
                             if (dt.Rows.Count > 0)
                             {
                                 // 创建一个字符串
-                                string x = "";
+                                string message = "";
                                 // 循环遍历dt数据表里的当前行 r
                                 foreach (DataRow r in dt.Rows)
                                 {
                                     // 向字符串后添加 r 当前行里的检验项目名称
-                                    x += r["jcxmmc"].ToString() + ",";
+                                    message += r["jcxmmc"].ToString() + ",";
                                 }
                                 // 将格式不同的数据拼接到字符串
-                                x = "标本号：" + yhxx.bbh + " 姓名：" + yhxx.xm + " 【" + x + "】项目结果未完成，无法上传数据。";
+                                message = "标本号：" + yhxx.bbh + " 姓名：" + yhxx.xm + " 【" + message + "】项目结果未完成，无法上传数据。";
                                 // Example: two unfinished tests A and B give "标本号：<bbh> 姓名：<xm>
                                 // 【A,B,】项目结果未完成，无法上传数据。", with the trailing comma kept inside the
                                 // brackets.
                                 or.State = 0;
-                                or.Message = x;
+                                or.Message = message;
                                 return or;
                             }
                         }
@@ -173,21 +173,21 @@ namespace RENRABEX.BLL
                                     string dw = "";
                                     int jszhxmbm = 0;
                                     // 从标准化项目信息 获取数据
-                                    foreach (var yq in yqxms)
+                                    foreach (var yqxm in yqxms)
                                     {
                                         // 如果里面存在 结果项目 对应项目编码结果
-                                        if (yq.jyxm == y.xmbm)
+                                        if (yqxm.jyxm == y.xmbm)
                                         {
                                             // 对要存储的数据赋值
-                                            cksx = yq.cksx;
+                                            cksx = yqxm.cksx;
                                             // yqxms lists standard items before calculated ones.
                                             // When both share a code, the standard item's ranges
                                             // and unit win because the loop stops at the first
                                             // match.
-                                            ckxx = yq.ckxx;
+                                            ckxx = yqxm.ckxx;
                                             jyxm = y.xmbm;
-                                            dw = yq.dw;
-                                            int.TryParse(yq.ckxx, out jszhxmbm);
+                                            dw = yqxm.dw;
+                                            int.TryParse(yqxm.ckxx, out jszhxmbm);
                                             // 中止循环
                                             break;
                                         }
@@ -710,8 +710,8 @@ namespace RENRABEX.BLL
                             sqdxms = db.jy_sqd_mxs.Where(t => t.jytm == yhxx.jytm).ToList();
                             // Pending registration items for the same checkup barcode tm. With
                             // none, the review and the note writes are committed as they are.
-                            var dts = db.t_tempdjxms.Where(t => t.tm == yhxx.tm).ToList();
-                            if (dts.Count == 0)
+                            var tempdjxms = db.t_tempdjxms.Where(t => t.tm == yhxx.tm).ToList();
+                            if (tempdjxms.Count == 0)
                             {
                                 tran.Commit();
                             }
@@ -719,7 +719,7 @@ namespace RENRABEX.BLL
                             {
                                 // Items with st "1" are left out of the merge. Any other value,
                                 // including null, is merged.
-                                dts = dts.Where(t => t.st != "1").ToList();
+                                tempdjxms = tempdjxms.Where(t => t.st != "1").ToList();
                                 // 用临时登记项目表更新临检危言项目
                                 tran.Commit();
                                 // The merge writes below run in this new transaction and are
@@ -729,7 +729,7 @@ namespace RENRABEX.BLL
                                 // after it are written as their own rows and only add their names
                                 // and times to this summary.
                                 var tjjd = new t_tjjd();
-                                dts.ForEach(t =>
+                                tempdjxms.ForEach(t =>
                                 {
                                     // The first item seeds the summary. An item with an empty
                                     // sqxm, and no group name to replace it, leaves jcxm empty, so
@@ -916,15 +916,15 @@ namespace RENRABEX.BLL
                                     string dw = "";
                                     int jszhxmbm = 0;
 
-                                    foreach (var yq in yqxms1)
+                                    foreach (var yqxm in yqxms1)
                                     {
-                                        if (yq.jyxm == y.xmbm)
+                                        if (yqxm.jyxm == y.xmbm)
                                         {
-                                            cksx = yq.cksx;
-                                            ckxx = yq.ckxx;
+                                            cksx = yqxm.cksx;
+                                            ckxx = yqxm.ckxx;
                                             jyxm = y.xmbm;
-                                            dw = yq.dw;
-                                            int.TryParse(yq.ckxx, out jszhxmbm);
+                                            dw = yqxm.dw;
+                                            int.TryParse(yqxm.ckxx, out jszhxmbm);
                                             break;
                                         }
                                     }
@@ -1266,22 +1266,22 @@ namespace RENRABEX.BLL
                             sqdxms = db.jy_sqd_mxs.Where(t => t.jytm == yhxx.jytm).ToList();
                             // The pending-item merge below follows the same rules as in the other
                             // branch.
-                            var dts = db.t_tempdjxms.Where(t => t.tm == yhxx.tm).ToList();
-                            if (dts.Count == 0)
+                            var tempdjxms = db.t_tempdjxms.Where(t => t.tm == yhxx.tm).ToList();
+                            if (tempdjxms.Count == 0)
                             {
                                 tran.Commit();
                             }
                             else
                             {
                                 // Items with st "1" are again left out of the merge.
-                                dts = dts.Where(t => t.st != "1").ToList();
+                                tempdjxms = tempdjxms.Where(t => t.st != "1").ToList();
                                 // 用临时登记项目表更新临检危言项目
                                 tran.Commit();
                                 // The merge writes run in this new transaction and commit
                                 // together.
                                 tran = db.CreateTransaction();
                                 var tjjd = new t_tjjd();
-                                dts.ForEach(t =>
+                                tempdjxms.ForEach(t =>
                                 {
                                     // The first item whose sqxm, or group name, is not empty seeds
                                     // the summary record.
