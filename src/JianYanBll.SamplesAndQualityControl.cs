@@ -61,9 +61,9 @@ namespace RENRABEX.BLL
 			{
 				// The inner join gives one row per test item, and a specimen with no jy_sqd_mx
 				// rows does not appear. jyrq is matched exactly, including its time part.
-				var a = db.jy_yhxxs.Where(t => t.yqbh == yqbh && t.jyrq == jyrq).Join(db.jy_sqd_mxs, 
+				var rows = db.jy_yhxxs.Where(t => t.yqbh == yqbh && t.jyrq == jyrq).Join(db.jy_sqd_mxs, 
                    t => t.jytm, p => p.jytm, (t, p) => new{t.bbh,p.zhxmbm,p.zhxmmc});
-				return JsonConvert.SerializeObject(a.ToList());
+				return JsonConvert.SerializeObject(rows.ToList());
 			}
 		}
 		#endregion
@@ -145,8 +145,8 @@ or
 					// batch and its new id as JSON.
 					if (qco.QCOID == 0)
 					{
-						var qco1 = db.QC_Objects.FirstOrDefault(t => t.pch == qco.pch);
-						if (qco1 != null)
+						var existing = db.QC_Objects.FirstOrDefault(t => t.pch == qco.pch);
+						if (existing != null)
 						{
 							result.State = 2;
 							result.Message = "批次号不能重复！";
@@ -189,21 +189,21 @@ or
 				// each with its own GetMax id and empty settings. Later calls only read.
 				if (qi == null)
 				{
-					var jyyqs = db.jy_yiqi_xms.Where(t => t.yq == yqbh).ToList();
-					jyyqs.ForEach(t =>
+					var yqxms = db.jy_yiqi_xms.Where(t => t.yq == yqbh).ToList();
+					yqxms.ForEach(t =>
 						{
-							var list = new QC_Items();
-							list.xmbm = new BasicBll().GetMax(list.DbTableName, 1);
-							list.yqbh = yqbh;
-							list.QCOID = qcoid;
-							list.xmmc = t.xmmc;
-							list.ywmc = t.xmdm;
-							list.qybj = 0;
-							list.bzVar = "";
-							list.sdVar = "";
-							list.jsbzVar = "";
-							list.jssdVar = "";
-							db.QC_Itemss.Insert(list);
+							var item = new QC_Items();
+							item.xmbm = new BasicBll().GetMax(item.DbTableName, 1);
+							item.yqbh = yqbh;
+							item.QCOID = qcoid;
+							item.xmmc = t.xmmc;
+							item.ywmc = t.xmdm;
+							item.qybj = 0;
+							item.bzVar = "";
+							item.sdVar = "";
+							item.jsbzVar = "";
+							item.jssdVar = "";
+							db.QC_Itemss.Insert(item);
 						});
 					return db.QC_Itemss.Where(t => t.yqbh == yqbh && t.QCOID == qcoid).ToList();
 				}
@@ -305,10 +305,10 @@ or
 					// A new value starts with no result and zero computed fields. ndName comes
 					// from the batch, or is empty if the batch is gone.
 					qc.jg = "";
-					var qcname = db.QC_Objects.Where(t => t.QCOID == qcitems.QCOID).FirstOrDefault();
-					if (qcname != null)
+					var qco = db.QC_Objects.Where(t => t.QCOID == qcitems.QCOID).FirstOrDefault();
+					if (qco != null)
 					{
-						qc.ndName = qcname.ndName;
+						qc.ndName = qco.ndName;
 					}
 					else
 					{
