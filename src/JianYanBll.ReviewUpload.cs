@@ -27,8 +27,9 @@ namespace RENRABEX.BLL
             using (var db = new RENRABEX.Entities.DbEntities())
             {
                 // Nothing is written before the review stamp further down, so the early returns
-                // before that point leave the data unchanged. Every later failure rolls this
-                // transaction back.
+                // before that point leave the data unchanged. Every later failure rolls back the
+                // transaction then open; the stamp and the report rows are committed before the
+                // pending items are merged.
                 var tran = db.CreateTransaction();
                     var or = new RENRABEX.Data.OperationResult();
                     try
