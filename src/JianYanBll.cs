@@ -29,8 +29,8 @@ namespace RENRABEX.BLL
             {
                 // An existing row with the same yq and tdh is left unchanged and the new one is
                 // not inserted.
-                var xx = db.jy_yiqi_xms.FirstOrDefault(t => t.yq == xm.yq && t.tdh == xm.tdh);
-                if(xx==null)
+                var existing = db.jy_yiqi_xms.FirstOrDefault(t => t.yq == xm.yq && t.tdh == xm.tdh);
+                if(existing==null)
                 {
                     db.jy_yiqi_xms.Insert(xm);
                 }
@@ -46,8 +46,8 @@ namespace RENRABEX.BLL
             using (var db = new DbEntities())
             {
                 // Same rule, keyed on yq and jsxm.
-                var xx = db.jy_yiqi_xm_calcs.FirstOrDefault(t => t.yq == jsxm.yq && t.jsxm == jsxm.jsxm);
-                if (xx == null)
+                var existing = db.jy_yiqi_xm_calcs.FirstOrDefault(t => t.yq == jsxm.yq && t.jsxm == jsxm.jsxm);
+                if (existing == null)
                 {
                     db.jy_yiqi_xm_calcs.Insert(jsxm);
                 }
@@ -70,8 +70,7 @@ namespace RENRABEX.BLL
             using (var db = new DbEntities())
             {
                 string sql = "select * from t_jcxm where jcxmbm in (select xmbm from t_zhxmmx where zhbm="+zhbmValue.ToString()+")";
-                DataTable dataTable = db.DataAccessor.QueryDataTable(sql);
-                return dataTable;
+                return db.DataAccessor.QueryDataTable(sql);
             }
 
            
@@ -217,18 +216,18 @@ namespace RENRABEX.BLL
                 else
                 {
 
-                    var tt = db.t_grgzbs.Where(t => t.tm == tm).FirstOrDefault();
+                    var gr = db.t_grgzbs.Where(t => t.tm == tm).FirstOrDefault();
 
 
-                    if (tt == null)
+                    if (gr == null)
                         return null;
 
-                    gzb.xb = tt.xb;
-                    gzb.xm = tt.xm;
-                    gzb.nl = tt.nl;
-                    gzb.csrq = tt.csrq;
-                    gzb.tm = tt.tm;
-                    gzb.image = tt.image;
+                    gzb.xb = gr.xb;
+                    gzb.xm = gr.xm;
+                    gzb.nl = gr.nl;
+                    gzb.csrq = gr.csrq;
+                    gzb.tm = gr.tm;
+                    gzb.image = gr.image;
 
                 }
 
@@ -251,23 +250,20 @@ namespace RENRABEX.BLL
            
                 // These are inner joins, so tests with no instrument mapping for yqbm are dropped.
                 // A test that appears in several group items comes back once.
-                var list = (from mm in db.jy_sqd_mxs
-                            where (mm.jytm == tm)
-                            join g in db.t_zhxms
-                            on mm.zhxmbm equals g.zhbm
+                return (from mm in db.jy_sqd_mxs
+                         where (mm.jytm == tm)
+                         join g in db.t_zhxms
+                         on mm.zhxmbm equals g.zhbm
 
-                            join h in db.t_zhxmmxs
-                            on g.zhbm equals h.zhbm
+                         join h in db.t_zhxmmxs
+                         on g.zhbm equals h.zhbm
 
-                            join t in db.t_jcxms
-                            on h.xmbm equals t.jcxmbm
+                         join t in db.t_jcxms
+                         on h.xmbm equals t.jcxmbm
                             
-                            join x in db.jy_yiqi_xms.Where(xm=>xm.yq==yqbm)
-                            on t.lis equals x.xmdm
-                            select x).Distinct().ToList();
-
-
-                return list;
+                         join x in db.jy_yiqi_xms.Where(xm=>xm.yq==yqbm)
+                         on t.lis equals x.xmdm
+                         select x).Distinct().ToList();
             }
          }
 

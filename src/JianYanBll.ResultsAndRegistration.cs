@@ -31,7 +31,7 @@ namespace RENRABEX.BLL
                    {
                        jyxm = db.jy_yiqi_xms.FirstOrDefault(t => t.yq == yq && t.xmdm == itemno);
                        if (jyxm == null)
-                           return (int)JYRES.XMERROR;
+                           return JYRES.XMERROR;
                    }
                    var sampleBh = 0;
                    // A string longer than ten characters is treated as a barcode. An unknown
@@ -40,7 +40,7 @@ namespace RENRABEX.BLL
                    {
                        jy_yhxx jytminfo =db.jy_yhxxs.FirstOrDefault(t=>t.jytm==sampleno);
                        if (jytminfo == null)
-                           return (int)JYRES.XMERROR;
+                           return JYRES.XMERROR;
                        sampleBh = jytminfo.bbh;
                    }
                    else
@@ -62,7 +62,7 @@ namespace RENRABEX.BLL
                        m.jyrq = sampledate;
                        m.yqbh = yq;
                        db.jy_yssjs.Insert(m);
-                       return (int)JYRES.INSERT;
+                       return JYRES.INSERT;
 
                    }
                    else
@@ -71,12 +71,12 @@ namespace RENRABEX.BLL
                        m.jssj = DateTime.Now;
                        db.jy_yssjs.Update(m);
 
-                       return (int)JYRES.UPDATE;
+                       return JYRES.UPDATE;
                    }
                }
                catch(Exception)
                {
-                   return (int)JYRES.XMERROR;
+                   return JYRES.XMERROR;
                }
            }
        }
@@ -112,8 +112,8 @@ namespace RENRABEX.BLL
                     for ( int i = 0; i < jglrList.Rows.Count; i++)
                     {
                         jy_yssjnew yssjs = new jy_yssjnew();
-                        var xmdm = db.t_zhxmmxs.Where(z => z.zhbm == 22).Join(db.t_jcxms, z => z.xmbm, p => p.jcxmbm, (z, p) => p).ToList();
-                        xmdm.ForEach(
+                        var jcxms = db.t_zhxmmxs.Where(z => z.zhbm == 22).Join(db.t_jcxms, z => z.xmbm, p => p.jcxmbm, (z, p) => p).ToList();
+                        jcxms.ForEach(
                             f =>
                             {
                                 // Convert.ToInt32 throws on a non-numeric jcbm. This lies outside
@@ -372,11 +372,11 @@ namespace RENRABEX.BLL
                    m.jyrq = rq;
                    m.yqbh = yq;
                    m.bbh = sampleno;
-                   m.state =(byte)STATEUSER.USABLE;
+                   m.state = STATEUSER.USABLE;
                    db.jy_yhxxs.Insert(m);
                    return true;
                }
-               if (m.state == (byte)STATEUSER.USABLE)
+               if (m.state == STATEUSER.USABLE)
                {
                    return true;
                }
@@ -402,7 +402,7 @@ namespace RENRABEX.BLL
                {
                    return false;
                }
-               if (m.state == (byte)STATEUSER.USABLE)
+               if (m.state == STATEUSER.USABLE)
                {
                    return true;
                }
@@ -427,11 +427,11 @@ namespace RENRABEX.BLL
                }
                catch (Exception ex)
                {
-                   res.State = (byte)EXERESULT.ERROR;
+                   res.State = EXERESULT.ERROR;
                    res.Message = ex.Message;
                    return res;
                }
-               res.State = (byte)EXERESULT.SUCCESS;
+               res.State = EXERESULT.SUCCESS;
                res.Message = "操作成功！";
                return res;
            }
@@ -482,38 +482,38 @@ namespace RENRABEX.BLL
                    {
                        db.jy_yhxxs.Insert(yhxx);
                    }
-                   var yqyhxx = db.jy_sqd_mxs.Where(t => t.jytm == yhxx.jytm).ToList();
+                   var sqdmxs = db.jy_sqd_mxs.Where(t => t.jytm == yhxx.jytm).ToList();
                    // First throws when no request carries this barcode, which rolls back the
                    // record saved above.
-                   var tmDao = db.jy_sqds.Where(t => t.jytm == yhxx.jytm).First();
-                   if (db.t_tempdjxms.Any(t=>t.tm==tmDao.tm))
+                   var sqd = db.jy_sqds.Where(t => t.jytm == yhxx.jytm).First();
+                   if (db.t_tempdjxms.Any(t=>t.tm==sqd.tm))
                    {
-                       yqyhxx.ForEach(
+                       sqdmxs.ForEach(
                       t =>
                       {
                           // Every group item of the request needs a matching row for the barcode.
                           // Otherwise First throws and the whole registration is rolled back.
-                          var itempMst = db.t_tempdjxms.Where(p => p.tm == tmDao.tm && p.zhbm == t.zhxmbm).First();
+                          var tdjxm = db.t_tempdjxms.Where(p => p.tm == sqd.tm && p.zhbm == t.zhxmbm).First();
                           // Only rows still at 0 are marked, so a repeated registration leaves
                           // earlier marks and their sample number as they are.
-                          if(itempMst.ztz == 0)
+                          if(tdjxm.ztz == 0)
                           {
-                              itempMst.ztz = (short)EXERESULT.SUCCESS;
-                              itempMst.lissuccess = (short)yhxx.bbh;
-                              db.t_tempdjxms.Update(itempMst);
+                              tdjxm.ztz = EXERESULT.SUCCESS;
+                              tdjxm.lissuccess = (short)yhxx.bbh;
+                              db.t_tempdjxms.Update(tdjxm);
                           }
                       });
                    }
                 
 
                    trans.Commit();
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "操作成功!";
                }
                catch (Exception ex)
                {
                    trans.Rollback();
-                   res.State = (byte)EXERESULT.ERROR;
+                   res.State = EXERESULT.ERROR;
                    res.Message = ex.Message;
                    return res;
                }
@@ -538,11 +538,11 @@ namespace RENRABEX.BLL
                }
                catch (Exception ex)
                {
-                   res.State = (byte)EXERESULT.ERROR;
+                   res.State = EXERESULT.ERROR;
                    res.Message = ex.Message;
                    return res;
                }
-               res.State = (byte)EXERESULT.SUCCESS;
+               res.State = EXERESULT.SUCCESS;
                res.Message = "删除成功!";
                return res;
            }     
@@ -569,11 +569,11 @@ namespace RENRABEX.BLL
                    catch (Exception ex)
                    {
                
-                       res.State = (byte)EXERESULT.ERROR;
+                       res.State = EXERESULT.ERROR;
                        res.Message = ex.Message;
                        return res;
                    }
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "更新成功！";
                    return res;
                }
@@ -585,11 +585,11 @@ namespace RENRABEX.BLL
                    }
                    catch (Exception ex)
                    {
-                       res.State = (byte)EXERESULT.ERROR;
+                       res.State = EXERESULT.ERROR;
                        res.Message = ex.Message;
                        return res;
                    }
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "添加成功！";
                    return res;
                }
@@ -622,11 +622,11 @@ namespace RENRABEX.BLL
                    catch (Exception ex)
                    {
 
-                       res.State = (byte)EXERESULT.ERROR;
+                       res.State = EXERESULT.ERROR;
                        res.Message = ex.Message;
                        return res;
                    }
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "更新成功！";
                    return res;
                }
@@ -638,11 +638,11 @@ namespace RENRABEX.BLL
                    }
                    catch (Exception ex)
                    {
-                       res.State = (byte)EXERESULT.ERROR;
+                       res.State = EXERESULT.ERROR;
                        res.Message = ex.Message;
                        return res;
                    }
-                   res.State = (byte)EXERESULT.SUCCESS;
+                   res.State = EXERESULT.SUCCESS;
                    res.Message = "添加成功！";
                    return res;
                }
