@@ -57,7 +57,7 @@ namespace RENRABEX.BLL
                 bool hasgr = grSet.Any();
                 bool hastt = ttSet.Any();
                 dto_gzb dr = null;
-                // Both tables are queried. If the barcode is in both, the team row read at 84
+                // Both tables are queried. If the barcode is in both, the team row read below
                 // replaces the personal one, because it is assigned second.
                 if (hasgr || hastt)
                 {
@@ -109,7 +109,7 @@ namespace RENRABEX.BLL
                     return res;
                 }
                 // Status 3 is what LSJX sets after adding extras, so it gives the same unpaid
-                // answer as the check at 55.
+                // answer as the check of unpaid extras above.
                 if (dr.tmztz == 3)
                 {
                     res.State = (byte)2;
@@ -144,7 +144,7 @@ namespace RENRABEX.BLL
         /// <returns></returns>
         public string gettjxmbytm(string tm)
         {
-            // Status code to display text for 0 to 4, joined in memory at 152.
+            // Status code to display text for 0 to 4, joined in memory below.
             List<zt> zts = new List<zt>();
             zts.Add(new zt() { bm = 0, ztz = "未检查" });//未检查
             zts.Add(new zt() { bm = 1, ztz = "临时保存" });
@@ -205,7 +205,7 @@ namespace RENRABEX.BLL
                              //增加 非医疗项目的临时保存不修改为完成
                              t.p.ztz = 4;
                              // Items with jclb 1 that were temp-saved stay at 1. They then still
-                             // count as outstanding at 198.
+                             // count as outstanding in the check below.
                              t.p.upflag = 1;
                              cjt.db.t_tempdjxms.Update(t.p);
                          }
@@ -213,7 +213,7 @@ namespace RENRABEX.BLL
 
                      bool judge = false;
                      // Outstanding means neither complete (4) nor given up (2). Only items whose
-                     // jclb is not 2 are counted at 199. If none are left, the barcode goes to 5,
+                     // jclb is not 2 are counted. If none are left, the barcode goes to 5,
                      // otherwise to 4.
                      var wzs = cjt.db.t_tempdjxms.Where(t => t.tm == itm && t.ztz != 4 && t.ztz != 2).Join(cjt.db.t_zhxms, t => t.zhbm, p => p.zhbm, (a, b) => new { a = a, b = b }).ToList();
                      if (wzs.Count(t => t.b.jclb != 2) == 0)
@@ -302,7 +302,7 @@ namespace RENRABEX.BLL
                 try
                 {
                     // Only lx 1 or 2 updates a registration record. Any other lx skips that step
-                    // but still runs the resets from 309 onward.
+                    // but still runs the resets that follow.
                     if (cx_gzb.lx == 1)
                     {
                         var gr_gzb = db.t_grgzbs.FirstOrDefault(t => t.tm == cx_gzb.tm);
@@ -558,7 +558,7 @@ namespace RENRABEX.BLL
                         jfxx.fddm = fddm;
                         db.t_jjxbs.Insert(jfxx);
                         // The total adds zhj, while each row stores jg as jjxje. Only the team
-                        // pay-now branch at 558 uses this total.
+                        // pay-now branch below uses this total.
                         jfmoney += lsjx.zhj;
 
                         //插入加项的时候插入加项体检医生记录表
@@ -613,7 +613,7 @@ namespace RENRABEX.BLL
                         else
                         {
                             // Team pay-now: status goes back to 2 and tjzje grows by the sum from
-                            // 511. For example, two items with zhj 50 and 80 add 130.
+                            // the loop above. For example, two items with zhj 50 and 80 add 130.
                             updatecxbj = "update t_ttgzb set tmztz=2,upflag=1, czjjxbj=1, tjzje=tjzje+" + jfmoney.ToString() + " where tm=" + tm.ToString();
                             db.DataAccessor.Execute(updatecxbj);
                             // This branch commits on its own and returns. The queue lookup runs
@@ -673,7 +673,7 @@ namespace RENRABEX.BLL
                 if (exs.Any())
                 {
                     // Only status -2 or -1 ends in a refusal. Matches with any other status fall
-                    // through to the allowed answer at 619.
+                    // through to the allowed answer below.
                     odr.State = 0;
                     var t_det = exs.Where(t => t.tmztz == -2);//查找待查
                     if (t_det.Any())
