@@ -48,7 +48,7 @@ namespace RENRABEX.BLL
                 // record is even looked up. LSJX creates such rows when jffs is 1.
                 if (db.t_jjxbs.Where(t=>t.tm==itm && t.jjx==0 && t.ysfbz==0).Any())
                 {
-                    res.State = (byte)2;
+                    res.State = 2;
                     res.Message = "当前客户有未收费的加项不能回收!";
                     return res;
                 }
@@ -104,7 +104,7 @@ namespace RENRABEX.BLL
                 {
                     // Result codes of this method: 0 other status, 1 can be returned, 2 unpaid
                     // extras, 3 unknown barcode, 4 already handed in.
-                    res.State = (byte)3;
+                    res.State = 3;
                     res.Message = "当前条码不存在!";
                     return res;
                 }
@@ -112,13 +112,13 @@ namespace RENRABEX.BLL
                 // answer as the check of unpaid extras above.
                 if (dr.tmztz == 3)
                 {
-                    res.State = (byte)2;
+                    res.State = 2;
                     res.Message = "当前客户有未收费的加项不能回收!";
                     return res;
                 }
                 else if (dr.tmztz == 2)
                 {
-                    res.State = (byte)1;
+                    res.State = 1;
                     res.Message = "当前条码可以回收！";
                     // Tag carries the record as JSON, so the caller can pass it back to
                     // chexiaohuishou, which needs lx and tm.
@@ -126,12 +126,12 @@ namespace RENRABEX.BLL
                     return res;
                 }else if(dr.tmztz == 4 || dr.tmztz==5)
                 {
-                    res.State = (byte)4;
+                    res.State = 4;
                     res.Message = "当前体检人员已经交本！";
                     res.Tag = JsonConvert.SerializeObject(dr);
                     return res;
                 }
-                res.State = (byte)0;
+                res.State = 0;
                 res.Message = "条码其他状态，不能回收！";
             }
             return res;
@@ -243,7 +243,7 @@ namespace RENRABEX.BLL
                              // With no record in either table, the rollback also discards the item
                              // changes made above.
                              tran.Rollback();
-                             res.State = (byte)0;
+                             res.State = 0;
                              res.Message = "在团检记录和个检记录里都找不到当前条码";
                              return res;
                          }
@@ -265,7 +265,7 @@ namespace RENRABEX.BLL
                          else
                          {
                              tran.Rollback();
-                             res.State = (byte)0;
+                             res.State = 0;
                              res.Message = "在团检记录和个检记录里都找不到当前条码";
                              return res;
                          }
@@ -276,12 +276,12 @@ namespace RENRABEX.BLL
                 catch (Exception ex)
                 {
                     tran.Rollback();
-                    res.State = (byte)0;
+                    res.State = 0;
                     res.Message = ex.Message;
                     return res;
                 }
             }
-            res.State = (byte)1;
+            res.State = 1;
             res.Message = "体检手册回收成功！";
             return res;
         }

@@ -37,7 +37,7 @@ namespace RENRABEX.BLL
                     var transaction = db.CreateTransaction(); //创建事务
                     try
                     {
-                        var zxms = (from t in db.t_tempdjxms.Where(t => t.tm == tm && t.ztz == (byte)0)
+                        var zxms = (from t in db.t_tempdjxms.Where(t => t.tm == tm && t.ztz == 0)
                                     join p in db.t_zhxms.Where(t => t.jclb == 1)
                                     on t.zhbm equals p.zhbm
                                     select new { t.tm, t.zhbm, p.zhmc, p.jydl, cxsl = p.dytmsl, p.color, p.wsbj }).ToList();
@@ -169,7 +169,7 @@ namespace RENRABEX.BLL
                         // Non-lab items with dytmsl > 0 print that many labels carrying the exam
                         // barcode itself, not a request barcode. For example, dytmsl 3 gives
                         // batches 1 to 3.
-                        var tmdyqd = (from t in db.t_tempdjxms.Where(t => t.ztz == (byte)0 && t.tm == tm)
+                        var tmdyqd = (from t in db.t_tempdjxms.Where(t => t.ztz == 0 && t.tm == tm)
                                       join p in db.t_zhxms.Where(t => t.jclb != 1 && t.dytmsl > 0)
                                       on t.zhbm equals p.zhbm
                                       select new

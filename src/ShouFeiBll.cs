@@ -39,7 +39,7 @@ namespace RENRABEX.BLL
                          if (count<=0)
                          {
                              dbt.Rollback();
-                             result.State = (byte)ResultCode.Fail;
+                             result.State = ResultCode.Fail;
                              result.Message = "当前条码状态不能进行收费操作!";
                              return result;
                          }
@@ -51,7 +51,7 @@ namespace RENRABEX.BLL
                          if (count <= 0)
                          {
                              dbt.Rollback();
-                             result.State = (byte)ResultCode.Fail;
+                             result.State = ResultCode.Fail;
                              result.Message = "当前条码状态不能进行收费操作!";
                              return result;
                          }
@@ -244,7 +244,7 @@ namespace RENRABEX.BLL
                      if (isOpen == "1")
                      {
                          result.Tag = drxpjl.xh.ToString();
-                         result.State = (byte)ResultCode.Success;
+                         result.State = ResultCode.Success;
                          result.Message = "收费成功！";
                          try
                          {
@@ -262,7 +262,7 @@ namespace RENRABEX.BLL
                      else
                      {
                          result.Tag = drxpjl.xh.ToString();
-                         result.State = (byte)ResultCode.Success;
+                         result.State = ResultCode.Success;
                          result.Message = "收费成功！";
                      }
                  }
@@ -270,7 +270,7 @@ namespace RENRABEX.BLL
                  {
                      dbt.Rollback();
                      result.Tag = "";
-                     result.State = (byte)ResultCode.Fail;
+                     result.State = ResultCode.Fail;
                      result.Message = ex.Message;
                      return result;
                  }
