@@ -171,20 +171,18 @@ namespace RENRABEX.BLL
         /// <returns></returns>
         public OperationResult tijianshouchehuishou(string tm, string czy, short fddm)
         {
-            var cjs = new { fddm = fddm, czy = czy };
             OperationResult res = new OperationResult();
             using (DbEntities db=new DbEntities())
             {
                 DbTransaction tran = db.CreateTransaction();
                 try
                 {
-                     var cjt=new {db=db,cjs=cjs};
                      // Parsing happens inside the try, so a bad barcode comes back as State 0 with
                      // the exception message rather than throwing.
                      var itm = int.Parse(tm.Trim());
-                     var names = cjt.db.t_zhxms.Join(cjt.db.t_tempdjxms.Where(t => t.tm == itm), t => t.zhbm, p => p.zhbm, (t, p) => new { t = t, p = p }).ToList();
+                     var items = db.t_zhxms.Join(db.t_tempdjxms.Where(t => t.tm == itm), t => t.zhbm, p => p.zhbm, (t, p) => new { t = t, p = p }).ToList();
 
-                     names.ForEach(t =>
+                     items.ForEach(t =>
                      {
                          // An item still unchecked when the booklet comes back counts as given up
                          // (2). Any earlier t_fq row for the same barcode, item and site is
@@ -194,10 +192,10 @@ namespace RENRABEX.BLL
                          {
                              t.p.upflag = 1;
                              t.p.ztz = 2;
-                             cjt.db.t_tempdjxms.Update(t.p);
-                             cjt.db.t_fqs.Delete(fq => fq.tm == itm && fq.zhbm == t.p.zhbm && fq.fddm==cjt.cjs.fddm);
-                             var fqdr = new t_fq() { tm = itm, czy = cjt.cjs.czy,fddm=cjt.cjs.fddm,zhbm=t.p.zhbm};
-                             cjt.db.t_fqs.Insert(fqdr);
+                             db.t_tempdjxms.Update(t.p);
+                             db.t_fqs.Delete(fq => fq.tm == itm && fq.zhbm == t.p.zhbm && fq.fddm==fddm);
+                             var fqdr = new t_fq() { tm = itm, czy = czy,fddm=fddm,zhbm=t.p.zhbm};
+                             db.t_fqs.Insert(fqdr);
                          }
                          else if (t.p.ztz == 1 && t.t.jclb!=1)
                          {
@@ -207,36 +205,36 @@ namespace RENRABEX.BLL
                              // Items with jclb 1 that were temp-saved stay at 1. They then still
                              // count as outstanding in the check below.
                              t.p.upflag = 1;
-                             cjt.db.t_tempdjxms.Update(t.p);
+                             db.t_tempdjxms.Update(t.p);
                          }
                      });
 
-                     bool judge = false;
+                     bool noneOutstanding = false;
                      // Outstanding means neither complete (4) nor given up (2). Only items whose
                      // jclb is not 2 are counted. If none are left, the barcode goes to 5,
                      // otherwise to 4.
-                     var wzs = cjt.db.t_tempdjxms.Where(t => t.tm == itm && t.ztz != 4 && t.ztz != 2).Join(cjt.db.t_zhxms, t => t.zhbm, p => p.zhbm, (a, b) => new { a = a, b = b }).ToList();
+                     var wzs = db.t_tempdjxms.Where(t => t.tm == itm && t.ztz != 4 && t.ztz != 2).Join(db.t_zhxms, t => t.zhbm, p => p.zhbm, (a, b) => new { a = a, b = b }).ToList();
                      if (wzs.Count(t => t.b.jclb != 2) == 0)
                      {
-                         judge = true;
+                         noneOutstanding = true;
                      }
                      // Here the personal record wins when both exist, the opposite precedence to
                      // gettmstate.
-                     t_grgzb grdr = cjt.db.t_grgzbs.FirstOrDefault(t => t.tm == itm);
-                     t_ttgzb ttdr = cjt.db.t_ttgzbs.FirstOrDefault(t => t.tm == itm);
-                     if (judge == true)
+                     t_grgzb grdr = db.t_grgzbs.FirstOrDefault(t => t.tm == itm);
+                     t_ttgzb ttdr = db.t_ttgzbs.FirstOrDefault(t => t.tm == itm);
+                     if (noneOutstanding == true)
                      {
                          if (grdr != null)
                          {
                              grdr.dyrq = new DateTime(1900, 1, 1);
                              grdr.tmztz = 5;//交本才是5
-                             cjt.db.t_grgzbs.Update(grdr);
+                             db.t_grgzbs.Update(grdr);
                          }
                          else if (ttdr != null)
                          {
                              ttdr.dyrq = new DateTime(1900, 1, 1);
                              ttdr.tmztz = 5;//交本才是5
-                             cjt.db.t_ttgzbs.Update(ttdr);
+                             db.t_ttgzbs.Update(ttdr);
                          }
                          else
                          {
@@ -254,13 +252,13 @@ namespace RENRABEX.BLL
                          {
                              grdr.dyrq = new DateTime(1900, 1, 1);
                              grdr.tmztz = 4;
-                             cjt.db.t_grgzbs.Update(grdr);
+                             db.t_grgzbs.Update(grdr);
                          }
                          else if (ttdr != null)
                          {
                              ttdr.dyrq = new DateTime(1900, 1, 1);
                              ttdr.tmztz =4;
-                             cjt.db.t_ttgzbs.Update(ttdr);
+                             db.t_ttgzbs.Update(ttdr);
                          }
                          else
                          {
