@@ -57,14 +57,12 @@ namespace RENRABEX.BLL
         /// <returns></returns>
         public List<t_tc> GetTCByCondition(Int16 xb, Int16 hyzk, Int16 fddm)
         {
-            List<t_tc> TClist = new List<t_tc>();
             using (DbEntities db = new DbEntities())
             {
                 var tcInfo = db.t_tcs.Where(t => t.fddm == fddm && t.upflag == "0" && t.zhuxiao == 0 && (xb == 2 ? true : (t.xb == xb || t.xb == 2)) && (hyzk == 2 ? true : (t.hyzk == hyzk || t.hyzk == 2)));
                 if (tcInfo.Any())
                 {
-                    TClist = tcInfo.OrderBy(t => t.tcbm).ToList();
-                    return TClist;
+                    return tcInfo.OrderBy(t => t.tcbm).ToList();
                 }
                 return null;
             }
@@ -76,14 +74,12 @@ namespace RENRABEX.BLL
         /// <returns></returns>
         public List<t_tc> GetTCByCondition2(Int16 xb, Int16 hyzk, Int16 fddm)
         {
-            List<t_tc> TClist = new List<t_tc>();
             using (DbEntities db = new DbEntities())
             {
                 var tcInfo = db.t_tcs.Where(t => t.fddm == fddm && t.upflag == "1" && t.zhuxiao == 0 && (xb == 2 ? true : (t.xb == xb || t.xb == 2)) && (hyzk == 2 ? true : (t.hyzk == hyzk || t.hyzk == 2)));
                 if (tcInfo.Any())
                 {
-                    TClist = tcInfo.OrderBy(t => t.tcbm).ToList();
-                    return TClist;
+                    return tcInfo.OrderBy(t => t.tcbm).ToList();
                 }
                 return null;
             }
@@ -96,7 +92,6 @@ namespace RENRABEX.BLL
         /// <returns></returns>
         public t_hyb GetHyBySfzh(string sfzh)
         {
-            t_hyb hyb = new t_hyb();
             if (string.IsNullOrEmpty(sfzh)) return null;
             using (DbEntities db = new DbEntities())
             {
@@ -128,7 +123,7 @@ namespace RENRABEX.BLL
                 catch (Exception e)
                 {
                     result.State = 0;
-                    result.Message = (e.InnerException ?? e).Message.ToString();
+                    result.Message = (e.InnerException ?? e).Message;
                 }
             }
             return result;
@@ -178,7 +173,7 @@ namespace RENRABEX.BLL
                 {
                     tran.Rollback();
                     result.State = 0;
-                    result.Message = (e.InnerException ?? e).Message.ToString();
+                    result.Message = (e.InnerException ?? e).Message;
                     return result;
                 }
             }
@@ -244,8 +239,7 @@ namespace RENRABEX.BLL
                              select a);
                 if (htfzb.Any())
                 {
-                    List<t_htfzb> list = htfzb.ToList();
-                    return list;
+                    return htfzb.ToList();
                 }
                 return null;
             }
@@ -473,8 +467,7 @@ namespace RENRABEX.BLL
                            select b.htzt;
                 if (temp.Any())
                 {
-                    Int16 result = temp.First();
-                    return result;
+                    return temp.First();
                 }
 
                 return -1;
