@@ -190,13 +190,13 @@ namespace RENRABEX.BLL
         public List<dto_tjxx> GetTJXX(Int16 fddm, string khmc)
         {
             List<dto_tjxx> list = new List<dto_tjxx>();
-            bool temp = string.IsNullOrEmpty(khmc);
+            bool ifmc = string.IsNullOrEmpty(khmc);
             using (DbEntities db = new DbEntities())
             {
                 var tjxx = (from a in db.t_hts
                             join b in db.t_khs
                             on a.khbm equals b.khbm
-                            where a.fddm == fddm && (temp ? true : b.khmc.Contains(khmc))
+                            where a.fddm == fddm && (ifmc ? true : b.khmc.Contains(khmc))
                             select new dto_tjxx()
                             {
                                 ywdbdm = a.ywdbdm,
@@ -269,8 +269,8 @@ namespace RENRABEX.BLL
 
                     var tginfo = db.t_ttgzbs.Where(a => a.tm == tg.tm);
 
-                    t_ttgzb temp = tginfo.FirstOrDefault();
-                    int hyh = temp.hyh;
+                    t_ttgzb ttgzb = tginfo.FirstOrDefault();
+                    int hyh = ttgzb.hyh;
 
                     #region 查找会员信息 身份证、手机
 
@@ -306,8 +306,8 @@ namespace RENRABEX.BLL
                         t_hyb hyss = new t_hyb();
 
                         hyss.hybz = 1;
-                        t_hyb tempapper = db.t_hybs.FirstOrDefault(t => t.hyh == hyh);
-                        if (tempapper != null)
+                        t_hyb hyhInUse = db.t_hybs.FirstOrDefault(t => t.hyh == hyh);
+                        if (hyhInUse != null)
                         {
                             BasicBll basic = new BasicBll();
                             hyh = basic.gethyh(Convert.ToInt32(tg.fddm), 1);
@@ -315,9 +315,9 @@ namespace RENRABEX.BLL
                         hyss.hyh = hyh;
                         hyss.sfz = tg.sfzh;
                         hyss.xm = tg.xm;
-                        hyss.xb = temp.xb;
-                        hyss.nl = temp.nl;
-                        hyss.hyzk = temp.hyzk;
+                        hyss.xb = ttgzb.xb;
+                        hyss.nl = ttgzb.nl;
+                        hyss.hyzk = ttgzb.hyzk;
                         hyss.csrq = tg.csrq;
                         hyss.dw = dw;
                         hyss.mz = "";
@@ -329,7 +329,7 @@ namespace RENRABEX.BLL
                         hyss.tel2 = "";
                         hyss.tel3 = "";
                         hyss.email = "";
-                        hyss.yhjb = temp.tjjb;
+                        hyss.yhjb = ttgzb.tjjb;
                         hyss.bz = tg.bz;
                         db.t_hybs.Insert(hyss);
                     }
@@ -352,7 +352,7 @@ namespace RENRABEX.BLL
 
                     //插入个人登记临时表 开始
                     db.DataAccessor.Execute("update t_tempdjxm set fddm=" + fddm + ",djrq='" + djrq.ToString() + "' where tm=" + tm + " and ztz=0");
-                    int htfzbm = temp.htfzbm;
+                    int htfzbm = ttgzb.htfzbm;
                     if (htfzbm == 0)
                     {
                         tran.Rollback();
@@ -748,10 +748,10 @@ namespace RENRABEX.BLL
                             {
                                 hyzktemp = 1;
                             }
-                            bool ifhyzkJj = tempsum.Where(t => t.hyzk == hyzktemp).Any();
+                            bool ifsumhyzk = tempsum.Where(t => t.hyzk == hyzktemp).Any();
 
-                            bool ifXbJj = tempxbJj.Where(t => t.hyzk == hyzktemp).Any();
-                            if (ifhyzkJj || ifXbJj)
+                            bool ifhyzkJj = tempxbJj.Where(t => t.hyzk == hyzktemp).Any();
+                            if (ifsumhyzk || ifhyzkJj)
                             {
                                 result.Message = "该人员存在与婚姻状况不符合的套餐项目或加项信息，婚姻状况修改失败";
                                 return result;
