@@ -46,7 +46,7 @@ namespace RENRABEX.BLL
                         // (htfzbm) instead of the exam's own registered items.
                         if (ttgzb != null && ttgzb.tmztz == 0)//同体
                         {
-                            var xms = (from t in db.t_htxmbs.Where(t => t.htfzbm == ttgzb.htfzbm)
+                            zxms = (from t in db.t_htxmbs.Where(t => t.htfzbm == ttgzb.htfzbm)
                                        join p in db.t_zhxms.Where(t => t.jclb == 1)
                                        on t.zhbm equals p.zhbm
                                        select new
@@ -59,7 +59,6 @@ namespace RENRABEX.BLL
                                            p.color,
                                            p.wsbj
                                        }).ToList();
-                            zxms = xms;
 
                         }
                         var y = (from t in db.jy_sqds
@@ -181,14 +180,13 @@ namespace RENRABEX.BLL
                                       });
                         if (ttgzb != null && ttgzb.tmztz == 0)
                         {
-                            var xms = db.t_htxmbs.Where(t => t.htfzbm == ttgzb.htfzbm).Join(db.t_zhxms.Where(t => t.jclb != 1 && t.dytmsl > 0), t => t.zhbm, p => p.zhbm, (t, p) => new
+                            tmdyqd = db.t_htxmbs.Where(t => t.htfzbm == ttgzb.htfzbm).Join(db.t_zhxms.Where(t => t.jclb != 1 && t.dytmsl > 0), t => t.zhbm, p => p.zhbm, (t, p) => new
                             {
                                 tm = ttgzb.tm,
                                 p.zhmc,
                                 p.dytmsl,
                                 p.color
                             });
-                            tmdyqd = xms;
                         }
                         // The query is deferred, so Any and ToList each run it against the
                         // database.
@@ -243,7 +241,6 @@ namespace RENRABEX.BLL
                                  p.dytmsl,
                                  p.color
                              }).ToList();
-                var zxmss = zxms1;
                 var jymx = (from t in db.jy_sqds.Where(t => t.tm == tm)
                             join p in db.jy_sqd_mxs
                             on t.jytm equals p.jytm
@@ -254,7 +251,7 @@ namespace RENRABEX.BLL
                             }).ToList();
                 // Inner join, so an item that never got a request detail yields no barcode on
                 // reprint.
-                var xm = zxmss.Join(jymx, t => t.zhbm, p => p.zhxmbm, (t, p) => new
+                var xm = zxms1.Join(jymx, t => t.zhbm, p => p.zhxmbm, (t, p) => new
                 {
                     p.jytm,
                     t.zhmc,
