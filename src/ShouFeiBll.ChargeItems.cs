@@ -7,10 +7,10 @@ namespace RENRABEX.BLL
     public partial class ShouFeiBll : IShouFei
     {
         /// <summary>
-        /// Returns a JSON array of the items still to be charged for barcode tm. v == 1 sends the
+        /// Returns a JSON array of the items still to be charged for barcode tm. confirmed == 1 sends the
         /// registration down the confirmed branch whatever its stored tmztz.
         /// </summary>
-        private string getjjxmxbytm(int tm, int v)
+        private string getjjxmxbytm(int tm, int confirmed)
         {
             using (DbEntities dbcontext = new DbEntities())
             {
@@ -19,7 +19,7 @@ namespace RENRABEX.BLL
                 if (dtg != null)
                 {
                     // This assignment decides the branch taken just below.
-                    if (v == 1) dtg.tmztz = 1;
+                    if (confirmed == 1) dtg.tmztz = 1;
 
                     if (dtg.tmztz == 1)
                     {
@@ -94,7 +94,7 @@ namespace RENRABEX.BLL
                     // registration.
                     var gggz = dbcontext.t_ttgzbs.FirstOrDefault(t => t.tm == tm);
                     if (gggz == null) return "[]";
-                    if (v == 1) gggz.tmztz = 1;
+                    if (confirmed == 1) gggz.tmztz = 1;
 
 
                     if (gggz.tmztz == 1)

@@ -30,8 +30,8 @@ namespace RENRABEX.BLL
                 fz.fzmc = name;
                 // The customer is reached through tag, then contract, then customer, and is null
                 // if any link is missing.
-                var htlist=dbe.t_ttgzbs.Where(t => t.tm == tmh).Join(dbe.t_hts, t => t.htbm, p => p.htbm, (t, p) => new { khbm = p.khbm }).Join(dbe.t_khs,t=>t.khbm,p=>p.khbm,(t,p)=>p.khmc).FirstOrDefault();
-                fz.khmc = htlist;
+                var khmc=dbe.t_ttgzbs.Where(t => t.tm == tmh).Join(dbe.t_hts, t => t.htbm, p => p.htbm, (t, p) => new { khbm = p.khbm }).Join(dbe.t_khs,t=>t.khbm,p=>p.khbm,(t,p)=>p.khmc).FirstOrDefault();
+                fz.khmc = khmc;
             }
             // Always returns an object, even when both names are null.
             return fz;

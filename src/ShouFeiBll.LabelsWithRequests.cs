@@ -228,8 +228,8 @@ namespace RENRABEX.BLL
 
                 }
                 // Reprint accepts item states 0, 1 and 3. First print uses only state 0.
-                int[] aa = { 0, 1, 3 };
-                var zxms1 = (from t in db.t_tempdjxms.Where(t => t.tm == tm && aa.Contains(t.ztz))
+                int[] ztz = { 0, 1, 3 };
+                var zxms1 = (from t in db.t_tempdjxms.Where(t => t.tm == tm && ztz.Contains(t.ztz))
                              join p in db.t_zhxms.Where(t => t.jclb == 1)
                              on t.zhbm equals p.zhbm
                              select new
@@ -270,7 +270,7 @@ namespace RENRABEX.BLL
                     tmdy.typeid = 2;
                     tms1.Add(tmdy);
                 });
-                var tmdyqd1 = (from t in db.t_tempdjxms.Where(t => t.tm == tm && aa.Contains(t.ztz))
+                var tmdyqd1 = (from t in db.t_tempdjxms.Where(t => t.tm == tm && ztz.Contains(t.ztz))
                                join p in db.t_zhxms.Where(t => t.jclb != 1 && t.dytmsl > 0)
                                on t.zhbm equals p.zhbm
                                select new

@@ -77,7 +77,7 @@ namespace RENRABEX.BLL
                          db.t_sfmxbs.Insert(sfmx);
                      }
                      //插入登记项目信息
-                     string dwname = "";
+                     string zhmcs = "";
                      #region 检查组合获取
                      List<int> zhbmList = new List<int>();
                      DataTable dtZu = JsonConvert.DeserializeObject<DataTable>(this.getjjxmxbytm(gzb.tm, 1));
@@ -101,14 +101,14 @@ namespace RENRABEX.BLL
                          zhbmList.Add(zhbm);
                          if (dr["jjx"].ToString() == "0")
                          {
-                             string dwsql = "select zhmc from t_zhxm where zhbm=" + zhbm;
-                             dwname += db.DataAccessor.QueryScalar(dwsql).ToString()+"\r\n";
+                             string zhmcsql = "select zhmc from t_zhxm where zhbm=" + zhbm;
+                             zhmcs += db.DataAccessor.QueryScalar(zhmcsql).ToString()+"\r\n";
                          }
                          int ksbm = int.Parse(dr["ksbm"].ToString());
                          string jg = dr["jg"].ToString();
-                         string jjx = dr["jjxje"].ToString();
+                         string jjxjeText = dr["jjxje"].ToString();
                          int jgje = (int)double.Parse(jg);
-                         int jjxje = (int)double.Parse(jjx);
+                         int jjxje = (int)double.Parse(jjxjeText);
                          if (!db.t_tempdjxms.Where(p => p.tm == gzb.tm && p.zhbm == zhbm).Any())
                          {
                              t_tempdjxm djxm = new t_tempdjxm
@@ -157,7 +157,7 @@ namespace RENRABEX.BLL
                                            where t.tm == gzb.tm && zhbmList.Contains(t.zhbm)
                                            join p in db.t_ygzds on t.ysbm equals p.bm
                                            select new { xiaoshou = p.xm }).FirstOrDefault().xiaoshou;
-                             drxpjl.tcorfzname = dwname;
+                             drxpjl.tcorfzname = zhmcs;
                              if (drxpjl.age == "无")
                              {
                                  drxpjl.age = (from t in db.t_jxysjls
@@ -188,7 +188,7 @@ namespace RENRABEX.BLL
                                            where t.tm == gzb.tm && zhbmList.Contains(t.zhbm)
                                            join p in db.t_ygzds on t.ysbm equals p.bm
                                            select new { xiaoshou = p.xm }).FirstOrDefault().xiaoshou;
-                             drxpjl.tcorfzname = dwname;
+                             drxpjl.tcorfzname = zhmcs;
                              if (drxpjl.age == "无")
                              {
                                  drxpjl.age = (from t in db.t_jxysjls
@@ -208,7 +208,7 @@ namespace RENRABEX.BLL
                      }
                      else
                      {
-                         drxpjl.tcorfzname = dwname;
+                         drxpjl.tcorfzname = zhmcs;
                      }
                    
                      //获取收费信息用于打印
