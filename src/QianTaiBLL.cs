@@ -381,8 +381,8 @@ namespace RENRABEX.BLL
                 // The barcode is zero-padded to ten digits, and a leading 1 selects the team
                 // table. For example, 1000000123 gives "1000000123" (team), while 123 gives
                 // "0000000123" (personal).
-                bool isgrtm=tm.ToString("0000000000").StartsWith("1");
-                if (!isgrtm)
+                bool isttm=tm.ToString("0000000000").StartsWith("1");
+                if (!isttm)
                 {
                     // This is an inner join on the package, so a personal record whose tcbm has no
                     // t_tc row is reported as not found (null).
@@ -521,15 +521,14 @@ namespace RENRABEX.BLL
                 var trans = db.CreateTransaction();
                 try
                 {
-                    int i = ldl.Count;
                     var bll = new BasicBll();
                     // Rows get consecutive xh values, starting from the value GetMax returns and
                     // counting up one per item.
-                    int xh = bll.GetMax("dbo.jjx", i);
+                    int xh = bll.GetMax("dbo.jjx", ldl.Count);
 
-                    for (int intk = 0; intk < ldl.Count; intk++)
+                    for (int i = 0; i < ldl.Count; i++)
                     {
-                        var lsjx = ldl[intk];
+                        var lsjx = ldl[i];
                         var jfxx = new t_jjxb();
                         jfxx.xh = xh;
                         xh += 1;
