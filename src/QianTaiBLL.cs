@@ -48,7 +48,7 @@ namespace RENRABEX.BLL
                 // record is even looked up. LSJX creates such rows when jffs is 1.
                 if (db.t_jjxbs.Where(t=>t.tm==itm && t.jjx==0 && t.ysfbz==0).Any())
                 {
-                    res.State = (byte)2;
+                    res.State = 2;
                     res.Message = "当前客户有未收费的加项不能回收!";
                     return res;
                 }
@@ -57,7 +57,7 @@ namespace RENRABEX.BLL
                 bool hasgr = grSet.Any();
                 bool hastt = ttSet.Any();
                 dto_gzb dr = null;
-                // Both tables are queried. If the barcode is in both, the team row read at 84
+                // Both tables are queried. If the barcode is in both, the team row read below
                 // replaces the personal one, because it is assigned second.
                 if (hasgr || hastt)
                 {
@@ -104,21 +104,21 @@ namespace RENRABEX.BLL
                 {
                     // Result codes of this method: 0 other status, 1 can be returned, 2 unpaid
                     // extras, 3 unknown barcode, 4 already handed in.
-                    res.State = (byte)3;
+                    res.State = 3;
                     res.Message = "当前条码不存在!";
                     return res;
                 }
                 // Status 3 is what LSJX sets after adding extras, so it gives the same unpaid
-                // answer as the check at 55.
+                // answer as the check of unpaid extras above.
                 if (dr.tmztz == 3)
                 {
-                    res.State = (byte)2;
+                    res.State = 2;
                     res.Message = "当前客户有未收费的加项不能回收!";
                     return res;
                 }
                 else if (dr.tmztz == 2)
                 {
-                    res.State = (byte)1;
+                    res.State = 1;
                     res.Message = "当前条码可以回收！";
                     // Tag carries the record as JSON, so the caller can pass it back to
                     // chexiaohuishou, which needs lx and tm.
@@ -126,12 +126,12 @@ namespace RENRABEX.BLL
                     return res;
                 }else if(dr.tmztz == 4 || dr.tmztz==5)
                 {
-                    res.State = (byte)4;
+                    res.State = 4;
                     res.Message = "当前体检人员已经交本！";
                     res.Tag = JsonConvert.SerializeObject(dr);
                     return res;
                 }
-                res.State = (byte)0;
+                res.State = 0;
                 res.Message = "条码其他状态，不能回收！";
             }
             return res;
@@ -144,7 +144,7 @@ namespace RENRABEX.BLL
         /// <returns></returns>
         public string gettjxmbytm(string tm)
         {
-            // Status code to display text for 0 to 4, joined in memory at 152.
+            // Status code to display text for 0 to 4, joined in memory below.
             List<zt> zts = new List<zt>();
             zts.Add(new zt() { bm = 0, ztz = "未检查" });//未检查
             zts.Add(new zt() { bm = 1, ztz = "临时保存" });
@@ -171,20 +171,18 @@ namespace RENRABEX.BLL
         /// <returns></returns>
         public OperationResult tijianshouchehuishou(string tm, string czy, short fddm)
         {
-            var cjs = new { fddm = fddm, czy = czy };
             OperationResult res = new OperationResult();
             using (DbEntities db=new DbEntities())
             {
                 DbTransaction tran = db.CreateTransaction();
                 try
                 {
-                     var cjt=new {db=db,cjs=cjs};
                      // Parsing happens inside the try, so a bad barcode comes back as State 0 with
                      // the exception message rather than throwing.
                      var itm = int.Parse(tm.Trim());
-                     var names = cjt.db.t_zhxms.Join(cjt.db.t_tempdjxms.Where(t => t.tm == itm), t => t.zhbm, p => p.zhbm, (t, p) => new { t = t, p = p }).ToList();
+                     var items = db.t_zhxms.Join(db.t_tempdjxms.Where(t => t.tm == itm), t => t.zhbm, p => p.zhbm, (t, p) => new { t = t, p = p }).ToList();
 
-                     names.ForEach(t =>
+                     items.ForEach(t =>
                      {
                          // An item still unchecked when the booklet comes back counts as given up
                          // (2). Any earlier t_fq row for the same barcode, item and site is
@@ -194,10 +192,10 @@ namespace RENRABEX.BLL
                          {
                              t.p.upflag = 1;
                              t.p.ztz = 2;
-                             cjt.db.t_tempdjxms.Update(t.p);
-                             cjt.db.t_fqs.Delete(fq => fq.tm == itm && fq.zhbm == t.p.zhbm && fq.fddm==cjt.cjs.fddm);
-                             var fqdr = new t_fq() { tm = itm, czy = cjt.cjs.czy,fddm=cjt.cjs.fddm,zhbm=t.p.zhbm};
-                             cjt.db.t_fqs.Insert(fqdr);
+                             db.t_tempdjxms.Update(t.p);
+                             db.t_fqs.Delete(fq => fq.tm == itm && fq.zhbm == t.p.zhbm && fq.fddm==fddm);
+                             var fqdr = new t_fq() { tm = itm, czy = czy,fddm=fddm,zhbm=t.p.zhbm};
+                             db.t_fqs.Insert(fqdr);
                          }
                          else if (t.p.ztz == 1 && t.t.jclb!=1)
                          {
@@ -205,45 +203,45 @@ namespace RENRABEX.BLL
                              //增加 非医疗项目的临时保存不修改为完成
                              t.p.ztz = 4;
                              // Items with jclb 1 that were temp-saved stay at 1. They then still
-                             // count as outstanding at 198.
+                             // count as outstanding in the check below.
                              t.p.upflag = 1;
-                             cjt.db.t_tempdjxms.Update(t.p);
+                             db.t_tempdjxms.Update(t.p);
                          }
                      });
 
-                     bool judge = false;
+                     bool noneOutstanding = false;
                      // Outstanding means neither complete (4) nor given up (2). Only items whose
-                     // jclb is not 2 are counted at 199. If none are left, the barcode goes to 5,
+                     // jclb is not 2 are counted. If none are left, the barcode goes to 5,
                      // otherwise to 4.
-                     var wzs = cjt.db.t_tempdjxms.Where(t => t.tm == itm && t.ztz != 4 && t.ztz != 2).Join(cjt.db.t_zhxms, t => t.zhbm, p => p.zhbm, (a, b) => new { a = a, b = b }).ToList();
+                     var wzs = db.t_tempdjxms.Where(t => t.tm == itm && t.ztz != 4 && t.ztz != 2).Join(db.t_zhxms, t => t.zhbm, p => p.zhbm, (a, b) => new { a = a, b = b }).ToList();
                      if (wzs.Count(t => t.b.jclb != 2) == 0)
                      {
-                         judge = true;
+                         noneOutstanding = true;
                      }
                      // Here the personal record wins when both exist, the opposite precedence to
                      // gettmstate.
-                     t_grgzb grdr = cjt.db.t_grgzbs.FirstOrDefault(t => t.tm == itm);
-                     t_ttgzb ttdr = cjt.db.t_ttgzbs.FirstOrDefault(t => t.tm == itm);
-                     if (judge == true)
+                     t_grgzb grdr = db.t_grgzbs.FirstOrDefault(t => t.tm == itm);
+                     t_ttgzb ttdr = db.t_ttgzbs.FirstOrDefault(t => t.tm == itm);
+                     if (noneOutstanding == true)
                      {
                          if (grdr != null)
                          {
                              grdr.dyrq = new DateTime(1900, 1, 1);
                              grdr.tmztz = 5;//交本才是5
-                             cjt.db.t_grgzbs.Update(grdr);
+                             db.t_grgzbs.Update(grdr);
                          }
                          else if (ttdr != null)
                          {
                              ttdr.dyrq = new DateTime(1900, 1, 1);
                              ttdr.tmztz = 5;//交本才是5
-                             cjt.db.t_ttgzbs.Update(ttdr);
+                             db.t_ttgzbs.Update(ttdr);
                          }
                          else
                          {
                              // With no record in either table, the rollback also discards the item
                              // changes made above.
                              tran.Rollback();
-                             res.State = (byte)0;
+                             res.State = 0;
                              res.Message = "在团检记录和个检记录里都找不到当前条码";
                              return res;
                          }
@@ -254,18 +252,18 @@ namespace RENRABEX.BLL
                          {
                              grdr.dyrq = new DateTime(1900, 1, 1);
                              grdr.tmztz = 4;
-                             cjt.db.t_grgzbs.Update(grdr);
+                             db.t_grgzbs.Update(grdr);
                          }
                          else if (ttdr != null)
                          {
                              ttdr.dyrq = new DateTime(1900, 1, 1);
                              ttdr.tmztz =4;
-                             cjt.db.t_ttgzbs.Update(ttdr);
+                             db.t_ttgzbs.Update(ttdr);
                          }
                          else
                          {
                              tran.Rollback();
-                             res.State = (byte)0;
+                             res.State = 0;
                              res.Message = "在团检记录和个检记录里都找不到当前条码";
                              return res;
                          }
@@ -276,12 +274,12 @@ namespace RENRABEX.BLL
                 catch (Exception ex)
                 {
                     tran.Rollback();
-                    res.State = (byte)0;
+                    res.State = 0;
                     res.Message = ex.Message;
                     return res;
                 }
             }
-            res.State = (byte)1;
+            res.State = 1;
             res.Message = "体检手册回收成功！";
             return res;
         }
@@ -302,7 +300,7 @@ namespace RENRABEX.BLL
                 try
                 {
                     // Only lx 1 or 2 updates a registration record. Any other lx skips that step
-                    // but still runs the resets from 309 onward.
+                    // but still runs the resets that follow.
                     if (cx_gzb.lx == 1)
                     {
                         var gr_gzb = db.t_grgzbs.FirstOrDefault(t => t.tm == cx_gzb.tm);
@@ -383,8 +381,8 @@ namespace RENRABEX.BLL
                 // The barcode is zero-padded to ten digits, and a leading 1 selects the team
                 // table. For example, 1000000123 gives "1000000123" (team), while 123 gives
                 // "0000000123" (personal).
-                bool isgrtm=tm.ToString("0000000000").StartsWith("1");
-                if (!isgrtm)
+                bool isttm=tm.ToString("0000000000").StartsWith("1");
+                if (!isttm)
                 {
                     // This is an inner join on the package, so a personal record whose tcbm has no
                     // t_tc row is reported as not found (null).
@@ -523,15 +521,14 @@ namespace RENRABEX.BLL
                 var trans = db.CreateTransaction();
                 try
                 {
-                    int i = ldl.Count;
                     var bll = new BasicBll();
                     // Rows get consecutive xh values, starting from the value GetMax returns and
                     // counting up one per item.
-                    int xh = bll.GetMax("dbo.jjx", i);
+                    int xh = bll.GetMax("dbo.jjx", ldl.Count);
 
-                    for (int intk = 0; intk < ldl.Count; intk++)
+                    for (int i = 0; i < ldl.Count; i++)
                     {
-                        var lsjx = ldl[intk];
+                        var lsjx = ldl[i];
                         var jfxx = new t_jjxb();
                         jfxx.xh = xh;
                         xh += 1;
@@ -558,7 +555,7 @@ namespace RENRABEX.BLL
                         jfxx.fddm = fddm;
                         db.t_jjxbs.Insert(jfxx);
                         // The total adds zhj, while each row stores jg as jjxje. Only the team
-                        // pay-now branch at 558 uses this total.
+                        // pay-now branch below uses this total.
                         jfmoney += lsjx.zhj;
 
                         //插入加项的时候插入加项体检医生记录表
@@ -613,7 +610,7 @@ namespace RENRABEX.BLL
                         else
                         {
                             // Team pay-now: status goes back to 2 and tjzje grows by the sum from
-                            // 511. For example, two items with zhj 50 and 80 add 130.
+                            // the loop above. For example, two items with zhj 50 and 80 add 130.
                             updatecxbj = "update t_ttgzb set tmztz=2,upflag=1, czjjxbj=1, tjzje=tjzje+" + jfmoney.ToString() + " where tm=" + tm.ToString();
                             db.DataAccessor.Execute(updatecxbj);
                             // This branch commits on its own and returns. The queue lookup runs
@@ -673,7 +670,7 @@ namespace RENRABEX.BLL
                 if (exs.Any())
                 {
                     // Only status -2 or -1 ends in a refusal. Matches with any other status fall
-                    // through to the allowed answer at 619.
+                    // through to the allowed answer below.
                     odr.State = 0;
                     var t_det = exs.Where(t => t.tmztz == -2);//查找待查
                     if (t_det.Any())

@@ -37,7 +37,7 @@ namespace RENRABEX.BLL
                     var transaction = db.CreateTransaction(); //创建事务
                     try
                     {
-                        var zxms = (from t in db.t_tempdjxms.Where(t => t.tm == tm && t.ztz == (byte)0)
+                        var zxms = (from t in db.t_tempdjxms.Where(t => t.tm == tm && t.ztz == 0)
                                     join p in db.t_zhxms.Where(t => t.jclb == 1)
                                     on t.zhbm equals p.zhbm
                                     select new { t.tm, t.zhbm, p.zhmc, p.jydl, cxsl = p.dytmsl, p.color, p.wsbj }).ToList();
@@ -46,7 +46,7 @@ namespace RENRABEX.BLL
                         // (htfzbm) instead of the exam's own registered items.
                         if (ttgzb != null && ttgzb.tmztz == 0)//同体
                         {
-                            var xms = (from t in db.t_htxmbs.Where(t => t.htfzbm == ttgzb.htfzbm)
+                            zxms = (from t in db.t_htxmbs.Where(t => t.htfzbm == ttgzb.htfzbm)
                                        join p in db.t_zhxms.Where(t => t.jclb == 1)
                                        on t.zhbm equals p.zhbm
                                        select new
@@ -59,7 +59,6 @@ namespace RENRABEX.BLL
                                            p.color,
                                            p.wsbj
                                        }).ToList();
-                            zxms = xms;
 
                         }
                         var y = (from t in db.jy_sqds
@@ -169,7 +168,7 @@ namespace RENRABEX.BLL
                         // Non-lab items with dytmsl > 0 print that many labels carrying the exam
                         // barcode itself, not a request barcode. For example, dytmsl 3 gives
                         // batches 1 to 3.
-                        var tmdyqd = (from t in db.t_tempdjxms.Where(t => t.ztz == (byte)0 && t.tm == tm)
+                        var tmdyqd = (from t in db.t_tempdjxms.Where(t => t.ztz == 0 && t.tm == tm)
                                       join p in db.t_zhxms.Where(t => t.jclb != 1 && t.dytmsl > 0)
                                       on t.zhbm equals p.zhbm
                                       select new
@@ -181,14 +180,13 @@ namespace RENRABEX.BLL
                                       });
                         if (ttgzb != null && ttgzb.tmztz == 0)
                         {
-                            var xms = db.t_htxmbs.Where(t => t.htfzbm == ttgzb.htfzbm).Join(db.t_zhxms.Where(t => t.jclb != 1 && t.dytmsl > 0), t => t.zhbm, p => p.zhbm, (t, p) => new
+                            tmdyqd = db.t_htxmbs.Where(t => t.htfzbm == ttgzb.htfzbm).Join(db.t_zhxms.Where(t => t.jclb != 1 && t.dytmsl > 0), t => t.zhbm, p => p.zhbm, (t, p) => new
                             {
                                 tm = ttgzb.tm,
                                 p.zhmc,
                                 p.dytmsl,
                                 p.color
                             });
-                            tmdyqd = xms;
                         }
                         // The query is deferred, so Any and ToList each run it against the
                         // database.
@@ -230,8 +228,8 @@ namespace RENRABEX.BLL
 
                 }
                 // Reprint accepts item states 0, 1 and 3. First print uses only state 0.
-                int[] aa = { 0, 1, 3 };
-                var zxms1 = (from t in db.t_tempdjxms.Where(t => t.tm == tm && aa.Contains(t.ztz))
+                int[] ztz = { 0, 1, 3 };
+                var zxms1 = (from t in db.t_tempdjxms.Where(t => t.tm == tm && ztz.Contains(t.ztz))
                              join p in db.t_zhxms.Where(t => t.jclb == 1)
                              on t.zhbm equals p.zhbm
                              select new
@@ -243,7 +241,6 @@ namespace RENRABEX.BLL
                                  p.dytmsl,
                                  p.color
                              }).ToList();
-                var zxmss = zxms1;
                 var jymx = (from t in db.jy_sqds.Where(t => t.tm == tm)
                             join p in db.jy_sqd_mxs
                             on t.jytm equals p.jytm
@@ -254,7 +251,7 @@ namespace RENRABEX.BLL
                             }).ToList();
                 // Inner join, so an item that never got a request detail yields no barcode on
                 // reprint.
-                var xm = zxmss.Join(jymx, t => t.zhbm, p => p.zhxmbm, (t, p) => new
+                var xm = zxms1.Join(jymx, t => t.zhbm, p => p.zhxmbm, (t, p) => new
                 {
                     p.jytm,
                     t.zhmc,
@@ -273,7 +270,7 @@ namespace RENRABEX.BLL
                     tmdy.typeid = 2;
                     tms1.Add(tmdy);
                 });
-                var tmdyqd1 = (from t in db.t_tempdjxms.Where(t => t.tm == tm && aa.Contains(t.ztz))
+                var tmdyqd1 = (from t in db.t_tempdjxms.Where(t => t.tm == tm && ztz.Contains(t.ztz))
                                join p in db.t_zhxms.Where(t => t.jclb != 1 && t.dytmsl > 0)
                                on t.zhbm equals p.zhbm
                                select new
