@@ -31,38 +31,38 @@ namespace RENRABEX.BLL
                     // A finding counts as normal and is dropped if it contains "未见明显异常" or "未见异常"
                     // anywhere, or starts with "正常" or "大致正常". Rows follow the department display
                     // order xssx.
-                    var temp = (from t in db.t_tjjds
-                                join k in db.t_kss
-                                on t.ksbm equals k.ksbm
-                                where t.tm == tmh && !t.zdjg.Contains("未见明显异常") && !t.zdjg.Contains("未见异常") && !t.zdjg.StartsWith("正常") && !t.zdjg.StartsWith("大致正常") && k.ksbm != 29
-                                orderby k.xssx
-                                select new
-                                {
-                                    k.ksmc,
-                                    t.zdjg,
-                                    k.ksbm,
-                                    k.lx
-                                });
+                    var tjjds = (from t in db.t_tjjds
+                                 join k in db.t_kss
+                                 on t.ksbm equals k.ksbm
+                                 where t.tm == tmh && !t.zdjg.Contains("未见明显异常") && !t.zdjg.Contains("未见异常") && !t.zdjg.StartsWith("正常") && !t.zdjg.StartsWith("大致正常") && k.ksbm != 29
+                                 orderby k.xssx
+                                 select new
+                                 {
+                                     k.ksmc,
+                                     t.zdjg,
+                                     k.ksbm,
+                                     k.lx
+                                 });
 
                     // ToList runs the query while the context is still open. If no row matches,
                     // the result is "[]".
-                    return JsonConvert.SerializeObject(temp.ToList());
+                    return JsonConvert.SerializeObject(tjjds.ToList());
                 }
                 else
                 {
-                    var temp = (from t in db.t_tjjds
-                                join k in db.t_kss
-                                on t.ksbm equals k.ksbm
-                                where t.tm == tmh && !t.zdjg.Contains("未见明显异常") && !t.zdjg.Contains("未见异常") && !t.zdjg.StartsWith("正常") && !t.zdjg.StartsWith("大致正常")
-                                orderby k.xssx
-                                select new
-                                {
-                                    k.ksmc,
-                                    t.zdjg,
-                                    k.ksbm,
-                                    k.lx
-                                });
-                    return JsonConvert.SerializeObject(temp.ToList());
+                    var tjjds = (from t in db.t_tjjds
+                                 join k in db.t_kss
+                                 on t.ksbm equals k.ksbm
+                                 where t.tm == tmh && !t.zdjg.Contains("未见明显异常") && !t.zdjg.Contains("未见异常") && !t.zdjg.StartsWith("正常") && !t.zdjg.StartsWith("大致正常")
+                                 orderby k.xssx
+                                 select new
+                                 {
+                                     k.ksmc,
+                                     t.zdjg,
+                                     k.ksbm,
+                                     k.lx
+                                 });
+                    return JsonConvert.SerializeObject(tjjds.ToList());
                 }
 
             }
@@ -76,12 +76,12 @@ namespace RENRABEX.BLL
         {
             using (DbEntities db = new DbEntities())
             {
-                var temp = (from j in db.t_jbtj1s
+                var jbks = (from j in db.t_jbtj1s
                             join k in db.t_jbks
                             on j.jbbm equals k.jbbm
                             where j.tm == tm
                             select k);
-                return JsonConvert.SerializeObject(temp.ToList());
+                return JsonConvert.SerializeObject(jbks.ToList());
             }
         }
 
@@ -96,8 +96,7 @@ namespace RENRABEX.BLL
                                 t_jbtj.upflag=t_jcxm.jcxmbm and
                                 itemindexresulttemplet.AdviceID=advice.ID and advice.Name not like '%放弃%' and 
                                 advice.Name not like '%其%' and advice.Name!='' and t_jbtj.tm=" + tmh;
-                var temp = db.DataAccessor.QueryDataTable(sql);
-                return temp;
+                return db.DataAccessor.QueryDataTable(sql);
             }
         }
 
@@ -111,57 +110,57 @@ namespace RENRABEX.BLL
             using (DbEntities db = new DbEntities())
             {
                 // A barcode with no jy_sqds row yields null before either worksheet is read.
-                var query = db.jy_sqds.Where(t => t.tm == tmh).FirstOrDefault();
-                if (query == null)
+                var sqd = db.jy_sqds.Where(t => t.tm == tmh).FirstOrDefault();
+                if (sqd == null)
                     return null;
 
                 // Padding to ten digits means only barcodes from 1000000000 to 1999999999 take the
                 // group path. For example, 123456 becomes "0000123456" and goes to the individual
                 // path.
-                string tms = query.tm.ToString("0000000000");
-                dto_gzb dto1 = new dto_gzb();
+                string tms = sqd.tm.ToString("0000000000");
+                dto_gzb gzb = new dto_gzb();
                 if (tms.StartsWith("1"))
                 {
                     // Group worksheets get the employer name from the client bound to the
                     // worksheet's contract htbm.
-                    var temp = db.t_ttgzbs.Where(t => t.tm == query.tm).FirstOrDefault();
-                    var temp1 = (from k in db.t_khs
-                                 join t in db.t_hts
-                                 on k.khbm equals t.khbm
-                                 where t.htbm == temp.htbm
-                                 select k
-                                    );
-                    if (temp == null)
+                    var ttgzb = db.t_ttgzbs.Where(t => t.tm == sqd.tm).FirstOrDefault();
+                    var khs = (from k in db.t_khs
+                               join t in db.t_hts
+                               on k.khbm equals t.khbm
+                               where t.htbm == ttgzb.htbm
+                               select k
+                                  );
+                    if (ttgzb == null)
                         return null;
-                    dto1.xb = temp.xb;
-                    dto1.hyh = temp.hyh;
+                    gzb.xb = ttgzb.xb;
+                    gzb.hyh = ttgzb.hyh;
                     // Only the first client of the contract is used.
-                    dto1.dwmc = temp1.FirstOrDefault()?.khmc;//从客户机构中获取单位名称
-                    dto1.xm = temp.xm;
-                    dto1.nl = temp.nl;
-                    dto1.csrq = temp.csrq;
-                    dto1.tm = temp.tm;
-                    dto1.image = temp.image;
-                    dto1.tjrq = temp.tjrq;
+                    gzb.dwmc = khs.FirstOrDefault()?.khmc;//从客户机构中获取单位名称
+                    gzb.xm = ttgzb.xm;
+                    gzb.nl = ttgzb.nl;
+                    gzb.csrq = ttgzb.csrq;
+                    gzb.tm = ttgzb.tm;
+                    gzb.image = ttgzb.image;
+                    gzb.tjrq = ttgzb.tjrq;
                 }
                 else
                 {
-                    var temp = db.t_grgzbs.Where(t => t.tm == query.tm).FirstOrDefault();
-                    if (temp == null)
+                    var grgzb = db.t_grgzbs.Where(t => t.tm == sqd.tm).FirstOrDefault();
+                    if (grgzb == null)
                         return null;
-                    dto1.xb = temp.xb;
-                    dto1.hyh = temp.hyh;
-                    dto1.xm = temp.xm;
+                    gzb.xb = grgzb.xb;
+                    gzb.hyh = grgzb.hyh;
+                    gzb.xm = grgzb.xm;
                     // Individual check-ups carry the fixed label "个人体检" instead of an employer
                     // name.
-                    dto1.dwmc = "个人体检";
-                    dto1.nl = temp.nl;
-                    dto1.csrq = temp.csrq;
-                    dto1.tm = temp.tm;
-                    dto1.image = temp.image;
-                    dto1.tjrq = temp.tjrq;
+                    gzb.dwmc = "个人体检";
+                    gzb.nl = grgzb.nl;
+                    gzb.csrq = grgzb.csrq;
+                    gzb.tm = grgzb.tm;
+                    gzb.image = grgzb.image;
+                    gzb.tjrq = grgzb.tjrq;
                 }
-                return dto1;
+                return gzb;
             }
         }
 
@@ -176,48 +175,48 @@ namespace RENRABEX.BLL
             using (DbEntities db = new DbEntities())
             {
                 string tms = tmh.ToString("0000000000");
-                dto_gzb dto1 = new dto_gzb();
+                dto_gzb gzb = new dto_gzb();
                 if (tms.StartsWith("1"))
                 {
-                    var temp = db.t_ttgzbs.Where(t => t.tm == tmh).FirstOrDefault();
-                    var temp1 = (from k in db.t_khs
-                                 join t in db.t_hts
-                                 on k.khbm equals t.khbm
-                                 where t.htbm == temp.htbm
-                                 select k
-                                    );
-                    if (temp == null)
+                    var ttgzb = db.t_ttgzbs.Where(t => t.tm == tmh).FirstOrDefault();
+                    var khs = (from k in db.t_khs
+                               join t in db.t_hts
+                               on k.khbm equals t.khbm
+                               where t.htbm == ttgzb.htbm
+                               select k
+                                  );
+                    if (ttgzb == null)
                         return null;
-                    dto1.xb = temp.xb;
-                    dto1.hyh = temp.hyh;
-                    dto1.dwmc = temp1.FirstOrDefault()?.khmc;//从客户机构中获取单位名称
-                    dto1.xm = temp.xm;
-                    dto1.nl = temp.nl;
-                    dto1.csrq = temp.csrq;
-                    dto1.tm = temp.tm;
-                    dto1.image = temp.image;
-                    dto1.tjrq = temp.tjrq;
+                    gzb.xb = ttgzb.xb;
+                    gzb.hyh = ttgzb.hyh;
+                    gzb.dwmc = khs.FirstOrDefault()?.khmc;//从客户机构中获取单位名称
+                    gzb.xm = ttgzb.xm;
+                    gzb.nl = ttgzb.nl;
+                    gzb.csrq = ttgzb.csrq;
+                    gzb.tm = ttgzb.tm;
+                    gzb.image = ttgzb.image;
+                    gzb.tjrq = ttgzb.tjrq;
                     // Group worksheets always report hfbz as 0. Individual ones copy it from
                     // t_grgzbs.
-                    dto1.hfbz = 0;
+                    gzb.hfbz = 0;
                 }
                 else
                 {
-                    var temp = db.t_grgzbs.Where(t => t.tm == tmh).FirstOrDefault();
-                    if (temp == null)
+                    var grgzb = db.t_grgzbs.Where(t => t.tm == tmh).FirstOrDefault();
+                    if (grgzb == null)
                         return null;
-                    dto1.xb = temp.xb;
-                    dto1.hyh = temp.hyh;
-                    dto1.xm = temp.xm;
-                    dto1.dwmc = "个人体检";
-                    dto1.nl = temp.nl;
-                    dto1.csrq = temp.csrq;
-                    dto1.tm = temp.tm;
-                    dto1.image = temp.image;
-                    dto1.tjrq = temp.tjrq;
-                    dto1.hfbz = temp.hfbz;
+                    gzb.xb = grgzb.xb;
+                    gzb.hyh = grgzb.hyh;
+                    gzb.xm = grgzb.xm;
+                    gzb.dwmc = "个人体检";
+                    gzb.nl = grgzb.nl;
+                    gzb.csrq = grgzb.csrq;
+                    gzb.tm = grgzb.tm;
+                    gzb.image = grgzb.image;
+                    gzb.tjrq = grgzb.tjrq;
+                    gzb.hfbz = grgzb.hfbz;
                 }
-                return dto1;
+                return gzb;
             }
         }
 
