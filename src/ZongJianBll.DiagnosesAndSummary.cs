@@ -275,7 +275,7 @@ namespace RENRABEX.BLL
                         // updated and its fddm decides htlx.
                         if (gjxx != null)
                         {
-                            htlx = (int)gjxx.fddm;
+                            htlx = gjxx.fddm;
                             if (finish)
                             {
                                 //个检修改打印日期，让条码直接进入打印队列
@@ -300,7 +300,7 @@ namespace RENRABEX.BLL
                         }
                         else if (tjxx != null)
                         {
-                            htlx = (int)tjxx.fddm;
+                            htlx = tjxx.fddm;
                             if (finish)
                             {
                                 //团检修改打印日期，让条码直接进入打印队列
