@@ -344,12 +344,11 @@ namespace RENRABEX.BLL
                                 {
                                     
                                         // The upload runs on its own thread, started only after
-                                        // the commit, with the trimmed-off raw tmh string as its
+                                        // the commit, with the untrimmed tmh string as its
                                         // argument. This method returns without waiting for it.
-                                        var threadUpload = new ParameterizedThreadStart(UploadReport);
-                                        var task = new Thread(threadUpload);
-                                        object opj = tmh; ;
-                                        task.Start(opj);
+                                        var uploadStart = new ParameterizedThreadStart(UploadReport);
+                                        var thread = new Thread(uploadStart);
+                                        thread.Start(tmh);
                                     
                                 }
                             }    

@@ -142,8 +142,7 @@ namespace RENRABEX.BLL
                                 // the returned result. It gets the untrimmed tmh string.
                                 ParameterizedThreadStart uploadStart = new ParameterizedThreadStart(UploadReport);
                                 Thread thread = new Thread(uploadStart);
-                                object uploadTmh = tmh;
-                                thread.Start(uploadTmh);
+                                thread.Start(tmh);
                             }
                         }
                         grg.printczy = printczy;
@@ -166,8 +165,7 @@ namespace RENRABEX.BLL
                                 {
                                     ParameterizedThreadStart uploadStart = new ParameterizedThreadStart(UploadReport);
                                     Thread thread = new Thread(uploadStart);
-                                    object uploadTmh = tmh;
-                                    thread.Start(uploadTmh);
+                                    thread.Start(tmh);
                                 }
                             }
                         }
