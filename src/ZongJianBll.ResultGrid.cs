@@ -35,7 +35,7 @@ namespace RENRABEX.BLL
                     {
                         int ksbm = ksbms[i];
                         //获取体检项目 
-                        var tempdata = (from t in db.t_tempdjxms
+                        var packages = (from t in db.t_tempdjxms
                                         join p in db.t_zhxms on t.zhbm equals p.zhbm
                                         select new
                                         {
@@ -49,7 +49,7 @@ namespace RENRABEX.BLL
                                         }).OrderBy(t => t.xssx);
                         // The filter and the xssx ordering run in the database; the package rows
                         // keep display order by xssx.
-                        var zhxmdata = tempdata.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm == ksbm)
+                        var zhxmdata = packages.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm == ksbm)
                             .Select(t => new t_jglr
                             {
                                 jcbm = t.zhbm,
@@ -85,9 +85,9 @@ namespace RENRABEX.BLL
 
                             // Matches on the package's jcbm, which still holds zhbm here because
                             // it is overwritten with -1 only after this query is executed.
-                            var attemp = jcxmdata.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm == zhxmdataArray[j].ksbm && t.zhbm == zhxmdataArray[j].jcbm);
+                            var items = jcxmdata.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm == zhxmdataArray[j].ksbm && t.zhbm == zhxmdataArray[j].jcbm);
 
-                            var attempdata = attemp.Select(t => new t_jglr
+                            var itemRows = items.Select(t => new t_jglr
                             {
                                 xmmc = t.jcxmmc,
                                 zhbm = t.zhbm,
@@ -100,12 +100,12 @@ namespace RENRABEX.BLL
                             });
                             // Must run before jcbm is changed to -1 on the next line, since the
                             // query reads zhxmdataArray[j].jcbm lazily.
-                            var attempdataList = attempdata.ToList();
+                            var itemRowList = itemRows.ToList();
                             // -1 marks a package header row; the package code stays available only
                             // through the item rows' zhbm.
                             zhxmdataArray[j].jcbm = -1;
                             wjcjg.Add(zhxmdataArray[j]);
-                            wjcjg.AddRange(attempdataList);
+                            wjcjg.AddRange(itemRowList);
                         }
 
                         //添加科室
@@ -144,7 +144,7 @@ namespace RENRABEX.BLL
                     {
                         int ksbm = ksbms[i];
                         //获取体检项目                                      
-                        var tempdata = (from t in db.t_tempdjxms
+                        var packages = (from t in db.t_tempdjxms
                                         join p in db.t_zhxms on t.zhbm equals p.zhbm
                                         select new
                                         {
@@ -156,7 +156,7 @@ namespace RENRABEX.BLL
                                             cksx = "",
                                             ckxx = ""
                                         }).OrderBy(t => t.xssx);
-                        var zhxmdata = tempdata.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm == ksbm)
+                        var zhxmdata = packages.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm == ksbm)
                             .Select(t => new t_jglr
                             {
                                 jcbm = t.zhbm,
@@ -191,7 +191,7 @@ namespace RENRABEX.BLL
 
                             // Same lazy-evaluation rule as above: ToList must run before jcbm is
                             // set to -1.
-                            var attempdata = jcxmdata.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm == zhxmdataArray[j].ksbm && t.zhbm == zhxmdataArray[j].jcbm)
+                            var itemRows = jcxmdata.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm == zhxmdataArray[j].ksbm && t.zhbm == zhxmdataArray[j].jcbm)
                                 .Select(t => new t_jglr
                                 {
                                     xmmc = t.jcxmmc,
@@ -203,11 +203,11 @@ namespace RENRABEX.BLL
                                     cksx = t.cksx == -1 ? "" : t.cksx.ToString(),
                                     ckxx = t.ckxx == -1 ? "" : t.ckxx.ToString()
                                 });
-                            var attempdataList = attempdata.ToList();
+                            var itemRowList = itemRows.ToList();
                             
                             zhxmdataArray[j].jcbm = -1;
                             wjcjg.Add(zhxmdataArray[j]);
-                            wjcjg.AddRange(attempdataList);
+                            wjcjg.AddRange(itemRowList);
                         }
 
                         //添加科室
