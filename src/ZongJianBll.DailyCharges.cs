@@ -24,7 +24,7 @@ namespace RENRABEX.BLL
         {
             using (DbEntities de = new DbEntities())
             {
-                var dbZongjian = from t in de.T_drxpjls select t;
+                var drxpjls = from t in de.T_drxpjls select t;
                 switch (tjlx)
                 {
                     case 0:
@@ -32,35 +32,35 @@ namespace RENRABEX.BLL
                         // Both bounds are exclusive, so a record whose rq equals dt1 or dt2 is
                         // left out. A null bound converts to DateTime.MinValue, and a string that
                         // is not a date throws FormatException.
-                        dbZongjian = dbZongjian.Where(t => t.rq >Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2));
+                        drxpjls = drxpjls.Where(t => t.rq >Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2));
                         break;
                     case 1:
 
-                        dbZongjian = dbZongjian.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2) && t.sfjx == 0 && t.sftf == 0);
+                        drxpjls = drxpjls.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2) && t.sfjx == 0 && t.sftf == 0);
                         break;
                     case 2:
 
-                        dbZongjian = dbZongjian.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2) && t.sfjx == 1 && t.sftf == 0);
+                        drxpjls = drxpjls.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2) && t.sfjx == 1 && t.sftf == 0);
                         break;
                     case 3:
 
                         // This case checks only sftf, so it keeps records with any sfjx value.
-                        dbZongjian = dbZongjian.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2) && t.sftf == 1);
+                        drxpjls = drxpjls.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2) && t.sftf == 1);
                         break;
                     // Any tjlx outside 0–3 is treated like 0 and applies only the date range.
                     default:
 
-                        dbZongjian = dbZongjian.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2));
+                        drxpjls = drxpjls.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2));
                         break;
                 }
 
                
 
-                dbZongjian = dbZongjian.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2));
+                drxpjls = drxpjls.Where(t => t.rq > Convert.ToDateTime(dt1) && t.rq < Convert.ToDateTime(dt2));
 
                 // ToList runs the query here, while de is still open. Enumerating after the using
                 // block would fail.
-                var query = (from t in dbZongjian
+                var query = (from t in drxpjls
                              select new
                              {
                                  t.age,
