@@ -31,20 +31,20 @@ namespace RENRABEX.BLL
                               };
 
 
-                    var result = from t in kss
-                                 join p in dbe.t_kss
-                                 on t.ksbm equals p.ksbm
-                                 select new
-                                 {
-                                     ksmc = t.ksmc,
-                                     tm = t.tm,
-                                     ksbm = t.ksbm,
-                                     ztz = t.ztz,
-                                     xssx = p.xssx
-                                 };
+                    var items = from t in kss
+                                join p in dbe.t_kss
+                                on t.ksbm equals p.ksbm
+                                select new
+                                {
+                                    ksmc = t.ksmc,
+                                    tm = t.tm,
+                                    ksbm = t.ksbm,
+                                    ztz = t.ztz,
+                                    xssx = p.xssx
+                                };
 
                     // tm must be integer text, or Convert.ToInt32 throws.
-                    var result2 = result.OrderBy(t => t.xssx).Where(t => t.tm==Convert.ToInt32(tm));
+                    var tmItems = items.OrderBy(t => t.xssx).Where(t => t.tm==Convert.ToInt32(tm));
 
 
 
@@ -52,7 +52,7 @@ namespace RENRABEX.BLL
                     // Dropping tm lets Distinct collapse one row per registered item into one per
                     // department; a department whose items differ in ztz still appears once per
                     // distinct ztz value.
-                    var result3 = result2.Select(t => new
+                    var departments = tmItems.Select(t => new
                     {
                         ksmc = t.ksmc,
                         ksbm = t.ksbm,
@@ -63,7 +63,7 @@ namespace RENRABEX.BLL
 
                     // Serializing runs the deferred query, so it has to stay inside the using
                     // block while the context is still open.
-                    return JsonConvert.SerializeObject(result3);
+                    return JsonConvert.SerializeObject(departments);
 
 
                 }

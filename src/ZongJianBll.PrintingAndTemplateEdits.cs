@@ -29,18 +29,18 @@ namespace RENRABEX.BLL
             {
                 // Both bounds are inclusive. The dt1 and dt2 values are passed straight to
                 // CompareTo, so they must be comparable with djrq's type.
-                var qt = edc.t_tempdjxms.Where(t => t.djrq.CompareTo(dt1) >= 0 && t.djrq.CompareTo(dt2) <= 0)//当属于时间范围内
-                         .Join(edc.t_zhxms, t => t.zhbm, z => z.zhbm, (t, z) => new
-                         {
-                             t.tm,
-                             t.djrq,
-                             z.zhmc,
-                             ztz = t.ztz,
-                             z.wsbj,
-                             z.wsjg,
-                         })
-                         .Where(t => t.wsbj == 1);//并且组合项目属于未上项目
-                var q1 = qt.Join(edc.t_ttgzbs,
+                var wsxms = edc.t_tempdjxms.Where(t => t.djrq.CompareTo(dt1) >= 0 && t.djrq.CompareTo(dt2) <= 0)//当属于时间范围内
+                            .Join(edc.t_zhxms, t => t.zhbm, z => z.zhbm, (t, z) => new
+                            {
+                                t.tm,
+                                t.djrq,
+                                z.zhmc,
+                                ztz = t.ztz,
+                                z.wsbj,
+                                z.wsjg,
+                            })
+                            .Where(t => t.wsbj == 1);//并且组合项目属于未上项目
+                var ttWsxms = wsxms.Join(edc.t_ttgzbs,
                     t => t.tm, p => p.tm,
                     (t, p) => new
                     {
@@ -54,9 +54,9 @@ namespace RENRABEX.BLL
                         t.wsjg
                     }).OrderBy(t => t.tm);//按条码排序，目的是预览预览界面按条码编排后的排序
 
-                // This is the same filtered query as q1, joined to the individual table. A tm that
-                // exists in both tables shows up once in each part.
-                var q2 = qt.Join(edc.t_grgzbs, t => t.tm, p => p.tm,
+                // This is the same filtered query as ttWsxms, joined to the individual table. A tm
+                // that exists in both tables shows up once in each part.
+                var grWsxms = wsxms.Join(edc.t_grgzbs, t => t.tm, p => p.tm,
                     (t, p) => new
                     {
                         t.tm,
@@ -71,8 +71,8 @@ namespace RENRABEX.BLL
 
                 // ToArray runs each query here, while edc is still open. Rows must be fetched
                 // before the using block disposes the context.
-                Array a1 = q1.ToArray();
-                Array a2 = q2.ToArray();
+                Array a1 = ttWsxms.ToArray();
+                Array a2 = grWsxms.ToArray();
 
                 // Group rows come first, then individual rows. Each part is sorted by tm, but the
                 // merged result is not sorted across both parts. For example, 3 group rows and 2

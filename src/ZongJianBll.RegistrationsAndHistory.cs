@@ -33,8 +33,8 @@ namespace RENRABEX.BLL
         {
             using (DbEntities db = new DbEntities())
             {
-                var tzgzb = from t in db.t_ttgzbs where t.tm == tmh select t;
-                return tzgzb.ToList();
+                var ttgzb = from t in db.t_ttgzbs where t.tm == tmh select t;
+                return ttgzb.ToList();
             }
         }
 
