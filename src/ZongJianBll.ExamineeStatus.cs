@@ -141,8 +141,8 @@ namespace RENRABEX.BLL
                     e = e.Where(t => t.dttjrq >= Convert.ToDateTime(dt1) && t.dttjrq <= Convert.ToDateTime(dt2));
                 }
                 // The branch filter always applies, even when no date range is given.
-                d = d.Where(t => t.fddm == Convert.ToInt16(yydm));
-                e = e.Where(t => t.fddm == Convert.ToInt16(yydm));
+                d = d.Where(t => t.fddm == yydm);
+                e = e.Where(t => t.fddm == yydm);
                 // The queries run here, one per source, while the context is still open.
                 var a = d.ToArray();
                 var b = e.ToArray();

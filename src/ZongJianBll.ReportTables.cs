@@ -45,9 +45,7 @@ namespace RENRABEX.BLL
                 string sql = "select t.tm,t.ksbm,t.zdjg,t.zdys,t.czy,t.czys,k.ksmc,k.bglk,k.zdmc,t.djsj,k.fxsx,c.image from t_tjjd t inner join " +
                               " t_ks k on t.ksbm=k.ksbm inner join t_czygl c on t.czy=c.czym where t.tm=" + tm.ToString() + " and k.lx = 0 order by k.ksbm";
 
-                DataTable FilterdTable = db.DataAccessor.QueryDataTable(sql);
-
-                return FilterdTable;
+                return db.DataAccessor.QueryDataTable(sql);
             }
         }
 

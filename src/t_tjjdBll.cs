@@ -74,7 +74,7 @@ namespace RENRABEX.BLL
                             jbtj.tm = tjjd.tm;
                             jbtj.jbbm = tmpjb[i];
                             jbtj.upflag = 0;
-                            jbtj.fddm = Convert.ToInt16(yydm);
+                            jbtj.fddm = yydm;
                             dbEntities.t_jbtjs.OrmAccessor.Insert(jbtj);
                         }
                     }
