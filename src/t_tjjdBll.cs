@@ -48,8 +48,8 @@ namespace RENRABEX.BLL
             OperationResult m = new OperationResult();
             using (DbEntities dbEntities = new DbEntities())
             {
-                int temp = dbEntities.t_tjjds.Where(t => t.tm == tjjd.tm && t.ksbm == tjjd.ksbm).Count();
-                if (temp == 0)
+                int count = dbEntities.t_tjjds.Where(t => t.tm == tjjd.tm && t.ksbm == tjjd.ksbm).Count();
+                if (count == 0)
                 {
                     //插入
                     dbEntities.t_tjjds.OrmAccessor.Insert(tjjd);
@@ -61,10 +61,10 @@ namespace RENRABEX.BLL
                 }
                 if (isSave)//保存，则进行别的操作
                 {
-                    List<int> tmpjb = dbEntities.t_kszdjgs.Where(t => tjjd.zdjg.Contains(t.zdjg)).Select(t => t.jbbm).Distinct().ToList();
-                    for (int i = 0; i < tmpjb.Count; i++)
+                    List<int> jbbms = dbEntities.t_kszdjgs.Where(t => tjjd.zdjg.Contains(t.zdjg)).Select(t => t.jbbm).Distinct().ToList();
+                    for (int i = 0; i < jbbms.Count; i++)
                     {
-                        if (tmpjb[i] == 0)
+                        if (jbbms[i] == 0)
                         {
                             continue;
                         }
@@ -72,7 +72,7 @@ namespace RENRABEX.BLL
                         {
                             t_jbtj jbtj = new t_jbtj();
                             jbtj.tm = tjjd.tm;
-                            jbtj.jbbm = tmpjb[i];
+                            jbtj.jbbm = jbbms[i];
                             jbtj.upflag = 0;
                             jbtj.fddm = yydm;
                             dbEntities.t_jbtjs.OrmAccessor.Insert(jbtj);
@@ -133,14 +133,14 @@ namespace RENRABEX.BLL
                 if (tmh.StartsWith("1"))//团体
                 {
                     t_ttgzb gz = dbEntities.t_ttgzbs.Where(t => t.tm == tm).FirstOrDefault();
-                    var instance = dbEntities.t_khs.Join(dbEntities.t_hts, k => k.khbm, t => t.khbm, (k, t) => new { k, t }).Where(t => t.t.htbm == gz.htbm).Select(t => t.k);
+                    var khs = dbEntities.t_khs.Join(dbEntities.t_hts, k => k.khbm, t => t.khbm, (k, t) => new { k, t }).Where(t => t.t.htbm == gz.htbm).Select(t => t.k);
                     if (gz == null) return null;
                     else
                     {
                         dto_gz.xb = gz.xb;
                         dto_gz.hyh = gz.hyh;
                         dto_gz.sfzh = gz.sfzh;
-                        dto_gz.dwmc = instance.FirstOrDefault()?.khmc;
+                        dto_gz.dwmc = khs.FirstOrDefault()?.khmc;
                         dto_gz.xm = gz.xm;
                         dto_gz.nl = gz.nl;
                         dto_gz.csrq = gz.csrq;
@@ -206,8 +206,8 @@ namespace RENRABEX.BLL
         {
             using (DbEntities dbEntities = new DbEntities())
             {
-                var instance = dbEntities.t_tjjds.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm != ksbm).Join(dbEntities.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { key = p.ksmc, value = t.zdjg });
-                return JsonConvert.SerializeObject(instance);
+                var others = dbEntities.t_tjjds.Where(t => t.tm == Convert.ToInt32(tm) && t.ksbm != ksbm).Join(dbEntities.t_kss, t => t.ksbm, p => p.ksbm, (t, p) => new { key = p.ksmc, value = t.zdjg });
+                return JsonConvert.SerializeObject(others);
             }
         }
 
