@@ -275,7 +275,7 @@ namespace RENRABEX.BLL
                         // updated and its fddm decides htlx.
                         if (gjxx != null)
                         {
-                            htlx = (int)gjxx.fddm;
+                            htlx = gjxx.fddm;
                             if (finish)
                             {
                                 //个检修改打印日期，让条码直接进入打印队列
@@ -300,7 +300,7 @@ namespace RENRABEX.BLL
                         }
                         else if (tjxx != null)
                         {
-                            htlx = (int)tjxx.fddm;
+                            htlx = tjxx.fddm;
                             if (finish)
                             {
                                 //团检修改打印日期，让条码直接进入打印队列
@@ -344,12 +344,11 @@ namespace RENRABEX.BLL
                                 {
                                     
                                         // The upload runs on its own thread, started only after
-                                        // the commit, with the trimmed-off raw tmh string as its
+                                        // the commit, with the untrimmed tmh string as its
                                         // argument. This method returns without waiting for it.
-                                        var threadUpload = new ParameterizedThreadStart(UploadReport);
-                                        var task = new Thread(threadUpload);
-                                        object opj = tmh; ;
-                                        task.Start(opj);
+                                        var uploadStart = new ParameterizedThreadStart(UploadReport);
+                                        var thread = new Thread(uploadStart);
+                                        thread.Start(tmh);
                                     
                                 }
                             }    
