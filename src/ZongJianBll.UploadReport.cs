@@ -42,10 +42,10 @@ namespace RENRABEX.BLL
                     t_ksBll kb = new t_ksBll();
                     List<keshi> ksList = kb.getccks();
 
-                    t_tempdjxmBll TDD = new t_tempdjxmBll();
+                    t_tempdjxmBll tempdjxmBll = new t_tempdjxmBll();
                     // The image list and the department list are loaded once and filtered per
                     // finding row below.
-                    List<t_ccbg> ccList = TDD.getCCBG(0, tmh.ToString());
+                    List<t_ccbg> ccList = tempdjxmBll.getCCBG(0, tmh.ToString());
 
                     // ccTable collects one row per finding with images. bt comes from the
                     // department list, sj is the appended result text, jg is the finding's zdjg,
@@ -322,8 +322,8 @@ namespace RENRABEX.BLL
                     {
 
                         DataTable jbk = new DataTable();
-                        string result2 = GetJbkByJbbmToStr(tmJbs.ToArray());
-                        jbk = JsonConvert.DeserializeObject(result2, typeof(DataTable)) as DataTable;
+                        string jbkString = GetJbkByJbbmToStr(tmJbs.ToArray());
+                        jbk = JsonConvert.DeserializeObject(jbkString, typeof(DataTable)) as DataTable;
                         if (jbk.Rows.Count != 0)
                         {
                             report.RegisterData(jbk, "jbkDt");
@@ -1381,15 +1381,15 @@ namespace RENRABEX.BLL
                                 // cksx, including an empty one, goes into the numeric branch.
                                 if (!dr["cksx"].ToString().Trim().Equals("-1") && !dr["cksx"].ToString().Trim().Equals("-2"))
                                 {
-                                    double lve, lxx, lsx;
-                                    if (Double.TryParse(dr["jg"].ToString().Trim(), out lve))
+                                    double jg, ckxx, cksx;
+                                    if (Double.TryParse(dr["jg"].ToString().Trim(), out jg))
                                     {
                                         // A trailing "@" is added unless the value lies strictly
                                         // between ckxx and cksx, so a value equal to either bound
                                         // is marked. With ckxx 3.5 and cksx 5.5, "4.2" stays as it
                                         // is and "5.5" becomes "5.5@". A bound that is empty or
                                         // not a number sets no limit on its side.
-                                        if ((!double.TryParse(dr["ckxx"].ToString().Trim(), out lxx) || lxx < lve) && (!double.TryParse(dr["cksx"].ToString().Trim(), out lsx) || lsx > lve))
+                                        if ((!double.TryParse(dr["ckxx"].ToString().Trim(), out ckxx) || ckxx < jg) && (!double.TryParse(dr["cksx"].ToString().Trim(), out cksx) || cksx > jg))
                                         {
 
                                         }
@@ -1504,10 +1504,10 @@ namespace RENRABEX.BLL
 
                     report.RegisterData(ccTable, "ccbg");
 
-                    String tjjgmasString = GetHyTjjgStringByTm(tm, fddm, xb);
+                    String hyTjjgString = GetHyTjjgStringByTm(tm, fddm, xb);
                     
 
-                    DataTable hyTjjgTable = JsonConvert.DeserializeObject(tjjgmasString, typeof(DataTable)) as DataTable;
+                    DataTable hyTjjgTable = JsonConvert.DeserializeObject(hyTjjgString, typeof(DataTable)) as DataTable;
                     if (hyTjjgTable.Rows.Count != 0)
                     {
                         DataView dView = hyTjjgTable.DefaultView;
@@ -1679,7 +1679,7 @@ namespace RENRABEX.BLL
 
                             HuiYuan huiy = Newtonsoft.Json.JsonConvert.DeserializeObject<HuiYuan>(result.Tag);
 
-                            var result1 = client.CreateBaoGao(huiy.id, tcmc, tjrq, fddm, tmh+"");
+                            var baoGaoResult = client.CreateBaoGao(huiy.id, tcmc, tjrq, fddm, tmh+"");
 
                             PDFExport pdfExport = new PDFExport();
 
@@ -1691,10 +1691,10 @@ namespace RENRABEX.BLL
                             // sub-folder.
                             string pathDir = System.IO.Path.GetTempPath();
                             
-                            // result1.Message names the temporary folder. Parsed as int, it also
+                            // baoGaoResult.Message names the temporary folder. Parsed as int, it also
                             // names the report record that the PDF is attached to, so it must be a
                             // number for any attempt to succeed.
-                            pathDir = pathDir + result1.Message + @"\";
+                            pathDir = pathDir + baoGaoResult.Message + @"\";
 
                             if (!Directory.Exists(pathDir))
                             {
@@ -1744,7 +1744,7 @@ namespace RENRABEX.BLL
                                         fs.Close();
 
                                         //生成了pdf文件，调用附件添加方法，添加到报告中
-                                        client.TianJiaBaoGaoMingXi(int.Parse(result1.Message), fileSequence, btFile);
+                                        client.TianJiaBaoGaoMingXi(int.Parse(baoGaoResult.Message), fileSequence, btFile);
                                         File.Delete(pathDir);
 
                                         break;
