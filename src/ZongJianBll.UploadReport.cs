@@ -1277,7 +1277,7 @@ namespace RENRABEX.BLL
                         // Each row makes its own lookup by zdys, which supplies a separate
                         // imageZdys signature. If the lookup returns no row or an empty image, the
                         // zdys text is rendered instead.
-                        string tjjdzds = GetTjjdZdysStringByXm(dr["zdys"].ToString()).ToString();
+                        string tjjdzds = GetTjjdZdysStringByXm(dr["zdys"].ToString());
                         DataTable jdzdys = JsonConvert.DeserializeObject(tjjdzds, typeof(DataTable)) as DataTable;
 
 
@@ -1675,8 +1675,6 @@ namespace RENRABEX.BLL
                         // its id keys the new report record.
                         if (result.State != 0)
                         {
-                            string msg = result.Message;
-
                             HuiYuan huiy = Newtonsoft.Json.JsonConvert.DeserializeObject<HuiYuan>(result.Tag);
 
                             var baoGaoResult = client.CreateBaoGao(huiy.id, tcmc, tjrq, fddm, tmh+"");
