@@ -145,9 +145,9 @@ namespace RENRABEX.BLL
                         if (isnv == 0)
                         {
                             // 查询 仪器标准化项目信息 表，获取仪器下面的所有标准化项目信息
-                            var yqxms = db.jy_yiqi_xms.Where(t => t.yq == yhxx.yqbh).Select(t => new af<string, string, string, string, string>(t.xmdm, t.cksx, t.ckxx, t.dw, t.xmmc)).ToList();
+                            var yqxms = db.jy_yiqi_xms.Where(t => t.yq == yhxx.yqbh).Select(t => new { jyxm = t.xmdm, t.cksx, t.ckxx, t.dw, t.xmmc }).ToList();
                             // 查询 仪器计算项目信息 表，获取仪器下面的所有计算项目信息
-                            var calcyqxms = db.jy_yiqi_xm_calcs.Where(t => t.yq == yhxx.yqbh).Select(t => new af<string, string, string, string, string>(t.jsxm, t.cksx, t.ckxx, t.dw, t.xmmc)).ToList();
+                            var calcyqxms = db.jy_yiqi_xm_calcs.Where(t => t.yq == yhxx.yqbh).Select(t => new { jyxm = t.jsxm, t.cksx, t.ckxx, t.dw, t.xmmc }).ToList();
                             // 拼接 yqxms 和 calcyqxms
                             yqxms = yqxms.Concat(calcyqxms).ToList();
                             // i counts the report rows built across all results, and jgsx is added
@@ -897,8 +897,8 @@ namespace RENRABEX.BLL
                             // This branch uses the female reference columns cksx1 and ckxx1. The
                             // item lookup, code-table split and pending-item merge otherwise
                             // follow the branch above.
-                            var yqxms1 = db.jy_yiqi_xms.Where(t => t.yq == yhxx.yqbh).Select(t => new af<string, string, string, string, string>(t.xmdm, t.cksx1, t.ckxx1, t.dw, t.xmmc)).ToList();
-                            var calcyqxms1 = db.jy_yiqi_xm_calcs.Where(t => t.yq == yhxx.yqbh).Select(t => new af<string, string, string, string, string>(t.jsxm, t.cksx1, t.ckxx1, t.dw, t.xmmc)).ToList();
+                            var yqxms1 = db.jy_yiqi_xms.Where(t => t.yq == yhxx.yqbh).Select(t => new { jyxm = t.xmdm, cksx = t.cksx1, ckxx = t.ckxx1, t.dw, t.xmmc }).ToList();
+                            var calcyqxms1 = db.jy_yiqi_xm_calcs.Where(t => t.yq == yhxx.yqbh).Select(t => new { jyxm = t.jsxm, cksx = t.cksx1, ckxx = t.ckxx1, t.dw, t.xmmc }).ToList();
                             yqxms1 = yqxms1.Concat(calcyqxms1).ToList();
 
                             int i = 0;

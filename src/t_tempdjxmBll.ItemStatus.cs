@@ -116,8 +116,8 @@ namespace RENRABEX.BLL
         {
             using (RENRABEX.Entities.DbEntities entity = new RENRABEX.Entities.DbEntities())
             {
-                var s1 = entity.t_ttgzbs.Where(j => j.tm == tm).Select(j => new eb<int, short, string>(j.tm, j.xb, j.xm)).ToArray();
-                var s2 = entity.t_grgzbs.Where(g => g.tm == tm).Select(g => new eb<int, short, string>(g.tm, g.xb, g.xm)).ToArray();
+                var s1 = entity.t_ttgzbs.Where(j => j.tm == tm).Select(j => new { j.tm, j.xb, j.xm }).ToArray();
+                var s2 = entity.t_grgzbs.Where(g => g.tm == tm).Select(g => new { g.tm, g.xb, g.xm }).ToArray();
                 // Group matches come before individual ones; no match serializes as an empty
                 // array.
                 var s3 = s1.Concat(s2);
